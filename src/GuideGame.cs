@@ -187,7 +187,7 @@ public class GuideGame : MonoBehaviour
 			UnityEngine.Object.Destroy(this.arrows);
 			this.arrows = null;
 		}
-		string equipArrow = UserData.GetInstance().GetEquipArrow();
+		string equipArrow = UserData.GetInstance().GetEquipArrow().ToString();
 		// Arrow prefab is chosen by the equipped arrow name, the same path LoadArrow and
 		// CombineHand use.
 		string path = "prefab/arrow/arrow_" + equipArrow;
@@ -208,7 +208,7 @@ public class GuideGame : MonoBehaviour
 
 	private IEnumerator LoadArrow()
 	{
-		string equipArrow = UserData.GetInstance().GetEquipArrow();
+		string equipArrow = UserData.GetInstance().GetEquipArrow().ToString();
 		string path = "prefab/arrow/arrow_" + equipArrow;
 		ResourceRequest req = Resources.LoadAsync<GameObject>(path);
 		yield return req;

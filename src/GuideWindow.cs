@@ -215,7 +215,7 @@ public class GuideWindow : BaseWindow {
 	{
 		SDKManager.UMEvent("guide_6");
 		// Same licence flow as OnClickSkip; accepting it ends the guide through OnClickGotoMatch.
-		UIManager.Instance.PushWindow(UIWindowName.License, isDark: false, ignoreLast: true, onFinishCreate: (win) =>
+		UIManager.Instance.PushWindow(UIWindowName.License, hideLast: false, asy: true, cb: (win) =>
 		{
 			LicenseWindow window = win as LicenseWindow;
 			window.OnAccept = OnClickGotoMatch;
@@ -225,7 +225,7 @@ public class GuideWindow : BaseWindow {
 	public void OnClickSkip()
 	{
 		SDKManager.UMEvent("guide_6");
-		UIManager.Instance.PushWindow(UIWindowName.License, isDark:false, ignoreLast: true, onFinishCreate: (win) =>
+		UIManager.Instance.PushWindow(UIWindowName.License, hideLast:false, asy: true, cb: (win) =>
 		{
 			LicenseWindow window = win as LicenseWindow;
 			window.OnAccept = OnClickGotoMatch;
@@ -399,8 +399,8 @@ public class GuideWindow : BaseWindow {
 		UnsafeMsgCenter.Instance.RunListener("CLOSE_SINGLE", null);
 
 		UIManager.Instance.ClearAllWindow();
-		UIManager.Instance.PushWindow(UIWindowName.Bg, isDark: false, ignoreLast: true, onFinishCreate: null);
-		UIManager.Instance.PushWindow(UIWindowName.Loading, isDark: false, ignoreLast: true, onFinishCreate: (window) =>
+		UIManager.Instance.PushWindow(UIWindowName.Bg, hideLast: false, asy: true, cb: null);
+		UIManager.Instance.PushWindow(UIWindowName.Loading, hideLast: false, asy: true, cb: (window) =>
 		{
 			// The menu scene controller is built only once the loading window exists, and it is
 			// told to open Home.

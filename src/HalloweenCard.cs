@@ -110,7 +110,7 @@ public class HalloweenCard : MonoBehaviour {
 
 	public void OnClickSelf()
 	{
-		UIManager.Instance.PushWindow(UIWindowName.HalloweenPackInfo, isDark: false, ignoreLast: true, onFinishCreate: (win) =>
+		UIManager.Instance.PushWindow(UIWindowName.HalloweenPackInfo, hideLast: false, asy: true, cb: (win) =>
 		{
 			HalloweenPackInfoWindow halloweenPackInfoWindow = win as HalloweenPackInfoWindow;
 			halloweenPackInfoWindow.slot = data;

@@ -119,7 +119,7 @@ public class HalloweenPackInfoWindow : BaseWindow
 			// The waiting window sits on top until the response arrives. Every branch of OnSuccess
 			// pops it first.
 			UIManager.Instance.PushWindow(UIWindowName.Waiting, false, false);
-			HttpNetWork.Instance.BuyHalloweenBox(slot.id, OnSuccess);
+			HttpNetWork.GetInstance().BuyHalloweenBox(slot.id, OnSuccess);
 		}
 		else
 		{

@@ -1,0 +1,131 @@
+// The host: builds the first scene as Unity loads it, runs the frame loop and carries out the commands of DESIGN.md.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameHost
+{
+    public GameObject UIRoot;
+
+    // The first scene: "uiroot" (CanvasScaler, UIManager) and the scene root carrying the start class.
+    public void Start()
+    {
+        UIRoot = new GameObject("uiroot");
+        UIRoot.AddComponent<CanvasScaler>();
+        UIRoot.AddComponent<UIManager>();
+        new GameObject("scene").AddComponent<GameStart>();
+        EngineLoop.Step();
+    }
+
+    // Runs game time; while a network reply is on its way, the frame waits for it.
+    public void Wait(float seconds)
+    {
+        int frames = (int)Math.Ceiling(seconds / EngineLoop.FrameTime - 1e-4);
+        for (int i = 0; i < frames && !Application.QuitRequested; i++)
+        {
+            for (int n = 0; EngineLoop.PendingRequests > 0 && n < 2000; n++) System.Threading.Thread.Sleep(5);
+            EngineLoop.Step();
+        }
+    }
+
+    public string Execute(string line)
+    {
+        string[] p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (p.Length == 0) return "";
+        switch (p[0])
+        {
+            case "frames": for (int i = int.Parse(p[1]); i > 0; i--) Wait(EngineLoop.FrameTime); return "frame " + EngineLoop.Frame;
+            case "wait": Wait(float.Parse(p[1], CultureInfo.InvariantCulture)); return "frame " + EngineLoop.Frame;
+            case "screen": return Screen();
+            case "click": return Click(p[1]);
+            case "type": return Type(p[1], p.Length > 2 ? p[2] : "");
+            case "call": return Call(p[1], p.Length > 2 ? p[2] : null);
+            case "touch":
+                string[] t = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                TouchPhase phase = t[1] == "down" ? TouchPhase.Began : t[1] == "up" ? TouchPhase.Ended : TouchPhase.Moved;
+                Input.SetTouch(phase, new Vector2(float.Parse(t[2], CultureInfo.InvariantCulture), float.Parse(t[3], CultureInfo.InvariantCulture)));
+                Wait(EngineLoop.FrameTime);
+                return "touch " + t[1];
+            case "quit": Application.Quit(); return "quit";
+        }
+        return "unknown command: " + p[0];
+    }
+
+    // The window stack, top first, then what a player sees under uiroot.
+    public string Screen()
+    {
+        var sb = new StringBuilder("windows:");
+        foreach (BaseWindow w in Windows()) sb.Append(' ').Append(w.WindowName);
+        sb.AppendLine();
+        foreach (Component c in UIRoot.GetComponentsInChildren<Component>())
+        {
+            if (!c.gameObject.activeInHierarchy) continue;
+            if (c is Text tx) sb.AppendLine("  text   " + PathOf(c.transform) + " = " + tx.text);
+            else if (c is InputField f) sb.AppendLine("  input  " + PathOf(c.transform) + " = " + f.text);
+            else if (c is Button b) sb.AppendLine("  button " + PathOf(c.transform) + (b.interactable ? "" : " (off)"));
+            else if (c is Toggle g) sb.AppendLine("  toggle " + PathOf(c.transform) + (g.isOn ? " [x]" : " [ ]"));
+        }
+        return sb.ToString().TrimEnd();
+    }
+
+    public List<BaseWindow> Windows()
+    {
+        var f = typeof(UIManager).GetField("panelStack", BindingFlags.NonPublic | BindingFlags.Instance);
+        var stack = UIManager.Instance == null ? null : (Stack<BaseWindow>)f.GetValue(UIManager.Instance);
+        return stack == null ? new List<BaseWindow>() : stack.Where(w => w != null).ToList();
+    }
+
+    string PathOf(Transform t)
+    {
+        var names = new List<string>();
+        for (; t != null && t != UIRoot.transform; t = t.parent) names.Insert(0, t.name);
+        return string.Join("/", names);
+    }
+
+    Transform Find(string path)
+    {
+        Transform t = UIRoot.transform.Find(path);
+        if (t == null || !t.gameObject.activeInHierarchy) throw new ArgumentException("not on screen: " + path);
+        return t;
+    }
+
+    string Click(string path)
+    {
+        Transform t = Find(path);
+        Toggle g = t.GetComponent<Toggle>();
+        if (g != null && t.GetComponent<Button>() == null) g.Press();
+        else t.GetComponent<Button>().Press();
+        Wait(EngineLoop.FrameTime);
+        return "clicked " + path;
+    }
+
+    string Type(string path, string text)
+    {
+        Find(path).GetComponent<InputField>().Type(text);
+        Wait(EngineLoop.FrameTime);
+        return "typed " + path;
+    }
+
+    // WINDOW.METHOD [ARGS]: a public handler of an open window (or any live component by type name), as its button calls it.
+    string Call(string target, string args)
+    {
+        int dot = target.LastIndexOf('.');
+        string owner = target.Substring(0, dot), method = target.Substring(dot + 1);
+        Component c = Windows().Cast<Component>().FirstOrDefault(w => w.GetType().Name == owner || w.gameObject.name == owner)
+            ?? UIRoot.GetComponentsInChildren<MonoBehaviour>().Concat(GameObject.Find("scene").GetComponentsInChildren<MonoBehaviour>())
+                .FirstOrDefault(m => m.GetType().Name == owner);
+        if (c == null) throw new ArgumentException("not open: " + owner);
+        string[] a = string.IsNullOrEmpty(args) ? new string[0] : args.Split(' ');
+        MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).First(x => x.Name == method && x.GetParameters().Length == a.Length);
+        object[] vals = m.GetParameters().Select((pi, i) => pi.ParameterType.IsEnum ? Enum.Parse(pi.ParameterType, a[i]) : Convert.ChangeType(a[i], pi.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        object r = m.Invoke(c, vals);
+        if (r is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
+        Wait(EngineLoop.FrameTime);
+        return "called " + target;
+    }
+}

@@ -1,0 +1,5 @@
+public enum CurrencyAnimType
+{
+    Coin,
+    Cash
+}

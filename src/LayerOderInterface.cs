@@ -1,0 +1,7 @@
+/// <summary>
+/// A panel kept by LayerOderManager; the back key goes to the top one.
+/// </summary>
+public interface LayerOderInterface
+{
+	void OnBack();
+}

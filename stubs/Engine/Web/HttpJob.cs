@@ -1,0 +1,81 @@
+// Stand-in plumbing behind UnityWebRequest and WWW: real HTTP through one HttpClient, finished on the game thread.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    internal sealed class HttpJob
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly List<HttpJob> running = new List<HttpJob>();
+        internal static int Running => running.FindAll(j => !j.task.IsCompleted).Count;
+        readonly CancellationTokenSource cts = new CancellationTokenSource();
+        Task<(long, byte[])> task;
+        Action<HttpJob> finished;
+        bool aborted;
+        public bool isDone;
+        public long responseCode;
+        public byte[] data;
+        public string error;
+
+        // form: an urlencoded body to POST, or null for GET. timeout in seconds, 0 = none.
+        public static HttpJob Start(string url, byte[] form, int timeout, Action<HttpJob> finished)
+        {
+            var job = new HttpJob { finished = finished };
+            if (timeout > 0) job.cts.CancelAfter(TimeSpan.FromSeconds(timeout));
+            job.task = Fetch(url, form, job.cts.Token);
+            running.Add(job);
+            EngineLoop.Ticked -= Pump;
+            EngineLoop.Ticked += Pump;
+            return job;
+        }
+
+        static async Task<(long, byte[])> Fetch(string url, byte[] form, CancellationToken ct)
+        {
+            if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                return (0, await File.ReadAllBytesAsync(url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url, ct).ConfigureAwait(false));
+            using var req = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
+            if (form != null)
+            {
+                req.Content = new ByteArrayContent(form);
+                req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
+            }
+            using var resp = await client.SendAsync(req, ct).ConfigureAwait(false);
+            return ((long)resp.StatusCode, await resp.Content.ReadAsByteArrayAsync(ct).ConfigureAwait(false));
+        }
+
+        static void Pump()
+        {
+            for (int i = 0; i < running.Count; i++)
+            {
+                var job = running[i];
+                if (!job.task.IsCompleted) continue;
+                running.RemoveAt(i--);
+                job.Complete();
+            }
+        }
+
+        void Complete()
+        {
+            if (task.IsCompletedSuccessfully) (responseCode, data) = task.Result;
+            else if (aborted) error = "Request aborted";
+            else if (task.IsCanceled) error = "Request timeout";
+            else error = task.Exception.GetBaseException().Message;
+            isDone = true;
+            cts.Dispose();
+            finished?.Invoke(this);
+        }
+
+        public void Abort()
+        {
+            if (isDone || aborted) return;
+            aborted = true;
+            cts.Cancel();
+        }
+    }
+}
