@@ -12,9 +12,12 @@ public class GameHost
 {
     public GameObject UIRoot;
 
-    // The first scene: "uiroot" (CanvasScaler, UIManager) and the scene root carrying the start class.
+    // The first scene: the main camera, "uiroot" (CanvasScaler, UIManager) and the scene root carrying the start class.
     public void Start()
     {
+        GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
         UIRoot = new GameObject("uiroot");
         UIRoot.AddComponent<CanvasScaler>();
         UIRoot.AddComponent<UIManager>();

@@ -9,7 +9,7 @@ public static class Program
         Debug.Quiet = Array.IndexOf(args, "--log") < 0;
         var host = new GameHost();
         host.Start();
-        host.Wait(1f);
+        host.Wait(0.2f);
         Console.WriteLine(host.Screen());
         string line;
         while (!Application.QuitRequested && (line = Console.ReadLine()) != null)

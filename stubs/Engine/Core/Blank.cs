@@ -15,7 +15,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
         static int scanned;
 
-        // A manifest entry: { "components": [...], "layer", "values", "arrays", "children" } or a plain list of components.
+        // A manifest entry: { "components": [...], "layer", "values", "arrays", "children", "active" } or a plain list of components.
         internal static JObject Normalize(JToken t) =>
             t is JArray a ? new JObject { ["components"] = a } : t as JObject ?? new JObject();
 
@@ -37,6 +37,7 @@ namespace UnityEngine
             foreach (Component c in g.comps.ToArray()) if (!(c is Transform)) Fill(c, node, 0, new List<Type>());
             if (node["values"] is JObject values)
                 foreach (JProperty p in values.Properties()) SetValue(g, p.Name, p.Value);
+            if (node["active"] is JValue on && on.Type == JTokenType.Boolean && !(bool)on) g.SetActive(false);
             return g;
         }
 
@@ -78,7 +79,7 @@ namespace UnityEngine
                 {
                     if (!(cur is Object o && o)) f.SetValue(c, Ref(c.gameObj, f.Name, ft, depth, chain, f.DeclaringType.Assembly == typeof(Object).Assembly));
                 }
-                else if (elem != null && (cur == null || ((ICollection)cur).Count == 0))
+                else if (elem != null && (cur == null || ((ICollection)cur).Count == 0 || node?["arrays"]?[c.GetType().Name + "." + f.Name] != null))
                 {
                     int n = node?["arrays"]?[c.GetType().Name + "." + f.Name] is JValue v ? (int)v : 0;
                     IList list = ft.IsArray ? Array.CreateInstance(elem, n) : (IList)Activator.CreateInstance(ft);

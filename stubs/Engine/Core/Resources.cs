@@ -56,6 +56,9 @@ namespace UnityEngine
             if (r == null && (type == typeof(Object) || type == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(type))
                 && files.TryGetValue(key, out string file))
                 r = FromFile(file, type, LastSegment(path));
+            if (r == null && type == typeof(Object) && key.Contains('/') && manifest.TryGetValue(key.Substring(0, key.LastIndexOf('/')) + "/*", out JObject folder)
+                && Blank.FindType((string)folder["art"]) is Type art)
+                type = art;
             if (r == null && Blank.IsArt(type))
             {
                 r = (Object)Activator.CreateInstance(Blank.Concrete(type), true);
@@ -102,7 +105,8 @@ namespace UnityEngine
             return o;
         }
 
-        // Lists Resources/ once per root: text files by lower-case path without extension, and the prefab manifest.
+        // Lists Resources/ once per root: text files by lower-case path without extension, and the prefab manifest
+        // (a "folder/*": {"art": "Type"} entry gives the type of an untyped load of art in that folder).
         static void Index()
         {
             string root = EngineLoop.ResourcesRoot;

@@ -1,0 +1,40 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the game as the README starts it: the host program against the game server stand-in (hosted here), with
+// its own data folder; the commands go to its stdin and its output comes back.
+public static class GameRun
+{
+    static GameServer server;
+
+    public static GameServer Server => server ??= GameServer.Start(0);
+
+    public static string NewData()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "archery-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Play(string data, params string[] commands)
+    {
+        var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+        };
+        psi.Environment["GAME_SERVER"] = Server.BaseUrl;
+        psi.Environment["GAME_DATA"] = data;
+        using Process p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        foreach (string c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.WriteLine("quit");
+        p.StandardInput.Close();
+        string output = p.StandardOutput.ReadToEnd();
+        Assert.True(p.WaitForExit(120000), "the game did not end");
+        return output + err.Result;
+    }
+}
