@@ -100,8 +100,8 @@ public class GameHost
     string Click(string path)
     {
         Transform t = Find(path);
-        Toggle g = t.GetComponent<Toggle>();
-        if (g != null && t.GetComponent<Button>() == null) g.Press();
+        Toggle g = t.GetComponents<Toggle>().FirstOrDefault();
+        if (g != null && t.GetComponents<Button>().Length == 0) g.Press();
         else t.GetComponent<Button>().Press();
         Wait(EngineLoop.FrameTime);
         return "clicked " + path;

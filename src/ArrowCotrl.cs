@@ -98,7 +98,12 @@ public class ArrowCotrl : MonoBehaviour
 			return;
 		}
 		int bull = hit.GetGradeByHitPos(hitPos);
-		if (config.IsSpLevel())
+		if (config.CurData == null)
+		{
+			// The tutorial runs no level: the grade is only shown.
+			config.CurBull = bull;
+		}
+		else if (config.IsSpLevel())
 		{
 			config.OneShootResultSp(bull);
 		}

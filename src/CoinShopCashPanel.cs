@@ -148,8 +148,10 @@ public class CoinShopCashPanel : MonoBehaviour {
 	}
 
 	private void WriteRecord () {
+		UserData.GetInstance ().WritePurchaseRecord (0, GameData.GetInstance ().CashData [currentId].realNum, 0);
 	}
 	private void EraseRecord () {
+		UserData.GetInstance ().ErasePurchaseRecord ();
 	}
 	public void OnPaySuccess (object data) {
 		string result = (string)data;

@@ -171,13 +171,12 @@ public class FloatCashWindow : BaseWindow
     }
     void WriteRecord()
     {
-
+        UserData.GetInstance().WritePurchaseRecord(0, GameData.GetInstance().CashData[currentId].realNum, 0);
     }
 
     void EraseRecord()
     {
-
-
+        UserData.GetInstance().ErasePurchaseRecord();
     }
 
     #region Pay Callback

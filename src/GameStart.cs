@@ -29,6 +29,8 @@ public class GameStart : SceneBase
         UnsafeMsgCenter.Instance.Register("Msg_UploadLevel", OnUploadLevel);
         UnsafeMsgCenter.Instance.Register("Msg_OppoLoginResult", OnOppoLogin);
         UnsafeMsgCenter.Instance.Register("Msg_OnGetOppoID", OnGetOppoID);
+        UnsafeMsgCenter.Instance.Register(MsgType.Msg_GetEnryInfo, OnGetEntryInfo);
+        UnsafeMsgCenter.Instance.Register("Msg_UploadeLose", OnUploadLose);
         UIManager.Instance.PushWindow(GameData.GetInstance().GetChannel() == AppChannel.LORROFEN ? UIWindowName.Health : UIWindowName.Login);
     }
 
@@ -64,6 +66,7 @@ public class GameStart : SceneBase
         while (HttpNetWork.isLogin)
         {
             HttpNetWork.GetInstance().HeartBeat(OnNetDone);
+            UnsafeMsgCenter.Instance.RunListener("Msg_RequestRandomInfo", null);
             yield return new WaitForSecondsRealtime(30);
         }
         heart = null;
@@ -104,6 +107,66 @@ public class GameStart : SceneBase
         {
             LoginOPPO.GetOppoIdFailed();
         }
+    }
+
+    void OnGetEntryInfo(object data)
+    {
+        HttpNetWork.GetInstance().EntryInfo(OnEntryInfo);
+    }
+
+    void OnEntryInfo(NetResponse res)
+    {
+        if (!res.IsError && JsonUtility.FromJson<NetBaseData>(res.Data).code == "200")
+        {
+            UserData.GetInstance().entryData = JsonUtility.FromJson<EntryCondom>(res.Data);
+            UnsafeMsgCenter.Instance.RunListener(MsgType.Msg_GetEnryInfoSuccess, null);
+        }
+        else
+        {
+            UnsafeMsgCenter.Instance.RunListener(MsgType.Msg_GetEnryInfoFail, null);
+        }
+    }
+
+    /// <summary>
+    /// Giving up an online 1v1 counts as a loss: it is kept as the pending result (uploaded at the next
+    /// login if this upload fails). A friend's challenge given up leaves no record.
+    /// </summary>
+    void OnUploadLose(object data)
+    {
+        if (GameShare.CurMode != 3 || OneVsOneGameConfig.curEntry == null)
+        {
+            return;
+        }
+        LocalPvpResultRecord record = UserData.GetInstance().pvpRecord;
+        record.field = OneVsOneGameConfig.curEntry.id;
+        record.round = OneVsOneGameConfig.round;
+        record.user_id = UserData.GetInstance().user_id;
+        record.win = false;
+        record.vertificationCode = null;
+        UserData.GetInstance().WritePvpRecord();
+        HttpNetWork.GetInstance().GetVertificationCode(OnLoseCode);
+    }
+
+    void OnLoseCode(NetResponse res)
+    {
+        if (res.IsError)
+        {
+            return;
+        }
+        LocalPvpResultRecord record = UserData.GetInstance().pvpRecord;
+        record.vertificationCode = JsonUtility.FromJson<VertificationCondom>(res.Data).data.code;
+        UserData.GetInstance().WritePvpRecord();
+        HttpNetWork.GetInstance().UploadPvpResult(record.vertificationCode, record.field, false, record.round, OnLoseUploaded);
+    }
+
+    void OnLoseUploaded(NetResponse res)
+    {
+        if (res.IsError)
+        {
+            return;
+        }
+        UserData.GetInstance().pvpRecord.field = 0;
+        UserData.GetInstance().WritePvpRecord();
     }
 
     void OnNetDone(NetResponse res)

@@ -320,7 +320,14 @@ public class HomeGamePanel : MonoBehaviour
 
     void RestorePurchaseLogic()
     {
-        GiftLogic();
+        if (UserData.GetInstance().purchaseRecordList.list.Length > 0)
+        {
+            UIManager.Instance.PushWindow(UIWindowName.PurchaseRestore);
+        }
+        else
+        {
+            GiftLogic();
+        }
     }
 
     void GiftLogic()

@@ -778,9 +778,8 @@ public class HomeSearchWindow : BaseWindow
     {
         if (recvThread != null)
         {
-            // Receive blocks, so the thread is aborted and the socket is closed to release port
-            // 8687.
-            recvThread.Abort();
+            // Receive blocks; closing the socket releases port 8687 and ends the thread (no Thread.Abort on .NET).
+            recvThread = null;
         }
         if (client != null)
         {
@@ -796,7 +795,8 @@ public class HomeSearchWindow : BaseWindow
 
         while (true)
         {
-            Recvbuf = client.Receive(ref RecvEndpoint);
+            try { Recvbuf = client.Receive(ref RecvEndpoint); }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { return; }
             // Packets of 20 bytes or fewer are ignored as too short to be a room.
             if (Recvbuf.Length > 20)
             {

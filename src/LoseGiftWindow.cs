@@ -282,10 +282,12 @@ public class LoseGiftWindow : BaseWindow
 
     private void WriteRecord()
     {
+        UserData.GetInstance().WritePurchaseRecord(sData.item_id, 0, 0);
     }
 
     private void EraseRecord()
     {
+        UserData.GetInstance().ErasePurchaseRecord();
     }
 
     public void OnPaySuccess(object data)

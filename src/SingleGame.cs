@@ -204,6 +204,7 @@ public class SingleGame : MonoBehaviour
 		GameShare.HitTarget = null;
 		SingleGameConfig.CurTarget.HitSurface = null;
 		this.contrl.Ready();
+		UnsafeMsgCenter.Instance.RunListener("Msg_EnablePasue", true);
 	}
 
 	/// <summary>
@@ -227,6 +228,7 @@ public class SingleGame : MonoBehaviour
 	}
 
 	// The first task decides the outcome; a super level (Sp) scores its stars by CalResultSp.
+	// Short of three stars, one more arrow is offered first (those windows then show the result).
 	private void GameOver()
 	{
 		SingleGameConfig config = SingleGameConfig.GetInstance();
@@ -235,7 +237,15 @@ public class SingleGame : MonoBehaviour
 		{
 			config.CalResultSp();
 		}
-		if (config.CurData.OneComplete)
+		if (!config.CurData.OneComplete)
+		{
+			UIManager.Instance.PushWindow(UIWindowName.SingleMoreArrow, false, true, null);
+		}
+		else if (!config.AllComplete() && !config.IsSpLevel())
+		{
+			UIManager.Instance.PushWindow(UIWindowName.SingleWinMoreArrow, false, true, null);
+		}
+		else
 		{
 			SDKManager.winNUm++;
 			if (!config.IsSpLevel())
@@ -244,11 +254,6 @@ public class SingleGame : MonoBehaviour
 			}
 			UIManager.Instance.PushWindow(UIWindowName.SingleWin, false, true, null);
 			GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, level);
-		}
-		else
-		{
-			UIManager.Instance.PushWindow(UIWindowName.SingleLose, false, true, null);
-			GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Fail, level);
 		}
 	}
 
@@ -272,7 +277,15 @@ public class SingleGame : MonoBehaviour
 		this.ShootCamera.GetComponent<FollowTarget>().ResetPos();
 		this.contrl.ResetPos();
 		this.SetArrow();
-		this.NewWind();
+		// Giving up after a more-arrow offer closed the game window; it comes back and starts the wind.
+		if (UIManager.Instance.CurWindow == UIWindowName.SingleGame)
+		{
+			this.NewWind();
+		}
+		else
+		{
+			UIManager.Instance.PushWindow(UIWindowName.SingleGame, false, true, null);
+		}
 	}
 
 	public void OnApplicationFocus(bool focus)

@@ -116,7 +116,7 @@ public class UserData
 	/// <summary>
 	/// Login reply (the whole envelope). Keys of "data": user_id, user_name, connection_id (string); head, unlock_head,
 	/// cash, bow, arrow, sight (int); coin (long); country (string), country_cost, country_count (int); unread_emails
-	/// (int); daily_receive, bonus_receive, day_active, free_spin (bool); free_match_cool_down (int); share_receive
+	/// (int); daily_receive, bonus_receive, free_spin (bool); free_match_cool_down (int); share_receive
 	/// (bool), share_reward (int); normal_deeplink, challenge_deeplink (string); map_ad, rate, rate_reward_got, popup
 	/// (bool), special_time (int); auto_jump_bonus, no_tip_jump_shop, test_device (bool).
 	/// </summary>
@@ -139,7 +139,6 @@ public class UserData
 		unreadEmails = d.unread_emails;
 		dailyRewardReceive = d.daily_receive;
 		bonus = d.bonus_receive;
-		day_active = d.day_active;
 		freeSpin = d.free_spin;
 		freeMatchCoolDown = d.free_match_cool_down;
 		TimeManager.GetFreeMatchMoment = Time.realtimeSinceStartup;
@@ -176,6 +175,32 @@ public class UserData
 				purchaseRecordList = saved;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Keeps the store receipt just paid until the game server has answered for it;
+	/// PurchaseRestoreWindow sends the receipts left here again after the next login.
+	/// </summary>
+	public void WritePurchaseRecord(int itemId, int cashNum, int coinNum)
+	{
+		SDKManager sdk = SDKManager.GetInstance();
+		List<PurchaseRecord> list = new List<PurchaseRecord>(purchaseRecordList.list);
+		list.Add(new PurchaseRecord { user_id = user_id, channel = (int)GameData.GetInstance().GetChannel(), identifier = sdk.curPayIdentifier,
+			signature = sdk.curPaySignature, oder = sdk.curPayOder, json = sdk.curPayJson, item_id = itemId, cashNum = cashNum, coinNum = coinNum });
+		SavePurchaseRecords(list);
+	}
+
+	public void ErasePurchaseRecord()
+	{
+		List<PurchaseRecord> list = new List<PurchaseRecord>(purchaseRecordList.list);
+		list.RemoveAll(r => r.json == SDKManager.GetInstance().curPayJson);
+		SavePurchaseRecords(list);
+	}
+
+	private void SavePurchaseRecords(List<PurchaseRecord> list)
+	{
+		purchaseRecordList.list = list.ToArray();
+		File.WriteAllText(Application.persistentDataPath + "/purchase_" + user_id + ".txt", JsonUtility.ToJson(purchaseRecordList));
 	}
 
 	private string PvpRecordPath
@@ -476,7 +501,6 @@ public class UserData
 		public int unread_emails;
 		public bool daily_receive;
 		public bool bonus_receive;
-		public bool day_active;
 		public bool free_spin;
 		public int free_match_cool_down;
 		public bool share_receive;

@@ -11,6 +11,7 @@ public class Handlers
 
 	public string Notice;
 	public bool StopServer;
+	public int[] NewerVersion;
 	readonly Tables t;
 	readonly Random rnd = new Random();
 	readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
@@ -70,7 +71,7 @@ public class Handlers
 			["checkpoint/upload"] = LevelUpload,
 			["checkpoint/upload/fail"] = (p, f) => { p.Fails++; return Ok(LoseGift(p)); },
 			["feedback"] = (p, f) => { p.Feedback.Add(S(f, "name") + " <" + S(f, "email") + ">: " + S(f, "content")); return Ok(); },
-			["heartbeat"] = (p, f) => Ok(),
+			["heartbeat"] = (p, f) => { p.Beats++; return Ok(); },
 			["verificationCode"] = (p, f) => { string c = rnd.Next(0x10000000, int.MaxValue).ToString("x"); p.Codes.Add(c); return Ok(new { code = c }); },
 			["reward/match/freeCoin"] = MatchVideo,
 			["reward/deeplink"] = Share,
@@ -123,9 +124,9 @@ public class Handlers
 
 	object Version(F f)
 	{
-		var v = t.Version;
+		var v = NewerVersion ?? t.Version;
 		var c = S(f, "version").Split('.').Select(x => int.TryParse(x, out int n) ? n : 0).Concat(new int[3]).Take(3).ToArray();
-		if (S(f, "version") != "" && string.Compare(string.Join(".", c), string.Join(".", v)) < 0) v = c;
+		if (NewerVersion == null && S(f, "version") != "" && string.Compare(string.Join(".", c), string.Join(".", v)) < 0) v = c;
 		return Ok(new { Major_Version_Number = v[0], Minor_Version_Number = v[1], Revision_Number = v[2] });
 	}
 
@@ -153,7 +154,7 @@ public class Handlers
 			unread_emails = p.Mails.Count(m => !m.Read), daily_receive = !p.DailyClaimed, bonus_receive = p.FreeCoinAt <= DateTime.UtcNow,
 			day_active = DayChestOpen(p), free_spin = p.SpinDay != DateTime.UtcNow.Date, free_match_cool_down = Secs(p.FreeMatchAt),
 			share_receive = p.ShareDay != DateTime.UtcNow.Date, share_reward = ShareReward,
-			normal_deeplink = "", challenge_deeplink = "", map_ad = false, rate = !p.RateGot, rate_reward_got = p.RateGot,
+			normal_deeplink = "archery://invite/" + p.Id, challenge_deeplink = "", map_ad = false, rate = !p.RateGot, rate_reward_got = p.RateGot,
 			popup = false, special_time = 0, auto_jump_bonus = false, no_tip_jump_shop = false, test_device = false
 		});
 	}
@@ -430,7 +431,7 @@ public class Handlers
 		if (!UseCode(p, f)) return Err("1");
 		var b = Slot(p, I(f, "position"));
 		if (b == null || b.StartedAt == null) return Err("3");
-		b.StartedAt = b.StartedAt.Value.AddMinutes(-30);
+		b.StartedAt = b.StartedAt.Value.AddHours(-1);
 		return Ok(new { coolDown = (float)b.Left });
 	}
 	#endregion
@@ -717,7 +718,7 @@ public class Handlers
 		JObject d;
 		try { d = JObject.Parse(S(f, "data")); } catch (Newtonsoft.Json.JsonException) { return Err("9"); }
 		string id = (challenges.Count + 1).ToString();
-		challenges[id] = new JObject { ["owner"] = p.Id, ["opp_info"] = d["my_info"], ["grades"] = d["grades"], ["target"] = p.LastMatch["target"], ["status"] = p.LastMatch["status"], ["enrty"] = p.LastMatch["enrty"] };
+		challenges[id] = new JObject { ["owner"] = p.Id, ["opp_info"] = d["opp_info"], ["grades"] = d["grades"], ["target"] = p.LastMatch["target"], ["status"] = p.LastMatch["status"], ["enrty"] = p.LastMatch["enrty"] };
 		return Ok(new { challenge_id = id });
 	}
 

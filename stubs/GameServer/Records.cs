@@ -57,7 +57,7 @@ public class Player
 	public long Coin = 1000;
 	public int Cash = 50, Head = 1, UnlockHead = 3, Bow = 101, Arrow = 201, Sight = 301, FreeNation = 1;
 	// category id -> (level, cards toward next level)
-	public Dictionary<int, int[]> Items = new Dictionary<int, int[]> { [101] = new[] { 1, 0 }, [201] = new[] { 1, 0 }, [301] = new[] { 1, 0 } };
+	public Dictionary<int, int[]> Items = new Dictionary<int, int[]> { [101] = new[] { 1, 1 }, [201] = new[] { 1, 1 }, [301] = new[] { 1, 1 } };
 	public HashSet<string> Codes = new HashSet<string>();
 	public DateTime DailyDay = DateTime.MinValue, SpinDay = DateTime.MinValue, ShareDay = DateTime.MinValue;
 	public int DailyStreak = -1;
@@ -72,6 +72,7 @@ public class Player
 	public Box Unplaced;
 	public int MatchField, MatchNo;
 	public bool MatchFree;
+	public int Beats;
 	public int Wins, Losses, Draws, TenPoints, TwoRoundWon, WeekGold, LastWeekGold, BestShootOff = -1;
 	public int ChWin, ChLose, ChDraw;
 	public List<(string opp, int result, string score, DateTime time)> Challenges = new List<(string, int, string, DateTime)>();

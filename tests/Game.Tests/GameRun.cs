@@ -20,13 +20,15 @@ public static class GameRun
         return dir;
     }
 
-    public static string Play(string data, params string[] commands)
+    public static string Play(string data, params string[] commands) => PlayAt(Server.BaseUrl, data, commands);
+
+    public static string PlayAt(string serverUrl, string data, params string[] commands)
     {
         var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
         };
-        psi.Environment["GAME_SERVER"] = Server.BaseUrl;
+        psi.Environment["GAME_SERVER"] = serverUrl;
         psi.Environment["GAME_DATA"] = data;
         using Process p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();

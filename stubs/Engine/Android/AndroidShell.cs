@@ -9,6 +9,8 @@ namespace UnityEngine
     {
         internal const string PlayerClass = "com.unity3d.player.UnityPlayer";
         internal const string PolicyKey = "android_shell_agree_policy";
+        // The challenge link the phone was opened with (race id and sharer's user id), kept with PlayerPrefs until the game resets it.
+        internal const string DeeplinkKey = "android_shell_deeplink_";
         static int orders;
 
         // Set only by a test: the next purchase is answered paid, with a receipt.
@@ -34,7 +36,7 @@ namespace UnityEngine
             switch (method)
             {
                 case "GetIp": return Environment.GetEnvironmentVariable("GAME_SERVER") ?? "";
-                case "GetBroadcastIp": return "127.0.0.1";
+                case "GetBroadcastIp": return "127.255.255.255";
                 case "getCountry": return Country();
                 case "GetTimeZoneOffset": return (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours;
                 case "isAgreePolicy": return PlayerPrefs.GetInt(PolicyKey, 0);
@@ -46,8 +48,12 @@ namespace UnityEngine
                 case "loginOppo": Reply("OppoLoginResult", "true"); return null;
                 case "getOppoId": Reply("OnGetOppoToken", "local-token"); Reply("OnGetOppoId", "oppo-" + SystemInfo.deviceUniqueIdentifier.Substring(0, 12)); return null;
                 case "LoginLorroFen": Reply("LorrofenLoginResult", "false"); return null;
+                case "commentApp": Reply("RateResult", ""); return null;
                 case "UseCDKey": Reply("OnCDKeyResult", "false"); return null;
                 case "Exit": Application.Quit(); return null;
+                case "GetDeeplinkRaceData": return PlayerPrefs.GetString(DeeplinkKey + "race", "");
+                case "GetDeeplinkUserId": return PlayerPrefs.GetString(DeeplinkKey + "user", "");
+                case "ResetDeeplinkRaceData": PlayerPrefs.DeleteKey(DeeplinkKey + "race"); PlayerPrefs.DeleteKey(DeeplinkKey + "user"); PlayerPrefs.Save(); return null;
             }
             return Default(type);
         }

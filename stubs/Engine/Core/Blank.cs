@@ -77,7 +77,7 @@ namespace UnityEngine
                 Type elem = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                 if (IsRef(ft))
                 {
-                    if (!(cur is Object o && o)) f.SetValue(c, Ref(c.gameObj, f.Name, ft, depth, chain, f.DeclaringType.Assembly == typeof(Object).Assembly));
+                    if (!(cur is Object o && o) && node?["values"]?[c.GetType().Name + "." + f.Name] == null) f.SetValue(c, Ref(c.gameObj, f.Name, ft, depth, chain, f.DeclaringType.Assembly == typeof(Object).Assembly));
                 }
                 else if (elem != null && (cur == null || ((ICollection)cur).Count == 0 || node?["arrays"]?[c.GetType().Name + "." + f.Name] != null))
                 {
@@ -117,7 +117,7 @@ namespace UnityEngine
             }
             if (ownFirst && typeof(Component).IsAssignableFrom(ft) && !typeof(Transform).IsAssignableFrom(ft))
                 foreach (Component have in owner.comps) if (ft.IsInstanceOfType(have)) return have;
-            GameObject child = owner.t.FindPath(name, false)?.gameObj ?? Child(owner, name);
+            GameObject child = (owner.t.FindPath(name, false) ?? Deep(owner.t, name))?.gameObj ?? Child(owner, name);
             if (ft == typeof(GameObject)) return child;
             if (ft == typeof(RectTransform)) return child.MakeRect();
             if (ft == typeof(Transform)) return child.t;
@@ -127,6 +127,13 @@ namespace UnityEngine
             Component c = child.AddComponent(t, false);
             if (depth < MaxDepth && !chain.Contains(t)) Fill(c, child.node, depth + 1, chain);
             return c;
+        }
+
+        // A reference may name an object the manifest puts deeper ("children" below a child).
+        static Transform Deep(Transform t, string name)
+        {
+            foreach (Transform ch in t.children) if ((ch.name == name ? ch : Deep(ch, name)) is Transform f) return f;
+            return null;
         }
 
         static void SetValue(GameObject g, string key, JToken value)
@@ -140,11 +147,19 @@ namespace UnityEngine
                     for (Type d = c.GetType(); d != null; d = d.BaseType)
                     {
                         const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                        if (d.GetField(member, all) is FieldInfo f) { f.SetValue(c, Convert(value, f.FieldType)); return; }
+                        if (d.GetField(member, all) is FieldInfo f) { f.SetValue(c, value.Type == JTokenType.String && (string)value == "^" ? Up(g, f.FieldType) : Convert(value, f.FieldType)); return; }
                         if (d.GetProperty(member, all) is PropertyInfo p && p.CanWrite) { p.SetValue(c, Convert(value, p.PropertyType)); return; }
                     }
                 }
             Debug.LogError("Prefab manifest: no member " + key + " on " + g.name);
+        }
+
+        // "^" in the manifest: the nearest ancestor's component of the field's type.
+        static object Up(GameObject g, Type t)
+        {
+            for (Transform p = g.t.parent; p != null; p = p.parent)
+                foreach (Component have in p.gameObj.comps) if (t.IsInstanceOfType(have)) return have;
+            return null;
         }
 
         static object Convert(JToken v, Type t)

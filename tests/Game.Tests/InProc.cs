@@ -1,0 +1,68 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Runs the game's own code in this process: a fresh data folder (a new phone), the server stand-in, frames stepped until done.
+public static class InProc
+{
+    public static void Fresh(string data = null)
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("GAME_SERVER", GameRun.Server.BaseUrl);
+        Environment.SetEnvironmentVariable("GAME_DATA", data ?? GameRun.NewData());
+        PlayerPrefs.Reload();
+        foreach (Type t in new[] { typeof(UserData), typeof(GameData), typeof(SingleGameConfig) })
+            t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        foreach (string f in new[] { "loadedRes", "loadingRes" })
+            ((System.Collections.IDictionary)typeof(ResourcesManager).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        UnsafeMsgCenter.Instance = new UnsafeMsgCenter();
+        HttpNetWork.isLogin = false;
+        LoginWindow.firstLogin = true;
+    }
+
+    // A restart of the game on the same phone.
+    public static void Restart() => Fresh(Environment.GetEnvironmentVariable("GAME_DATA"));
+
+    public static void Until(Func<bool> done, int frames = 600)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            for (int n = 0; EngineLoop.PendingRequests > 0 && n < 2000; n++) Thread.Sleep(5);
+            EngineLoop.Step();
+        }
+    }
+
+    public static NetResponse Send(Action<Action<NetResponse>> send)
+    {
+        NetResponse? r = null;
+        send(x => r = x);
+        Until(() => r != null);
+        Assert.True(r.HasValue, "no reply");
+        return r.Value;
+    }
+
+    public static string Login()
+    {
+        NetResponse r = Send(HttpNetWork.GetInstance().Login);
+        UserData.GetInstance().JsonToUserData(r.Data);
+        return r.Data;
+    }
+
+    public static GameObject UIRoot()
+    {
+        var root = new GameObject("uiroot");
+        root.AddComponent<UnityEngine.UI.CanvasScaler>();
+        root.AddComponent<UIManager>();
+        return root;
+    }
+
+    public static T Open<T>(UIWindowName name) where T : BaseWindow
+    {
+        BaseWindow w = null;
+        UIManager.Instance.PushWindow(name, false, true, x => w = x);
+        Until(() => w != null);
+        return (T)w;
+    }
+}

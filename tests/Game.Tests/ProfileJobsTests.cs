@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// Jobs 26–34 (rank, profile, settings, rate, inbox), driven through the host as a player does.
+public class ProfileJobsTests
+{
+    const string Rank = "HomeWindow/RankPage/";
+
+    static string Player()
+    {
+        string data = GameRun.NewData();
+        File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"CompleteGuide\":1}}");
+        return data;
+    }
+
+    static string Id(string output) => Regex.Match(output, @"ProfileWindow/idTxt = ID:(\d+)").Groups[1].Value;
+
+    static JObject Ask(string path, string user, params (string k, string v)[] form)
+    {
+        var f = new Dictionary<string, string> { ["user_id"] = user };
+        foreach (var (k, v) in form) f[k] = v;
+        return JObject.FromObject(GameRun.Server.State.Handle("/Archery/" + path, f));
+    }
+
+    [Fact]
+    public void RankPagesListTheServersRowsAndARowOpensThatPlayersProfile()
+    {
+        GameRun.Play(Player(), "wait 5");
+        string o = GameRun.Play(Player(), "wait 5", "click " + Rank + "nationalPanel/rankPage/lastBtn", "screen",
+            "click " + Rank + "nationalPanel/lastPage/backBtn", "click " + Rank + "globalToggle", "wait 1",
+            "click " + Rank + "globalPanel/rankPage/root/prefabs_0(Clone)/self", "wait 2", "screen");
+        Assert.Contains(Rank + "nationalPanel/lastPage/myRank = ", o);
+        Assert.Contains(Rank + "globalPanel/rankPage/root/prefabs_0(Clone)/rank = 1", o);
+        Assert.Contains("windows: Profile", o);
+        Assert.DoesNotContain("ProfileWindow/resetBtn", o);
+        Assert.DoesNotContain("RankWeekPage", o);
+    }
+
+    [Fact]
+    public void HeadAndNationChangesAreUploadedTheFirstNationChangeIsFree()
+    {
+        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen",
+            "click ProfileWindow/selectHeadPanel/heads/head_2", "wait 1", "call ProfileWindow.OnClickFlag", "wait 1",
+            "click FlagWindow/root/flag_JP", "call FlagWindow.OnClickChoose", "wait 2", "screen");
+        var row = ((JArray)Ask("rank/info", Id(o), ("type", "0"))["data"]["week"]).Children<JObject>().First(r => (string)r["user_id"] == Id(o));
+        Assert.Equal(2, (int)row["head_id"]);
+        Assert.Equal("JP", (string)row["country"]);
+        Assert.DoesNotContain("windows: ChangeNationSure", o);
+    }
+
+    [Fact]
+    public void AnEmptyNameIsRefusedAndANewNameGoesThroughTheServer()
+    {
+        string name = "Robin" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "call ProfileWindow.OnClickEditName", "wait 1",
+            "type EditNameWindow/nameInput  ", "call EditNameWindow.OnClickSure", "wait 1", "screen",
+            "type EditNameWindow/nameInput " + name, "call EditNameWindow.OnClickSure", "wait 2", "screen");
+        Assert.Contains("windows: EditName Profile", o);
+        Assert.Contains("ProfileWindow/myName = " + name, o);
+    }
+
+    [Fact]
+    public void SoundAndLanguageSettingsAreKeptAndAnEmptyFeedbackIsRefused()
+    {
+        string data = Player();
+        string o = GameRun.Play(data, "wait 5", "click TopWindow/settingBtn", "wait 1", "call SettingWindow.OnLobbyMusicValueChange False",
+            "call SettingWindow.OnClickLanguage", "wait 1", "click LanguageWindow/countries_0", "call LanguageWindow.OnClickOk", "wait 1",
+            "call SettingWindow.OnClickContact", "wait 1", "call ContactWindow.OnClickContact", "wait 1", "screen");
+        Assert.Contains("TipsSingleButtonWindow/contentTxt = please enter your feedback!", o);
+        var prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
+        Assert.Equal(0, (int)prefs["ints"]["lobby_music"]);
+        Assert.False(string.IsNullOrEmpty((string)prefs["strings"]["language"]));
+    }
+
+    [Fact]
+    public void RatingInTheStoreIsRewardedOnce()
+    {
+        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
+            "call HomeGamePanel.OnClickRate", "wait 2", "call HomeGamePanel.OnClickRate", "wait 2");
+        string code = (string)Ask("verificationCode", Id(o))["data"]["code"];
+        Assert.Equal("1", (string)Ask("lorrofen/star/reward", Id(o), ("code", code))["code"]);
+    }
+
+    [Fact]
+    public void InboxRewardsAreClaimedAndTheMailsDeleted()
+    {
+        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
+            "call GiftWindow.OnClickGetAll", "wait 2", "screen", "call GiftWindow.OnClickDeleteAll", "wait 1", "click TipsDoubleButtonWindow/rightBtn", "wait 2");
+        Assert.Contains("GetRewardWindow/cardRoot/posPrefab(Clone)/coinPrefab(Clone)/num = 500", o);
+        Assert.Empty((JArray)Ask("email/info", Id(o))["data"]["list"]);
+    }
+}

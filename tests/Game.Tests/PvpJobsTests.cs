@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PvpJobsTests
+{
+    static readonly string[] ToMatch = { "wait 3", "click HomeWindow/MatchPage/pvpEntrys_0/self", "wait 20" };
+
+    // Enough turns for any 1v1 (sets and a shoot-off); a touch out of turn does nothing.
+    static readonly string[] Shots = Enumerable.Repeat(new[] { "wait 6", "touch down 540 960", "wait 2.5", "touch up 540 960", "wait 4" }, 14).SelectMany(s => s).ToArray();
+
+    static readonly string[] GiveUp = { "call OneVsOneGameWindow.OnClickPause", "screen", "call TipsDoubleButtonWindow.OnClickRight", "wait 5" };
+
+    static string[] Run(params IEnumerable<string>[] parts) => parts.SelectMany(p => p).ToArray();
+
+    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
+    static Player NewPlayer(string data, params (string key, string value)[] prefs)
+    {
+        InProc.Fresh(data);
+        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
+        foreach (var (k, v) in prefs) PlayerPrefs.SetString(k, v);
+        PlayerPrefs.Save();
+        InProc.Login();
+        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+        return players[UserData.GetInstance().user_id];
+    }
+
+    static LocalPvpResultRecord Pending(string data) => JsonUtility.FromJson<LocalPvpResultRecord>(File.ReadAllText(Path.Combine(data, "pvpRecord.txt")));
+
+    [Fact]
+    public void AnOnlineMatchIsPlayedAgainstARecordAndItsResultCounted()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        string o = GameRun.Play(data, Run(ToMatch, new[] { "screen" }, Shots, new[] { "wait 3", "screen" }));
+        Assert.Contains("windows: OneVsOneGame", o);
+        Assert.Contains("OneVsOneGameWindow/startSetNum = SET 1(1/2)", o);
+        Assert.Contains("windows: FinalRes Bg", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Equal(1, p.Wins + p.Losses);
+        Assert.Equal(1000 - 50 + p.Wins * 90, p.Coin);
+        Assert.Equal(0, Pending(data).field);
+    }
+
+    [Fact]
+    public void GivingUpAMatchCountsAsALoss()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        string o = GameRun.Play(data, Run(ToMatch, GiveUp, new[] { "screen" }));
+        Assert.Contains("TipsDoubleButtonWindow/contentTxt = Your rival will win if you leave", o);
+        Assert.Contains("Home Top Bg", o);
+        Assert.Equal((0, 1), (p.Wins, p.Losses));
+        Assert.Equal(0, Pending(data).field);
+    }
+
+    [Fact]
+    public void AResultNotUploadedIsUploadedAtTheNextLogin()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        GameRun.Play(data, ToMatch);
+        File.WriteAllText(Path.Combine(data, "pvpRecord.txt"), JsonUtility.ToJson(new LocalPvpResultRecord { user_id = p.Id, field = 1, round = 2, win = false }));
+        string o = GameRun.Play(data, "wait 5", "screen");
+        Assert.Contains("Home Top Bg", o);
+        Assert.Equal((0, 1), (p.Wins, p.Losses));
+        Assert.Equal(0, Pending(data).field);
+    }
+
+    [Fact]
+    public void AnEntryFeeAboveTheCoinsStartsNoMatch()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        string o = GameRun.Play(data, "wait 3", "click HomeWindow/MatchPage/pvpEntrys_5/self", "wait 3", "screen");
+        Assert.Contains("HomeWindow/MatchPage/pvpEntrys_5/Fee = ENTRY FEE:5,000", o);
+        Assert.DoesNotContain("Match", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
+        Assert.Equal(1000, p.Coin);
+        Assert.Equal(0, p.MatchField);
+    }
+
+    [Fact]
+    public void AFriendPlaysASharedRecordAndTheChallengeIsListed()
+    {
+        string a = GameRun.NewData(), b = GameRun.NewData();
+        Player owner = NewPlayer(a);
+        GameRun.Play(a, Run(ToMatch, Shots, new[] { "wait 3", "call FinalResWindow.OnClickShare", "wait 3" }));
+        string id = LastChallenge(owner.Id);
+        Player friend = NewPlayer(b, ("android_shell_deeplink_race", id), ("android_shell_deeplink_user", owner.Id));
+        string o = GameRun.Play(b, Run(new[] { "wait 23", "screen" }, Shots, new[] { "wait 3", "screen", "call ChallengeOverWindow.OnClickBack", "wait 5",
+            "call LobbyWindow.OnClickHead", "wait 3", "call ProfileWindow.OnClickChallengeRecord", "wait 3", "screen" }));
+        Assert.Contains("windows: ChallengeGame", o);
+        Assert.Contains("windows: ChallengeOver Bg", o);
+        string last = o.Substring(o.LastIndexOf("windows:"));
+        Assert.StartsWith("windows: ChallengeRecord Profile", last);
+        Assert.Contains("ChallengeRecordWindow/total = c_Total Games: 1", last);
+        Assert.Contains("cellPrefab(Clone)/oppName = " + owner.Name, last);
+        Assert.Single(friend.Challenges);
+        Assert.Single(owner.Challenges);
+        Assert.Equal(0, friend.Wins + friend.Losses);
+    }
+
+    static string LastChallenge(string user)
+    {
+        int i = 1;
+        while ((string)JObject.FromObject(GameRun.Server.State.Handle("/challenge/info", new Dictionary<string, string> { ["user_id"] = user, ["challenge_id"] = i.ToString() }))["code"] == "200") i++;
+        return (i - 1).ToString();
+    }
+
+    [Fact]
+    public void TheArGameOpensFromHomeAndQuitsBackToIt()
+    {
+        string data = GameRun.NewData();
+        NewPlayer(data);
+        string o = GameRun.Play(data, "wait 3", "call HomeGamePanel.OnClickAR", "wait 5", "screen", "call ARWindow.OnClickQuit", "wait 5", "screen");
+        Assert.Contains("windows: AR\n", o);
+        Assert.Contains("Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
+    }
+
+    [Fact]
+    public void TheChosenEmojiShowsDuringAMatch()
+    {
+        NewPlayer(GameRun.NewData());
+        var host = new GameHost();
+        host.Start();
+        foreach (string c in ToMatch.Concat(new[] { "call OneVsOneGameWindow.OnClickEmoji", "wait 1", "call EmojiWindow.OnClickLaugh", "wait 1" }))
+            host.Execute(c);
+        Transform shown = host.Windows().OfType<OneVsOneGameWindow>().Single().transform.Find("selfEmoji");
+        Assert.True(shown.gameObject.activeInHierarchy);
+        Assert.Equal(EmojiEnum.Laugh, shown.GetComponent<Emoji>().emoji);
+        Assert.DoesNotContain(host.Windows(), w => w is EmojiWindow);
+    }
+}

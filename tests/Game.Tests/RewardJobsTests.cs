@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class RewardJobsTests
+{
+    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
+    static Player NewPlayer(string data)
+    {
+        InProc.Fresh(data);
+        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
+        PlayerPrefs.Save();
+        InProc.Login();
+        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+        return players[UserData.GetInstance().user_id];
+    }
+
+    // The daily reward pops over Home at login until it is claimed; the player closes it.
+    const string Close = "call AllBonusWindow.OnClickClose";
+
+    static string Play(out Player p, params string[] commands)
+    {
+        string data = GameRun.NewData();
+        p = NewPlayer(data);
+        return GameRun.Play(data, commands);
+    }
+
+    [Fact]
+    public void FreeChestOpensWithItsCardsAndWaitsForItsReset()
+    {
+        string o = Play(out Player p, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "click OpenBoxWindow/shadow", "wait 20", "screen",
+            "click OpenBoxWindow/Ok", "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "screen");
+        Assert.Contains("windows: OpenBox Home", o);
+        Assert.Contains("OpenBoxWindow/cardRoot/posPrefab(Clone)/equipPrefab(Clone)/num = x", o);
+        Assert.Contains("cardsPanel/freeTimeTxt = NEXT: 03:59", o);
+        Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
+        Assert.True(p.Coin > 1000);
+        Assert.Equal(0, p.FreeBoxCount);
+    }
+
+    [Fact]
+    public void SlotChestStartsItsTimerIsShortenedByAVideoAndOpensForCash()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        p.Slots[0] = new Box { Id = 900, Quality = 2, Field = 1, Total = 20, Coin = 50, Duration = 8 * 3600 };
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickUnlock", "wait 2", "screen",
+            "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickVideo", "wait 3", "screen",
+            "call SlotsInfoWindow.OnClickOpen", "wait 3", "screen");
+        Assert.Contains("SlotsInfoWindow/timeTxt = 07:59:5", o);
+        Assert.Contains("SlotsInfoWindow/timeTxt = 06:59:5", o);
+        Assert.Contains("windows: OpenBox Home", o);
+        Assert.Null(p.Slots[0]);
+        Assert.Equal(50 - 42, p.Cash);
+        Assert.Equal(1050, p.Coin);
+    }
+
+    [Fact]
+    public void DailyRewardIsClaimedOnceADay()
+    {
+        string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "click AllBonusWindow/dailyToggle",
+            "click AllBonusWindow/dailyPanel/btnGet", "wait 2", "screen", "call DailyWindow.OnClickObtain", "wait 2", "screen");
+        Assert.Contains("button AllBonusWindow/dailyPanel/btnGet (off)", o);
+        Assert.Contains("TipsDoubleButtonWindow/contentTxt = You already claimed this!", o);
+        Assert.Equal(1100, p.Coin);
+    }
+
+    [Fact]
+    public void DailyRewardAfterAVideoIsDoubled()
+    {
+        Play(out Player p, "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "click AllBonusWindow/dailyToggle",
+            "click AllBonusWindow/dailyPanel/buttonVideo", "wait 3");
+        Assert.True(p.DailyClaimed);
+        Assert.Equal(1200, p.Coin);
+    }
+
+    [Fact]
+    public void FreeCoinsVideoCoinsAndVideoCashAddOnTheBonusPage()
+    {
+        string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "click AllBonusWindow/bonusPanel/freeBtn", "wait 3",
+            "click AllBonusWindow/bonusPanel/vvedioBtn", "wait 3", "click AllBonusWindow/bonusPanel/vvedioBtnCash", "wait 3", "screen",
+            "call BonusWindow.OnClickFree", "wait 3", "screen");
+        Assert.Contains("AllBonusWindow/bonusPanel/freeTime = 03:59:", o);
+        Assert.Contains("TipsSingleButtonWindow/contentTxt = You already claimed this!", o);
+        Assert.Equal(1000 + 100 + 200, p.Coin);
+        Assert.Equal(55, p.Cash);
+    }
+
+    [Fact]
+    public void VideoTaskChestOpensAtTheDaysGoal()
+    {
+        var c = new List<string> { "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "call BonusWindow.OnClickVideoBox", "wait 1", "screen", "call VideoTaskWindow.OnClickClose", "wait 1" };
+        for (int i = 0; i < 5; i++) c.AddRange(new[] { "click AllBonusWindow/bonusPanel/vvedioBtn", "wait 2" });
+        c.AddRange(new[] { "call BonusWindow.OnClickVideoBox", "wait 1", "screen", "call VideoTaskWindow.OnClickOpen", "wait 3", "screen" });
+        string o = Play(out Player p, c.ToArray());
+        Assert.Contains("VideoTaskWindow/VideoBoxProgressTxt = 0/5", o);
+        Assert.Contains("VideoTaskWindow/VideoBoxProgressTxt = 5/5", o);
+        Assert.Contains("windows: OpenBox AllBonus", o);
+        Assert.Equal(p.DayIndex, p.VideoBoxDay);
+    }
+
+    [Fact]
+    public void LuckyWheelSpinAddsTheRewardTheServerDrew()
+    {
+        string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 12", "screen");
+        Assert.Equal(DateTime.UtcNow.Date, p.SpinDay);
+        Assert.True(p.Coin > 1000 || p.Cash > 50 || p.Items.Count > 3);
+        Assert.DoesNotContain("button LuckyWheelWindow/btnSpin", o);
+    }
+
+    [Fact]
+    public void SuperWheelSpendsCashAndWithTooLittleOpensGotoCashShop()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        string[] spin = { "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "call LuckyWheelWindow.OnClickVideoUnable", "wait 2", "click SuperWheelWindow/btnSpin", "wait 12", "screen" };
+        p.Cash = 40;
+        Assert.Contains("windows: GotoCashShop SuperWheel", GameRun.Play(data, spin));
+        Assert.Equal(40, p.Cash);
+        p.Cash = 60;
+        Assert.Contains("windows: SuperWheel", GameRun.Play(data, spin));
+        Assert.True(p.Cash == 10 ? p.Coin > 1000 || p.Items.Count > 3 : p.SuperWheel.Contains((900, p.Cash - 10)));
+    }
+
+    [Fact]
+    public void RandomGiftOfTheDayOpensForCash()
+    {
+        string o = Play(out Player p, "wait 5", Close, "wait 65", "click HomeWindow/EquipToggle", "wait 2", "screen", "call RandomGiftWindow.OnClickOpen", "wait 3", "screen");
+        Assert.Contains("windows: RandomGift Home", o);
+        Assert.Contains("windows: OpenBox", o);
+        Assert.Equal(p.DayIndex, p.DayChestDay);
+        Assert.Equal(50 - 10 * p.DayChestQuality + new[] { 0, 0, 0, 5, 20 }[p.DayChestQuality], p.Cash);
+    }
+}

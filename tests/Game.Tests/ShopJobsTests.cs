@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ShopJobsTests
+{
+    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
+    static Player NewPlayer(string data)
+    {
+        InProc.Fresh(data);
+        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
+        PlayerPrefs.Save();
+        InProc.Login();
+        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+        return players[UserData.GetInstance().user_id];
+    }
+
+    // The player also holds two cards of bow 102 (owned, enough to upgrade), on the phone and on the server.
+    static Player WithBow102(string data)
+    {
+        Player p = NewPlayer(data);
+        p.Items[102] = new[] { 1, 2 };
+        GameData.GetInstance().AddItem(102, 2);
+        GameData.GetInstance().RefreshAndUpdateItemTable();
+        return p;
+    }
+
+    [Fact]
+    public void UseAndUpgradeABowOnTheEquipPage()
+    {
+        string data = GameRun.NewData();
+        Player p = WithBow102(data);
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1", "call EquipShopBowPanel.OnClickUse", "wait 1",
+            "call EquipShopBowPanel.OnClickUpgrade", "wait 1", "call UpgradeBowWindow.OnClickUpgrade", "wait 1", "screen");
+        Assert.Equal(102, p.Bow);
+        Assert.Equal(new[] { 2, 0 }, p.Items[102]);
+        Assert.Equal(1000 - 20, p.Coin);
+        Assert.Contains("bowPanel/itemName = Ash Bow", o);
+        Assert.Contains("bowPanel/level = 2", o);
+    }
+
+    [Fact]
+    public void UpgradeWithTooFewCoinsOpensGotoCoinShop()
+    {
+        string data = GameRun.NewData();
+        Player p = WithBow102(data);
+        p.Coin = 10;
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1",
+            "call EquipShopBowPanel.OnClickUpgrade", "wait 1", "call UpgradeBowWindow.OnClickUpgrade", "wait 1", "screen");
+        Assert.Contains("windows: GotoCoinShop", o);
+        Assert.Equal(new[] { 1, 2 }, p.Items[102]);
+    }
+
+    [Fact]
+    public void BuyingACardPackSpendsCashAndOpensTheBox()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        p.Cash = 100;
+        int items = p.Items.Count;
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call EquipShopSingleCard.OnClickSelf", "wait 1",
+            "call PackInfoWindow.OnClickOpen", "wait 2", "screen");
+        Assert.Equal(40, p.Cash);
+        Assert.Contains("windows: OpenBox", o);
+        Assert.True(p.Items.Count > items);
+    }
+
+    [Fact]
+    public void BuyingCoinsWithCash()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call CoinShopCoinCell.OnClickSelf", "wait 0.1", "screen");
+        Assert.Equal(50 - 20, p.Cash);
+        Assert.Equal(1000 + 1000, p.Coin);
+        Assert.Contains("windows: AddCurrency", o);
+    }
+
+    [Fact]
+    public void AnUnpaidStorePurchaseAddsNothingAndCanBeTriedAgain()
+    {
+        string data = GameRun.NewData();
+        Player p = NewPlayer(data);
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call CoinShopCashCell.OnClickSelf", "wait 1", "screen",
+            "call TipsSingleButtonWindow.OnClick", "wait 1", "call CoinShopCashCell.OnClickSelf", "wait 1", "screen");
+        Assert.Equal(2, o.Split("Purchase failed!").Length - 1);
+        Assert.Equal(50, p.Cash);
+    }
+
+    [Fact]
+    public void APaidReceiptIsRefusedByTheServerAndTheErrorShown()
+    {
+        Player p = NewPlayer(GameRun.NewData());
+        InProc.Restart();
+        var host = new GameHost();
+        host.Start();
+        foreach (string c in new[] { "wait 5", "click HomeWindow/ShopToggle", "wait 1" }) host.Execute(c);
+        AndroidShell.PaidForTest = true;
+        try { host.Execute("call CoinShopCashCell.OnClickSelf"); host.Execute("wait 8"); }
+        finally { AndroidShell.PaidForTest = false; }
+        Assert.Contains("Verification failed", host.Screen());
+        Assert.Equal(50, p.Cash);
+    }
+
+    [Fact]
+    public void AReceiptLeftFromAnUnfinishedPurchaseIsSentAgainAtLoginAndDroppedWhenRefused()
+    {
+        string data = GameRun.NewData();
+        NewPlayer(data);
+        string file = System.IO.Path.Combine(data, "purchase_" + UserData.GetInstance().user_id + ".txt");
+        System.IO.File.WriteAllText(file, "{\"list\":[{\"user_id\":\"" + UserData.GetInstance().user_id + "\",\"identifier\":\"cash_1\",\"json\":\"{}\",\"cashNum\":100}]}");
+        string o = GameRun.Play(data, "wait 5", "screen");
+        Assert.DoesNotContain("PurchaseRestore", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Contains("\"list\":[]", System.IO.File.ReadAllText(file));
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// Two players on this machine: two host processes (as the README starts them), driven command by command.
+public class WifiJobsTests
+{
+    sealed class Phone : IDisposable
+    {
+        readonly Process p;
+        readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+        int marks;
+        public readonly string Data = GameRun.NewData();
+
+        public Phone()
+        {
+            InProc.Fresh(Data);
+            PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
+            PlayerPrefs.Save();
+            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+            };
+            psi.Environment["GAME_SERVER"] = GameRun.Server.BaseUrl;
+            psi.Environment["GAME_DATA"] = Data;
+            p = Process.Start(psi);
+            p.OutputDataReceived += (_, e) => { if (e.Data != null) lines.Add(e.Data); };
+            p.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Add(e.Data); };
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+        }
+
+        // Runs the commands and returns what the host printed for them.
+        public string Do(params string[] commands)
+        {
+            var sb = new StringBuilder();
+            foreach (string c in commands)
+            {
+                string mark = "mark" + ++marks;
+                p.StandardInput.WriteLine(c);
+                p.StandardInput.WriteLine(mark);
+                for (string l; lines.TryTake(out l, 120000) && l != "unknown command: " + mark;) sb.AppendLine(l);
+            }
+            return sb.ToString();
+        }
+
+        public long Coin => Players()[Ints().Properties().Select(x => x.Name).Single(n => n.StartsWith("start")).Substring(5)].Coin;
+
+        JObject Ints() => (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Data, "playerprefs.json")))["ints"];
+
+        static Dictionary<string, Player> Players() =>
+            (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+
+        public void Dispose()
+        {
+            p.StandardInput.WriteLine("quit");
+            if (!p.WaitForExit(20000)) p.Kill();
+        }
+    }
+
+    static readonly string[] Centre = { "touch down 500 900", "wait 2.5", "touch up 500 900", "wait 1", "screen" };
+    static readonly string[] Wide = new[] { "touch down 500 900", "wait 2.5" }.Concat(Enumerable.Repeat("touch move 900 900", 6))
+        .Concat(new[] { "touch up 900 900", "wait 1", "screen" }).ToArray();
+
+    // Both open HomeSearch; the host creates a 500-coin room, the guest finds and joins it, both get ready and the match starts.
+    static (string host, string guest) Start(Phone host, Phone guest)
+    {
+        foreach (Phone p in new[] { host, guest }) p.Do("wait 3", "call HomeGamePanel.OnClickWIFI", "wait 1");
+        host.Do("click HomeSearchWindow/content/BtnCreate", "click HomeSearchWindow/btnAdd", "click HomeSearchWindow/betWindow/BtnSure", "wait 2");
+        string list = "";
+        for (int i = 0; i < 2; i++) list = host.Do("wait 1") + guest.Do("wait 1", "screen");
+        Assert.Contains("roomPrefab(Clone)/playerCount = 1/2", list);
+        Assert.Contains("roomPrefab(Clone)/bet = ENTRY FEE:500", list);
+
+        guest.Do("click HomeSearchWindow/root/roomPrefab(Clone)/BtnJoin", "wait 1");
+        Assert.Contains("myroom/player2/myName = Guest", host.Do("wait 2", "screen"));
+        host.Do("click HomeSearchWindow/myroom/readyObj", "wait 1");
+        guest.Do("click HomeSearchWindow/myroom/readyObj", "wait 1");
+        string h = "", g = "";
+        for (int i = 0; i < 8; i++) { h = host.Do("wait 1", "screen"); g = guest.Do("wait 1", "screen"); }
+        Assert.StartsWith("windows: WifiGame", h.Split('\n').Last(l => l.StartsWith("windows:")));
+        Assert.Contains("WifiGameWindow/oppComp/myName = Guest", g);
+        return (h, g);
+    }
+
+    [Fact]
+    public void HostedRoomIsJoinedPlayedToWifiOverOnBothAndTheBetSettled()
+    {
+        using Phone host = new Phone(), guest = new Phone();
+        var (h, g) = Start(host, guest);
+
+        // The host aims at the centre, the guest wide: the host takes the sets until WifiOver shows on both.
+        for (int i = 0; i < 40 && !(h.Contains("windows: WifiOver") && g.Contains("windows: WifiOver")); i++)
+        {
+            h = host.Do(Centre);
+            g = guest.Do(Wide);
+        }
+        Assert.Contains("windows: WifiOver", h);
+        Assert.Contains("windows: WifiOver", g);
+        Assert.Contains("WifiOverWindow/oppScore_0 = 0", h);
+        Assert.Contains("WifiOverWindow/selfScore_0 = 0", g);
+        Assert.Equal(1500, host.Coin);
+        Assert.Equal(500, guest.Coin);
+    }
+
+    [Fact]
+    public void QuittingMidMatchDismissesTheRoomForBothAndMovesNoCoins()
+    {
+        using Phone host = new Phone(), guest = new Phone();
+        Start(host, guest);
+        Assert.Contains("contentTxt = room_dismiss", guest.Do("call WifiGameWindow.Quit", "wait 2", "screen"));
+        string h = "";
+        for (int i = 0; i < 6; i++) { h = host.Do("wait 1", "screen"); guest.Do("wait 1"); }
+        Assert.Contains("windows: TipsSingleButton Bg", h);
+        Assert.Contains("contentTxt = room_dismiss", h);
+        Assert.Equal(1000, host.Coin);
+        Assert.Equal(1000, guest.Coin);
+    }
+}
