@@ -72,6 +72,7 @@ public class GameHost
             else if (c is InputField f) sb.AppendLine("  input  " + PathOf(c.transform) + " = " + f.text);
             else if (c is Button b) sb.AppendLine("  button " + PathOf(c.transform) + (b.interactable ? "" : " (off)"));
             else if (c is Toggle g) sb.AppendLine("  toggle " + PathOf(c.transform) + (g.isOn ? " [x]" : " [ ]"));
+            else if (c is SwapToggle w) sb.AppendLine("  swap   " + PathOf(c.transform) + (w.IsOn ? " [x]" : " [ ]"));
         }
         return sb.ToString().TrimEnd();
     }
@@ -101,7 +102,9 @@ public class GameHost
     {
         Transform t = Find(path);
         Toggle g = t.GetComponents<Toggle>().FirstOrDefault();
-        if (g != null && t.GetComponents<Button>().Length == 0) g.Press();
+        SwapToggle w = t.GetComponents<SwapToggle>().FirstOrDefault();
+        if (w != null) w.OnPointerDown(null);
+        else if (g != null && t.GetComponents<Button>().Length == 0) g.Press();
         else t.GetComponent<Button>().Press();
         Wait(EngineLoop.FrameTime);
         return "clicked " + path;

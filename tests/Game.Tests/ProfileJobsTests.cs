@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.IO;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -16,6 +17,17 @@ public class ProfileJobsTests
         File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"CompleteGuide\":1}}");
         return data;
     }
+
+    // A player who exists on the server already (logged in once in this process); returns their record there.
+    static Player Record(string data)
+    {
+        InProc.Fresh(data);
+        InProc.Login();
+        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+        return players[UserData.GetInstance().user_id];
+    }
+
+    const string Close = "call AllBonusWindow.OnClickClose";
 
     static string Id(string output) => Regex.Match(output, @"ProfileWindow/idTxt = ID:(\d+)").Groups[1].Value;
 
@@ -92,5 +104,67 @@ public class ProfileJobsTests
             "call GiftWindow.OnClickGetAll", "wait 2", "screen", "call GiftWindow.OnClickDeleteAll", "wait 1", "click TipsDoubleButtonWindow/rightBtn", "wait 2");
         Assert.Contains("GetRewardWindow/cardRoot/posPrefab(Clone)/coinPrefab(Clone)/num = 500", o);
         Assert.Empty((JArray)Ask("email/info", Id(o))["data"]["list"]);
+    }
+
+    [Fact]
+    public void CareerResetIsConfirmedAndCostsItsCash()
+    {
+        string data = Player();
+        Player p = Record(data);
+        p.Wins = 3; p.Losses = 1; p.Cash = 150;
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2", "screen",
+            "click ProfileWindow/resetBtn", "wait 1", "call ResetSureWindow.OnClickContinue", "wait 2", "screen");
+        Assert.Contains("ProfileWindow/recordTxt = 3-1", o);
+        Assert.Contains("ProfileWindow/recordTxt = 0-0", o);
+        Assert.Contains("TipsSingleButtonWindow/contentTxt = Reset success!", o);
+        Assert.Equal(150 - ProjectConst.ResetCost, p.Cash);
+        Assert.Equal(0, p.Wins);
+    }
+
+    [Fact]
+    public void CareerResetIsRefusedWhenShortOfCash()
+    {
+        string data = Player();
+        Player p = Record(data);
+        p.Wins = 3;
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2",
+            "click ProfileWindow/resetBtn", "wait 1", "call ResetSureWindow.OnClickContinue", "wait 2", "screen");
+        Assert.DoesNotContain("Reset success!", o);
+        Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Equal(3, p.Wins);
+        Assert.Equal(50, p.Cash);
+    }
+
+    [Fact]
+    public void SoundTogglesAreKeptAcrossARestart()
+    {
+        string data = Player();
+        GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
+            "click SettingWindow/lobbyToggle", "click SettingWindow/ingameToggle", "click SettingWindow/soundToggle");
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1", "screen");
+        foreach (string t in new[] { "lobbyToggle", "ingameToggle", "soundToggle" })
+            Assert.Contains("swap   SettingWindow/" + t + " [ ]", o);
+    }
+
+    [Fact]
+    public void SpecialThanksAndAboutOpenAndCloseFromSettings()
+    {
+        string o = GameRun.Play(Player(), "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
+            "call SettingWindow.OnClickSpecialThanks", "wait 1", "screen", "call SpecialThanksWindow.OnClickClose", "wait 1",
+            "call SettingWindow.OnClickAbout", "wait 1", "screen", "call AboutWindow.OnClickClose", "wait 1", "screen");
+        Assert.Contains("windows: SpecialThanks Setting", o);
+        Assert.Contains("windows: About Setting", o);
+        Assert.Contains("AboutWindow/version = 版本 ", o);
+        Assert.StartsWith("windows: Setting Home", o.Substring(o.LastIndexOf("windows:")));
+    }
+
+    [Fact]
+    public void TheInboxPageRefreshesItsMailFromTheServer()
+    {
+        string data = Player();
+        Player p = Record(data);
+        p.Mails.Add(new Mail { Id = "77", Title = "Prize", Content = "For you", Sent = System.DateTime.UtcNow });
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/InboxToggle", "wait 2", "screen");
+        Assert.Contains("= Prize", o);
     }
 }

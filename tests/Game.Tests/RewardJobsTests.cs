@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -106,8 +107,20 @@ public class RewardJobsTests
     {
         string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 12", "screen");
         Assert.Equal(DateTime.UtcNow.Date, p.SpinDay);
-        Assert.True(p.Coin > 1000 || p.Cash > 50 || p.Items.Count > 3);
+        Assert.True(p.Coin > 1000 || p.Cash > 50 || p.Items.Values.Sum(v => v[1]) > 3);
         Assert.DoesNotContain("button LuckyWheelWindow/btnSpin", o);
+    }
+
+    [Fact]
+    public void LuckyWheelVideoSpinShowsItsRewardThenTheSuperWheel()
+    {
+        var c = new List<string> { "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 2", "screen", "wait 12", "click LuckyWheelWindow/btnVideo" };
+        for (int i = 0; i < 14; i++) c.AddRange(new[] { "wait 1", "screen" });
+        string o = Play(out Player p, c.ToArray());
+        Assert.DoesNotContain("button LuckyWheelWindow/btnVideo", o.Remove(o.IndexOf("clicked LuckyWheelWindow/btnVideo")));
+        Assert.Matches("windows: (AddCurrency|GetItem) LuckyWheel", o);
+        Assert.Contains("windows: SuperWheel", o);
+        Assert.True(p.VideoSpinAt > DateTime.UtcNow);
     }
 
     [Fact]
@@ -120,8 +133,9 @@ public class RewardJobsTests
         Assert.Contains("windows: GotoCashShop SuperWheel", GameRun.Play(data, spin));
         Assert.Equal(40, p.Cash);
         p.Cash = 60;
+        int cards = p.Items.Values.Sum(v => v[1]);
         Assert.Contains("windows: SuperWheel", GameRun.Play(data, spin));
-        Assert.True(p.Cash == 10 ? p.Coin > 1000 || p.Items.Count > 3 : p.SuperWheel.Contains((900, p.Cash - 10)));
+        Assert.True(p.Cash == 10 ? p.Coin > 1000 || p.Items.Values.Sum(v => v[1]) > cards : p.SuperWheel.Contains((900, p.Cash - 10)));
     }
 
     [Fact]

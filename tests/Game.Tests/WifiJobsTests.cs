@@ -107,6 +107,7 @@ public class WifiJobsTests
         Assert.Contains("windows: WifiOver", g);
         Assert.Contains("WifiOverWindow/oppScore_0 = 0", h);
         Assert.Contains("WifiOverWindow/selfScore_0 = 0", g);
+        Assert.Matches(@"WifiOverWindow/selfCoin = \+500[\s\S]*WifiOverWindow/selfCoin = -500", host.Do("wait 4", "screen") + guest.Do("wait 4", "screen"));
         Assert.Equal(1500, host.Coin);
         Assert.Equal(500, guest.Coin);
     }

@@ -68,6 +68,7 @@ namespace UnityEngine
         {
             foreach (Component c in comps.ToArray())
             {
+                if (on && c is Animator an && an.enabled && activeInHierarchy) an.OnBecameActive();
                 if (!(c is MonoBehaviour mb) || mb.lcDestroyed) continue;
                 if (on)
                 {

@@ -10,8 +10,11 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
 
-        // The clips' animation events (the clips are art, not here), from the prefab manifest: "state or bool=Type.Method@seconds".
+        // The clips' animation events (the clips are art, not here), from the prefab manifest: "state or bool=Type.Method@seconds";
+        // the default state, played whenever the Animator becomes active, is named "Entry".
         [SerializeField] string[] events;
+
+        internal void OnBecameActive() => Play("Entry");
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; Fire(stateName); }
 

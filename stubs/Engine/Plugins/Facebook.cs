@@ -58,10 +58,10 @@ namespace Facebook.Unity
         public static readonly List<string> Calls = new List<string>();
         static int posts;
 
-        // The local account's user id: env FB_USER_ID, default "10000001".
+        // The local account's user id.
         internal static string LocalUserId
         {
-            get { string id = Environment.GetEnvironmentVariable("FB_USER_ID"); return string.IsNullOrEmpty(id) ? "10000001" : id; }
+            get { return "10000001"; }
         }
 
         public static bool IsInitialized { get; private set; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application; settings GAME_PLATFORM, GAME_DATA, GAME_OFFLINE.
+// Stand-in for UnityEngine.Application; the setting GAME_DATA.
 using System;
 using System.IO;
 
@@ -10,7 +10,7 @@ namespace UnityEngine
         public static event Action Quitting;
 
         public static RuntimePlatform platform =>
-            Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), true, out RuntimePlatform p) ? p : RuntimePlatform.Android;
+            RuntimePlatform.Android;
 
         public static string persistentDataPath
         {
@@ -24,7 +24,7 @@ namespace UnityEngine
         }
 
         public static NetworkReachability internetReachability =>
-            Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+            NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static bool isEditor => false;
