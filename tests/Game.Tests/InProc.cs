@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -41,6 +42,22 @@ public static class InProc
         Until(() => r != null);
         Assert.True(r.HasValue, "no reply");
         return r.Value;
+    }
+
+    // The server stand-in's records, by user id.
+    public static Dictionary<string, Player> Players =>
+        (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+
+    // A phone whose player finished the tutorial (with these PlayerPrefs strings) and exists on the server; returns the
+    // server's record of them.
+    public static Player NewPlayer(string data, params (string key, string value)[] prefs)
+    {
+        Fresh(data);
+        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
+        foreach (var (k, v) in prefs) PlayerPrefs.SetString(k, v);
+        PlayerPrefs.Save();
+        Login();
+        return Players[UserData.GetInstance().user_id];
     }
 
     public static string Login()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,22 +19,12 @@ public class LevelJobsTests
 
     static IEnumerable<string> Times(string[] shot, int n) => Enumerable.Repeat(shot, n).SelectMany(s => s);
 
-    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
-    static Player NewPlayer(string data)
-    {
-        InProc.Fresh(data);
-        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
-        PlayerPrefs.Save();
-        InProc.Login();
-        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
-        return players[UserData.GetInstance().user_id];
-    }
 
     [Fact]
     public void CentreShotsWinLevelOneWithThreeStarsAndNextOpensLevelTwo()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, Run(Centre, Centre, new[] { "screen", "click SingleWinWindow/next", "wait 6", "screen" }));
         Assert.Contains("windows: SingleWin SingleGame", o);
         Assert.Contains("SingleWinWindow/score = 22", o);
@@ -49,7 +38,7 @@ public class LevelJobsTests
     public void WideShotsLoseAndRetryStartsTheLevelAgain()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, Run(Times(Wide, 5), new[] { "screen", "click SingleMoreArrowWindow/giveup", "wait 2", "screen", "click SingleLoseWindow/retry", "wait 6", "screen" }));
         Assert.Contains("windows: SingleMoreArrow SingleGame", o);
         Assert.Contains("SingleGameWindow/bullNum = 0/20", o);
@@ -63,7 +52,7 @@ public class LevelJobsTests
     public void AimAndOneMoreArrowAreBoughtWithCashUntilItRunsShort()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         p.Cash = 230;
         string o = GameRun.Play(data, Run(new[] { "click SingleGameWindow/aim", "wait 1", "click BuyAimWindow/continue", "wait 2", "screen" },
             Times(Wide, 5), new[] { "click SingleMoreArrowWindow/continue", "wait 3", "screen" },
@@ -79,7 +68,7 @@ public class LevelJobsTests
     public void BuyingAimWithTooLittleCashOpensCashNotEnough()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, Run(new[] { "click SingleGameWindow/aim", "wait 1", "click BuyAimWindow/continue", "wait 1", "screen" }));
         Assert.Contains("windows: CashNotEnough BuyAim SingleGame", o);
         Assert.Equal(50, p.Cash);
@@ -89,7 +78,7 @@ public class LevelJobsTests
     public void AWinShortOfThreeStarsOffersAnArrowFirstAndGivingUpKeepsOneStar()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, Run(Times(Ring8, 3), Times(Wide, 2), new[] { "screen", "click SingleWinMoreArrowWindow/giveup", "wait 2", "screen" }));
         Assert.Contains("SingleGameWindow/bullNum = 24/20", o);
         Assert.Contains("windows: SingleWinMoreArrow SingleGame", o);
@@ -101,7 +90,7 @@ public class LevelJobsTests
     public void AStarChestOpensWithEnoughStarsAndTheNextStaysShut()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         p.Levels[0] = "3333333";
         string o = GameRun.Play(data, "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3", "screen", "click MapWindow/box1", "wait 3", "screen");
         Assert.Contains("MapWindow/starNum = 21/60", o);

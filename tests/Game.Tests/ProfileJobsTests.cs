@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.IO;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -23,7 +22,7 @@ public class ProfileJobsTests
     {
         InProc.Fresh(data);
         InProc.Login();
-        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+        var players = InProc.Players;
         return players[UserData.GetInstance().user_id];
     }
 

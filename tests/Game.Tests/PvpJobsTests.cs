@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,25 +16,13 @@ public class PvpJobsTests
 
     static string[] Run(params IEnumerable<string>[] parts) => parts.SelectMany(p => p).ToArray();
 
-    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
-    static Player NewPlayer(string data, params (string key, string value)[] prefs)
-    {
-        InProc.Fresh(data);
-        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
-        foreach (var (k, v) in prefs) PlayerPrefs.SetString(k, v);
-        PlayerPrefs.Save();
-        InProc.Login();
-        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
-        return players[UserData.GetInstance().user_id];
-    }
-
     static LocalPvpResultRecord Pending(string data) => JsonUtility.FromJson<LocalPvpResultRecord>(File.ReadAllText(Path.Combine(data, "pvpRecord.txt")));
 
     [Fact]
     public void AnOnlineMatchIsPlayedAgainstARecordAndItsResultCounted()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, Run(ToMatch, new[] { "screen" }, Shots, new[] { "wait 3", "screen" }));
         Assert.Contains("windows: OneVsOneGame", o);
         Assert.Contains("OneVsOneGameWindow/startSetNum = SET 1(1/2)", o);
@@ -49,7 +36,7 @@ public class PvpJobsTests
     public void GivingUpAMatchCountsAsALoss()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, Run(ToMatch, GiveUp, new[] { "screen" }));
         Assert.Contains("TipsDoubleButtonWindow/contentTxt = Your rival will win if you leave", o);
         Assert.Contains("Home Top Bg", o);
@@ -61,7 +48,7 @@ public class PvpJobsTests
     public void AResultNotUploadedIsUploadedAtTheNextLogin()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         GameRun.Play(data, ToMatch);
         File.WriteAllText(Path.Combine(data, "pvpRecord.txt"), JsonUtility.ToJson(new LocalPvpResultRecord { user_id = p.Id, field = 1, round = 2, win = false }));
         string o = GameRun.Play(data, "wait 5", "screen");
@@ -74,7 +61,7 @@ public class PvpJobsTests
     public void AnEntryFeeAboveTheCoinsStartsNoMatch()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, "wait 3", "click HomeWindow/MatchPage/pvpEntrys_5/self", "wait 3", "screen");
         Assert.Contains("HomeWindow/MatchPage/pvpEntrys_5/Fee = ENTRY FEE:5,000", o);
         Assert.DoesNotContain("Match", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
@@ -86,10 +73,10 @@ public class PvpJobsTests
     public void AFriendPlaysASharedRecordAndTheChallengeIsListed()
     {
         string a = GameRun.NewData(), b = GameRun.NewData();
-        Player owner = NewPlayer(a);
+        Player owner = InProc.NewPlayer(a);
         GameRun.Play(a, Run(ToMatch, Shots, new[] { "wait 3", "call FinalResWindow.OnClickShare", "wait 3" }));
         string id = LastChallenge(owner.Id);
-        Player friend = NewPlayer(b, ("android_shell_deeplink_race", id), ("android_shell_deeplink_user", owner.Id));
+        Player friend = InProc.NewPlayer(b, ("android_shell_deeplink_race", id), ("android_shell_deeplink_user", owner.Id));
         string o = GameRun.Play(b, Run(new[] { "wait 23", "screen" }, Shots, new[] { "wait 3", "screen", "call ChallengeOverWindow.OnClickBack", "wait 5",
             "call LobbyWindow.OnClickHead", "wait 3", "call ProfileWindow.OnClickChallengeRecord", "wait 3", "screen" }));
         Assert.Contains("windows: ChallengeGame", o);
@@ -114,7 +101,7 @@ public class PvpJobsTests
     public void TheArGameOpensFromHomeAndQuitsBackToIt()
     {
         string data = GameRun.NewData();
-        NewPlayer(data);
+        InProc.NewPlayer(data);
         string o = GameRun.Play(data, "wait 3", "call HomeGamePanel.OnClickAR", "wait 5", "screen", "call ARWindow.OnClickQuit", "wait 5", "screen");
         Assert.Contains("windows: AR\n", o);
         Assert.Contains("Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
@@ -123,7 +110,7 @@ public class PvpJobsTests
     [Fact]
     public void TheChosenEmojiShowsDuringAMatch()
     {
-        NewPlayer(GameRun.NewData());
+        InProc.NewPlayer(GameRun.NewData());
         var host = new GameHost();
         host.Start();
         foreach (string c in ToMatch.Concat(new[] { "call OneVsOneGameWindow.OnClickEmoji", "wait 1", "call EmojiWindow.OnClickLaugh", "wait 1" }))

@@ -1,22 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class RewardJobsTests
 {
-    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
-    static Player NewPlayer(string data)
-    {
-        InProc.Fresh(data);
-        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
-        PlayerPrefs.Save();
-        InProc.Login();
-        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
-        return players[UserData.GetInstance().user_id];
-    }
 
     // The daily reward pops over Home at login until it is claimed; the player closes it.
     const string Close = "call AllBonusWindow.OnClickClose";
@@ -24,7 +13,7 @@ public class RewardJobsTests
     static string Play(out Player p, params string[] commands)
     {
         string data = GameRun.NewData();
-        p = NewPlayer(data);
+        p = InProc.NewPlayer(data);
         return GameRun.Play(data, commands);
     }
 
@@ -45,7 +34,7 @@ public class RewardJobsTests
     public void SlotChestStartsItsTimerIsShortenedByAVideoAndOpensForCash()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         p.Slots[0] = new Box { Id = 900, Quality = 2, Field = 1, Total = 20, Coin = 50, Duration = 8 * 3600 };
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickUnlock", "wait 2", "screen",
             "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickVideo", "wait 3", "screen",
@@ -127,7 +116,7 @@ public class RewardJobsTests
     public void SuperWheelSpendsCashAndWithTooLittleOpensGotoCashShop()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string[] spin = { "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "call LuckyWheelWindow.OnClickVideoUnable", "wait 2", "click SuperWheelWindow/btnSpin", "wait 12", "screen" };
         p.Cash = 40;
         Assert.Contains("windows: GotoCashShop SuperWheel", GameRun.Play(data, spin));

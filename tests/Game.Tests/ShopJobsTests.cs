@@ -1,25 +1,13 @@
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class ShopJobsTests
 {
-    // A phone whose player finished the tutorial and exists on the server; returns the server's record of them.
-    static Player NewPlayer(string data)
-    {
-        InProc.Fresh(data);
-        PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
-        PlayerPrefs.Save();
-        InProc.Login();
-        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
-        return players[UserData.GetInstance().user_id];
-    }
 
     // The player also holds two cards of bow 102 (owned, enough to upgrade), on the phone and on the server.
     static Player WithBow102(string data)
     {
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         p.Items[102] = new[] { 1, 2 };
         GameData.GetInstance().AddItem(102, 2);
         GameData.GetInstance().RefreshAndUpdateItemTable();
@@ -56,7 +44,7 @@ public class ShopJobsTests
     public void BuyingACardPackSpendsCashAndOpensTheBox()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         p.Cash = 100;
         int items = p.Items.Count;
         string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call EquipShopSingleCard.OnClickSelf", "wait 1",
@@ -70,7 +58,7 @@ public class ShopJobsTests
     public void BuyingCoinsWithCash()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call CoinShopCoinCell.OnClickSelf", "wait 0.1", "screen");
         Assert.Equal(50 - 20, p.Cash);
         Assert.Equal(1000 + 1000, p.Coin);
@@ -81,7 +69,7 @@ public class ShopJobsTests
     public void AnUnpaidStorePurchaseAddsNothingAndCanBeTriedAgain()
     {
         string data = GameRun.NewData();
-        Player p = NewPlayer(data);
+        Player p = InProc.NewPlayer(data);
         string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call CoinShopCashCell.OnClickSelf", "wait 1", "screen",
             "call TipsSingleButtonWindow.OnClick", "wait 1", "call CoinShopCashCell.OnClickSelf", "wait 1", "screen");
         Assert.Equal(2, o.Split("Purchase failed!").Length - 1);
@@ -91,7 +79,7 @@ public class ShopJobsTests
     [Fact]
     public void APaidReceiptIsRefusedByTheServerAndTheErrorShown()
     {
-        Player p = NewPlayer(GameRun.NewData());
+        Player p = InProc.NewPlayer(GameRun.NewData());
         InProc.Restart();
         var host = new GameHost();
         host.Start();
@@ -107,7 +95,7 @@ public class ShopJobsTests
     public void AReceiptLeftFromAnUnfinishedPurchaseIsSentAgainAtLoginAndDroppedWhenRefused()
     {
         string data = GameRun.NewData();
-        NewPlayer(data);
+        InProc.NewPlayer(data);
         string file = System.IO.Path.Combine(data, "purchase_" + UserData.GetInstance().user_id + ".txt");
         System.IO.File.WriteAllText(file, "{\"list\":[{\"user_id\":\"" + UserData.GetInstance().user_id + "\",\"identifier\":\"cash_1\",\"json\":\"{}\",\"cashNum\":100}]}");
         string o = GameRun.Play(data, "wait 5", "screen");

@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -27,7 +25,7 @@ public class StartJobsTests
     static Player Record(string data)
     {
         string id = Ints(data).Properties().Select(p => p.Name).Last(n => n.StartsWith("start")).Substring(5);
-        var players = (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
+        var players = InProc.Players;
         return players[id];
     }
 

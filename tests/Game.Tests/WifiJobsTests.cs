@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -52,12 +50,9 @@ public class WifiJobsTests
             return sb.ToString();
         }
 
-        public long Coin => Players()[Ints().Properties().Select(x => x.Name).Single(n => n.StartsWith("start")).Substring(5)].Coin;
+        public long Coin => InProc.Players[Ints().Properties().Select(x => x.Name).Single(n => n.StartsWith("start")).Substring(5)].Coin;
 
         JObject Ints() => (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Data, "playerprefs.json")))["ints"];
-
-        static Dictionary<string, Player> Players() =>
-            (Dictionary<string, Player>)typeof(Handlers).GetField("players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRun.Server.State);
 
         public void Dispose()
         {

@@ -18,6 +18,7 @@ namespace UnityEngine.Networking
         Task<(long, byte[])> task;
         Action<HttpJob> finished;
         bool aborted;
+        int frame;
         public bool isDone;
         public long responseCode;
         public byte[] data;
@@ -26,7 +27,7 @@ namespace UnityEngine.Networking
         // form: an urlencoded body to POST, or null for GET. timeout in seconds, 0 = none.
         public static HttpJob Start(string url, byte[] form, int timeout, Action<HttpJob> finished)
         {
-            var job = new HttpJob { finished = finished };
+            var job = new HttpJob { finished = finished, frame = EngineLoop.Frame };
             if (timeout > 0) job.cts.CancelAfter(TimeSpan.FromSeconds(timeout));
             job.task = Fetch(url, form, job.cts.Token);
             running.Add(job);
@@ -54,7 +55,8 @@ namespace UnityEngine.Networking
             for (int i = 0; i < running.Count; i++)
             {
                 var job = running[i];
-                if (!job.task.IsCompleted) continue;
+                // A reply is taken in a later frame than its request, however fast it came, so runs repeat.
+                if (!job.task.IsCompleted || job.frame == EngineLoop.Frame) continue;
                 running.RemoveAt(i--);
                 job.Complete();
             }
