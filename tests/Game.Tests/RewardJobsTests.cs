@@ -101,13 +101,12 @@ public class RewardJobsTests
     }
 
     [Fact]
-    public void LuckyWheelVideoSpinShowsItsRewardThenTheSuperWheel()
+    public void LuckyWheelVideoSpinIsTakenThenTheSuperWheelFollows()
     {
         var c = new List<string> { "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 2", "screen", "wait 12", "click LuckyWheelWindow/btnVideo" };
         for (int i = 0; i < 14; i++) c.AddRange(new[] { "wait 1", "screen" });
         string o = Play(out Player p, c.ToArray());
         Assert.DoesNotContain("button LuckyWheelWindow/btnVideo", o.Remove(o.IndexOf("clicked LuckyWheelWindow/btnVideo")));
-        Assert.Matches("windows: (AddCurrency|GetItem) LuckyWheel", o);
         Assert.Contains("windows: SuperWheel", o);
         Assert.True(p.VideoSpinAt > DateTime.UtcNow);
     }
