@@ -188,7 +188,7 @@ public class GuideGame : MonoBehaviour
 			this.arrows = null;
 		}
 		string equipArrow = UserData.GetInstance().GetEquipArrow().ToString();
-		// Arrow prefab is chosen by the equipped arrow name, the same path LoadArrow and
+		// Arrow prefab is chosen by the equipped arrow id, the same path LoadArrow and
 		// CombineHand use.
 		string path = "prefab/arrow/arrow_" + equipArrow;
 		GameObject arrowOb = Resources.Load(path) as GameObject;

@@ -1,39 +1,31 @@
 using System;
-using System.Collections.Generic;
 
 /// <summary>
-/// Message centre kept on a scene-surviving object; its listeners are apart from UnsafeMsgCenter's.
+/// Message centre kept on a scene-surviving object; its listeners are apart from UnsafeMsgCenter.Instance's,
+/// with the same dispatch.
 /// </summary>
 public class MSGCenter : BaseAllSceneSingleton<MSGCenter>
 {
-    private Dictionary<string, Delegate> _msgMap = new Dictionary<string, Delegate>();
+    private UnsafeMsgCenter center = new UnsafeMsgCenter();
 
     public void Register(string id, Msg.MsgDelegate listener)
     {
-        if (listener == null)
-        {
-            return;
-        }
-        Delegate del;
-        _msgMap.TryGetValue(id, out del);
-        _msgMap[id] = Delegate.Combine(del, listener);
+        center.Register(id, AsFunmsg(listener));
     }
 
     public void Remove(string id, Msg.MsgDelegate listener)
     {
-        if (listener == null || !_msgMap.ContainsKey(id))
-        {
-            return;
-        }
-        _msgMap[id] = Delegate.RemoveAll(_msgMap[id], listener);
+        center.Remove(id, AsFunmsg(listener));
     }
 
     public void RunListener(string id, object data = null)
     {
-        Delegate del;
-        if (_msgMap.TryGetValue(id, out del) && del != null)
-        {
-            ((Msg.MsgDelegate)del)(data);
-        }
+        center.RunListener(id, data);
+    }
+
+    // Equal listeners give equal funmsg delegates, so Remove finds what Register stored.
+    private static funmsg AsFunmsg(Msg.MsgDelegate listener)
+    {
+        return listener == null ? null : (funmsg)Delegate.CreateDelegate(typeof(funmsg), listener.Target, listener.Method);
     }
 }

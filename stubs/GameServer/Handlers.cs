@@ -633,7 +633,7 @@ public class Handlers
 		var opp = new
 		{
 			name = o?.Name ?? "Archer" + rnd.Next(1000, 10000), country = o?.Country ?? Countries[rnd.Next(Countries.Length)],
-			head_id = o?.Head ?? 1 + rnd.Next(3), icon_url = o != null && o.FacebookId != "" ? "http://graph.facebook.com/" + o.FacebookId + "/picture?type=large" : "",
+			head_id = o?.Head ?? 1 + rnd.Next(3), icon_url = "",
 			equip_bow = o?.Bow ?? DrawIn(100, q), equip_arrow = o?.Arrow ?? DrawIn(200, q), equip_sight = o?.Sight ?? DrawIn(300, q)
 		};
 		float skill = 0.9f - 0.05f * field;

@@ -1,6 +1,5 @@
 // Stand-in for the phone's Android shell: the UnityPlayer activity answering SDKManager's calls, replying via SendMessage to "sdkmanager".
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -16,9 +15,6 @@ namespace UnityEngine
         // Set only by a test: the next purchase is answered paid, with a receipt.
         public static bool PaidForTest;
 
-        // Every call the activity received: "method arg1 arg2...".
-        public static readonly List<string> Calls = new List<string>();
-
         internal static object GetStatic(string className, string field, Type type)
         {
             if (className == PlayerClass && field == "currentActivity") return new AndroidJavaObject(PlayerClass + ".activity");
@@ -30,7 +26,6 @@ namespace UnityEngine
         {
             args = args ?? new object[0];
             string call = method + (args.Length > 0 ? " " + string.Join(" ", args) : "");
-            Calls.Add(call);
             Debug.Log("AndroidShell: " + call);
             string a0 = args.Length > 0 ? Convert.ToString(args[0], CultureInfo.InvariantCulture) : "";
             switch (method)

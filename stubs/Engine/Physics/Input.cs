@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input and Touch: the host feeds touches and keys; each lasts one frame.
+// Stands in for UnityEngine.Input and Touch: the host feeds touches (no keys here); each lasts one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,18 +13,17 @@ namespace UnityEngine
     public static class Input
     {
         static readonly List<Touch> touches = new List<Touch>();
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static bool mouseDown, mouseHeld, mouseUp;
 
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
         public static Vector3 mousePosition { get; private set; }
-        public static bool anyKeyDown => keysDown.Count > 0 || mouseDown;
+        public static bool anyKeyDown => mouseDown;
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => false;
 
         // Host: finger 0 at pos with this phase for the next frame, also as mouse button 0 (down/held/up) at pos.
         public static void SetTouch(TouchPhase phase, Vector2 pos)
@@ -38,13 +37,6 @@ namespace UnityEngine
             ClearAfterFrame();
         }
 
-        // Host: the key goes down for the next frame.
-        public static void PressKey(KeyCode key)
-        {
-            keysDown.Add(key);
-            ClearAfterFrame();
-        }
-
         static void ClearAfterFrame()
         {
             EngineLoop.Ticked -= Clear;
@@ -54,7 +46,6 @@ namespace UnityEngine
         static void Clear()
         {
             touches.Clear();
-            keysDown.Clear();
             mouseDown = mouseHeld = mouseUp = false;
             EngineLoop.Ticked -= Clear;
         }

@@ -1,12 +1,10 @@
 // Stand-in for the analytics and crash SDKs (GameAnalytics, Adjust, Bugly): each call is recorded and logged, no network.
-using System.Collections.Generic;
 using UnityEngine;
 
 internal static class AnalyticsLog
 {
-    internal static void Record(List<string> calls, string call)
+    internal static void Record(string call)
     {
-        calls.Add(call);
         Debug.Log(call);
     }
 }
@@ -18,26 +16,25 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-        public static readonly List<string> Calls = new List<string>();
 
         public static void NewDesignEvent(string eventName)
         {
-            AnalyticsLog.Record(Calls, "GameAnalytics design " + eventName);
+            AnalyticsLog.Record("GameAnalytics design " + eventName);
         }
 
         public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression01)
         {
-            AnalyticsLog.Record(Calls, "GameAnalytics progression " + progressionStatus + " " + progression01);
+            AnalyticsLog.Record("GameAnalytics progression " + progressionStatus + " " + progression01);
         }
 
         public static void NewResourceEvent(GAResourceFlowType flowType, string currency, float amount, string itemType, string itemId)
         {
-            AnalyticsLog.Record(Calls, "GameAnalytics resource " + flowType + " " + currency + " " + amount + " " + itemType + " " + itemId);
+            AnalyticsLog.Record("GameAnalytics resource " + flowType + " " + currency + " " + amount + " " + itemType + " " + itemId);
         }
 
         public static void NewBusinessEventGooglePlay(string currency, int amount, string itemType, string itemId, string cartType, string receipt, string signature)
         {
-            AnalyticsLog.Record(Calls, "GameAnalytics business " + currency + " " + amount + " " + itemType + " " + itemId);
+            AnalyticsLog.Record("GameAnalytics business " + currency + " " + amount + " " + itemType + " " + itemId);
         }
     }
 }
@@ -81,26 +78,24 @@ namespace com.adjust.sdk
 
     public static class Adjust
     {
-        public static readonly List<string> Calls = new List<string>();
 
         public static void start(AdjustConfig adjustConfig)
         {
-            AnalyticsLog.Record(Calls, "Adjust start " + adjustConfig.appToken + " " + adjustConfig.environment);
+            AnalyticsLog.Record("Adjust start " + adjustConfig.appToken + " " + adjustConfig.environment);
         }
 
         public static void trackEvent(AdjustEvent adjustEvent)
         {
-            AnalyticsLog.Record(Calls, "Adjust event " + adjustEvent.eventToken + (adjustEvent.revenue.HasValue ? " " + adjustEvent.revenue + " " + adjustEvent.currency : ""));
+            AnalyticsLog.Record("Adjust event " + adjustEvent.eventToken + (adjustEvent.revenue.HasValue ? " " + adjustEvent.revenue + " " + adjustEvent.currency : ""));
         }
     }
 }
 
 public static class BuglyAgent
 {
-    public static readonly List<string> Calls = new List<string>();
 
     public static void SetUserId(string userId)
     {
-        AnalyticsLog.Record(Calls, "Bugly user " + userId);
+        AnalyticsLog.Record("Bugly user " + userId);
     }
 }

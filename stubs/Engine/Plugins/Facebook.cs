@@ -55,21 +55,16 @@ namespace Facebook.Unity
 
     public sealed class FB
     {
-        public static readonly List<string> Calls = new List<string>();
         static int posts;
 
         // The local account's user id.
-        internal static string LocalUserId
-        {
-            get { return "10000001"; }
-        }
+        internal const string LocalUserId = "10000001";
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         static void Log(string call)
         {
-            Calls.Add(call);
             Debug.Log("FB " + call);
         }
 

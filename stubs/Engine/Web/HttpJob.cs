@@ -2,8 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Net.NetworkInformation;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -40,6 +43,7 @@ namespace UnityEngine.Networking
         {
             if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 return (0, await File.ReadAllBytesAsync(url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url, ct).ConfigureAwait(false));
+            if (!ThisMachine(new Uri(url).Host)) throw new HttpRequestException("No route to " + new Uri(url).Host + ": only this machine answers here");
             using var req = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (form != null)
             {
@@ -48,6 +52,15 @@ namespace UnityEngine.Networking
             }
             using var resp = await client.SendAsync(req, ct).ConfigureAwait(false);
             return ((long)resp.StatusCode, await resp.Content.ReadAsByteArrayAsync(ct).ConfigureAwait(false));
+        }
+
+        // There is no outside network here: the game server stand-in and the WiFi room are on this machine.
+        static bool ThisMachine(string host)
+        {
+            if (host == "localhost") return true;
+            if (!IPAddress.TryParse(host, out IPAddress ip)) return false;
+            return IPAddress.IsLoopback(ip) || NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses).Any(a => a.Address.Equals(ip));
         }
 
         static void Pump()
