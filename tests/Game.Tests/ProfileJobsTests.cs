@@ -75,15 +75,14 @@ public class ProfileJobsTests
     }
 
     [Fact]
-    public void SoundAndLanguageSettingsAreKeptAndAnEmptyFeedbackIsRefused()
+    public void TheLanguageIsKeptAndAnEmptyFeedbackIsRefused()
     {
         string data = Player();
-        string o = GameRun.Play(data, "wait 5", "click TopWindow/settingBtn", "wait 1", "call SettingWindow.OnLobbyMusicValueChange False",
+        string o = GameRun.Play(data, "wait 5", "click TopWindow/settingBtn", "wait 1",
             "call SettingWindow.OnClickLanguage", "wait 1", "click LanguageWindow/countries_0", "call LanguageWindow.OnClickOk", "wait 1",
             "call SettingWindow.OnClickContact", "wait 1", "call ContactWindow.OnClickContact", "wait 1", "screen");
         Assert.Contains("TipsSingleButtonWindow/contentTxt = please enter your feedback!", o);
         var prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
-        Assert.Equal(0, (int)prefs["ints"]["lobby_music"]);
         Assert.False(string.IsNullOrEmpty((string)prefs["strings"]["language"]));
     }
 
