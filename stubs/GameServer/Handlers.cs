@@ -49,8 +49,8 @@ public class Handlers
 			["career/playerInfo"] = (p, f) => players.TryGetValue(S(f, "player_id"), out var o) ? Ok(Career(o)) : Err("10"),
 			["career/reset"] = CareerReset,
 			["purchase/activity/info"] = (p, f) => Ok(new { list = Offers().ToArray() }),
-			["halloween/chest/info"] = (p, f) => Ok(new { list = new object[0] }),
-			["halloween/chest/purchase"] = (p, f) => Err("10"),
+			["halloween/chest/info"] = (p, f) => Ok(new { list = Enumerable.Range(1, ChestPacks.Length).Select(Chest).ToArray() }),
+			["halloween/chest/purchase"] = BuyChest,
 			["purchase/information"] = (p, f) => Ok(t.Cash.Select(c => new { is_double = true }).ToArray()),
 			["purchase/card/info"] = (p, f) => Ok(Enumerable.Range(1, 3).Select(CardPack).ToArray()),
 			["purchase/card/purchase"] = BuyCard,
@@ -353,17 +353,26 @@ public class Handlers
 		return Opened(p, b, 0, int.Parse(p.DayChestItem.Substring(0, 3)));
 	}
 
-	object CardPack(int id) => new { id, cost_cash = 60 * id, gold = (BoxCoinShown(id + 1) * 3).ToString(), total = (BoxCards[id + 1] * 2).ToString(), rare = id, legend = id == 3 ? 1 : 0 };
+	// Card packs 1..3, sold in the shop and as the event's chests: a box of the next quality with fixed coins and cards.
+	static int PackCost(int id) => 60 * id;
+	static int PackCoin(int id) => BoxCoinShown(id + 1) * 3;
+	object CardPack(int id) => new { id, cost_cash = PackCost(id), gold = PackCoin(id).ToString(), total = (BoxCards[id + 1] * 2).ToString(), rare = id, legend = id == 3 ? 1 : 0 };
 
-	object BuyCard(Player p, F f)
+	object BuyPack(Player p, int id)
 	{
-		int id = I(f, "id");
-		if (id < 1 || id > 3) return Err("10");
-		if (p.Cash < 60 * id) return Err("2");
-		p.Cash -= 60 * id;
-		var b = NewBox(3, id + 1); b.Coin = BoxCoinShown(id + 1) * 3; b.Total = BoxCards[id + 1] * 2;
+		if (p.Cash < PackCost(id)) return Err("2");
+		p.Cash -= PackCost(id);
+		var b = NewBox(3, id + 1); b.Coin = PackCoin(id); b.Total = BoxCards[id + 1] * 2;
 		return Opened(p, b);
 	}
+
+	object BuyCard(Player p, F f) { int id = I(f, "id"); return id < 1 || id > 3 ? Err("10") : BuyPack(p, id); }
+
+	// The event's chests 1 (frame 1, festival) and 2 (frame 2, general): the pack each sells, until the event ends.
+	static readonly int[] ChestPacks = { 2, 1 };
+	readonly DateTime chestsEnd = DateTime.UtcNow.AddDays(7);
+	object Chest(int id) => new { id, frame = id, diff = Secs(chestsEnd), discount = 0, gold = PackCoin(ChestPacks[id - 1]), cost_cash = PackCost(ChestPacks[id - 1]), cost_cash_5 = 5 * PackCost(ChestPacks[id - 1]) };
+	object BuyChest(Player p, F f) { int id = I(f, "id"); return id < 1 || id > ChestPacks.Length || Secs(chestsEnd) == 0 ? Err("10") : BuyPack(p, ChestPacks[id - 1]); }
 
 	object BoxInfo(Player p)
 	{

@@ -55,6 +55,21 @@ public class ShopJobsTests
     }
 
     [Fact]
+    public void BuyingAnEventChestSpendsCashAndOpensTheBox()
+    {
+        string data = GameRun.NewData();
+        Player p = InProc.NewPlayer(data);
+        p.Cash = 200;
+        int items = p.Items.Count;
+        string o = GameRun.Play(data, "wait 5", "call AllBonusWindow.OnClickClose", "wait 1", "click HomeWindow/ShopToggle", "wait 1",
+            "click HomeWindow/ShopPage/HalloweenBoxPanel/card", "wait 1", "click HalloweenPackInfoWindow/open", "wait 2", "screen");
+        Assert.Equal(200 - 120 + 5, p.Cash); // the chest's box (quality 3) holds 5 cash
+        Assert.Equal(1000 + 270, p.Coin);
+        Assert.Contains("windows: OpenBox", o);
+        Assert.True(p.Items.Count > items);
+    }
+
+    [Fact]
     public void BuyingCoinsWithCash()
     {
         string data = GameRun.NewData();
