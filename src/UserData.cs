@@ -166,10 +166,9 @@ public class UserData
 			}
 		}
 		purchaseRecordList = new PurchaseRecordList { list = new PurchaseRecord[0] };
-		string purchasePath = Application.persistentDataPath + "/purchase_" + user_id + ".txt";
-		if (File.Exists(purchasePath))
+		if (File.Exists(PurchaseRecordPath))
 		{
-			PurchaseRecordList saved = JsonUtility.FromJson<PurchaseRecordList>(File.ReadAllText(purchasePath));
+			PurchaseRecordList saved = JsonUtility.FromJson<PurchaseRecordList>(File.ReadAllText(PurchaseRecordPath));
 			if (saved != null && saved.list != null)
 			{
 				purchaseRecordList = saved;
@@ -200,7 +199,13 @@ public class UserData
 	private void SavePurchaseRecords(List<PurchaseRecord> list)
 	{
 		purchaseRecordList.list = list.ToArray();
-		File.WriteAllText(Application.persistentDataPath + "/purchase_" + user_id + ".txt", JsonUtility.ToJson(purchaseRecordList));
+		File.WriteAllText(PurchaseRecordPath, JsonUtility.ToJson(purchaseRecordList));
+	}
+
+	// The file PurchaseRestoreWindow also writes.
+	private string PurchaseRecordPath
+	{
+		get { return Application.persistentDataPath + "/purchase_" + user_id + ".txt"; }
 	}
 
 	private string PvpRecordPath

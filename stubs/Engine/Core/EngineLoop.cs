@@ -37,10 +37,6 @@ namespace UnityEngine
             RunDestroys();
         }
 
-        public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
-
-        public static void RunSeconds(float seconds) => Run((int)Math.Ceiling(seconds / FrameTime - 1e-4));
-
         public static void SendApplicationFocus(bool focus) => Broadcast(Messages.OnApplicationFocus, false, focus);
         public static void SendApplicationPause(bool pause) => Broadcast(Messages.OnApplicationPause, false, pause);
 

@@ -1,12 +1,10 @@
-// Stands in for UnityEngine.Object: names, ids, Unity's null (a lcDestroyed object == null), Instantiate, Destroy.
+// Stands in for UnityEngine.Object: names, Unity's null (a lcDestroyed object == null), Instantiate, Destroy.
 using System;
 
 namespace UnityEngine
 {
     public class Object
     {
-        static int nextId;
-        readonly int id = ++nextId;
         string _name = "";
         internal bool lcDestroyed;
 
@@ -16,7 +14,6 @@ namespace UnityEngine
         internal virtual string LcGetName() => _name;
         internal virtual void LcSetName(string value) => _name = value;
 
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.lcDestroyed;
@@ -37,11 +34,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             EngineLoop.QueueDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj)) EngineLoop.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target) { }

@@ -126,7 +126,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 

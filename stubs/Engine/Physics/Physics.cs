@@ -48,19 +48,6 @@ namespace UnityEngine
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Target" };
 
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-                if (NameToLayer(n) >= 0) mask |= 1 << NameToLayer(n);
-            return mask;
-        }
     }
 }

@@ -11,16 +11,13 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc,
-        InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce,
-        Flash, InFlash, OutFlash, InOutFlash
+        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InExpo, OutExpo,
+        InBack, OutBack, OutBounce, InFlash, OutFlash
     }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
     public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum PathMode { Full3D = 1, TopDown2D = 2 }
+    public enum RotateMode { Fast }
 
     public abstract class Tween
     {
@@ -28,7 +25,6 @@ namespace DG.Tweening
         internal float duration;
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
-        internal LoopType loopType;
         internal bool autoKill = true, active = true, playing = true, started, startupDone, completed, sequenced;
         internal float elapsed;
         internal int loopIndex;
@@ -52,7 +48,6 @@ namespace DG.Tweening
         void ApplyLoop(float p, int loop)
         {
             float f = duration <= 0 ? 1f : p / duration;
-            if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1f - f;
             Apply(EaseCurve.Evaluate(ease, f), duration * EaseCurve.Evaluate(ease, f));
         }
 
@@ -192,7 +187,6 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
@@ -309,10 +303,6 @@ namespace DG.Tweening.Core.Easing
 namespace DG.Tweening.Plugins.Options
 {
     public struct FloatOptions { }
-    public struct VectorOptions { }
-    public struct ColorOptions { }
-    public struct QuaternionOptions { }
-    public struct PathOptions { }
     public struct NoOptions { }
 }
 
