@@ -25,15 +25,18 @@ public class GameHost
         EngineLoop.Step();
     }
 
-    // Runs game time; while a network reply is on its way, the frame waits for it.
+    // Runs game time.
     public void Wait(float seconds)
     {
         int frames = (int)Math.Ceiling(seconds / EngineLoop.FrameTime - 1e-4);
-        for (int i = 0; i < frames && !Application.QuitRequested; i++)
-        {
-            for (int n = 0; EngineLoop.PendingRequests > 0 && n < 2000; n++) System.Threading.Thread.Sleep(5);
-            EngineLoop.Step();
-        }
+        for (int i = 0; i < frames && !Application.QuitRequested; i++) Frame();
+    }
+
+    // One frame; while a network reply is on its way, the frame waits for it.
+    public static void Frame()
+    {
+        for (int n = 0; EngineLoop.PendingRequests > 0 && n < 2000; n++) System.Threading.Thread.Sleep(5);
+        EngineLoop.Step();
     }
 
     public string Execute(string line)

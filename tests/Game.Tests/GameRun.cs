@@ -22,7 +22,8 @@ public static class GameRun
 
     public static string Play(string data, params string[] commands) => PlayAt(Server.BaseUrl, data, commands);
 
-    public static string PlayAt(string serverUrl, string data, params string[] commands)
+    // The game as the README starts it, its stdin and output redirected.
+    public static Process StartHost(string serverUrl, string data)
     {
         var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
         {
@@ -30,7 +31,12 @@ public static class GameRun
         };
         psi.Environment["GAME_SERVER"] = serverUrl;
         psi.Environment["GAME_DATA"] = data;
-        using Process p = Process.Start(psi);
+        return Process.Start(psi);
+    }
+
+    public static string PlayAt(string serverUrl, string data, params string[] commands)
+    {
+        using Process p = StartHost(serverUrl, data);
         var err = p.StandardError.ReadToEndAsync();
         foreach (string c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.WriteLine("quit");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -28,11 +27,7 @@ public static class InProc
 
     public static void Until(Func<bool> done, int frames = 600)
     {
-        for (int i = 0; i < frames && !done(); i++)
-        {
-            for (int n = 0; EngineLoop.PendingRequests > 0 && n < 2000; n++) Thread.Sleep(5);
-            EngineLoop.Step();
-        }
+        for (int i = 0; i < frames && !done(); i++) GameHost.Frame();
     }
 
     public static NetResponse Send(Action<Action<NetResponse>> send)

@@ -23,13 +23,7 @@ public class WifiJobsTests
             InProc.Fresh(Data);
             PlayerPrefs.SetInt(PlayerPreferDefine.CompleteGuide, 1);
             PlayerPrefs.Save();
-            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
-            {
-                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
-            };
-            psi.Environment["GAME_SERVER"] = GameRun.Server.BaseUrl;
-            psi.Environment["GAME_DATA"] = Data;
-            p = Process.Start(psi);
+            p = GameRun.StartHost(GameRun.Server.BaseUrl, Data);
             p.OutputDataReceived += (_, e) => { if (e.Data != null) lines.Add(e.Data); };
             p.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Add(e.Data); };
             p.BeginOutputReadLine();
