@@ -113,30 +113,7 @@ public class UpgradeSightWindow : BaseWindow {
         progress2.text = string.Format("{0:F2}", levelData.zoom_show);
         progressBar1.DOFillAmount((float)(levelData.aim_speed_show / 150.0), 0.3f).SetEase(Ease.Linear);
         progressBar2.DOFillAmount((float)(levelData.zoom_show / 110.0), 0.3f).SetEase(Ease.Linear);
-        if(levelData.exp_to_next == 0) {
-            expProgress.DOFillAmount(0, 0.3f);
-            expTxt.text = LocalizationManager.GetTermTranslation("MAX");
-            upArrow.SetActive(false);
-            upLight.SetActive(false);
-            add1.text = string.Empty;
-            add2.text = string.Empty;
-        } else {
-            int cur = item.exp;
-            float progress = (float)cur / levelData.exp_to_next;
-            progress = Mathf.Clamp01(progress);
-            expProgress.DOFillAmount(progress, 0.3f);
-            if(cur < levelData.exp_to_next) {
-                expTxt.text = string.Format("{0}/{1}", cur, levelData.exp_to_next);
-                upArrow.SetActive(false);
-                upLight.SetActive(false);
-            } else {
-                expTxt.text = string.Format("{0}/{1}", levelData.exp_to_next, levelData.exp_to_next);
-                upArrow.SetActive(true);
-                upLight.SetActive(true);
-            }
-            add1.text = "+" + string.Format("{0:F2}", nextLevelData.aim_speed_show - levelData.aim_speed_show);
-            add2.text = "+" + string.Format("{0:F2}", nextLevelData.zoom_show - levelData.zoom_show);
-        }
+        ShowExp(0.3f);
         Sequence seq = DOTween.Sequence();
         seq.AppendInterval(0.4f);
         seq.AppendCallback(() => {
@@ -167,30 +144,7 @@ public class UpgradeSightWindow : BaseWindow {
             par2.Play();
         });
         seq.Append(progressBar2.DOFillAmount((float)(levelData.zoom_show / 110.0), 0.5f).SetEase(Ease.Linear));
-        if(levelData.exp_to_next == 0) {
-            expProgress.DOFillAmount(0, 0.5f);
-            expTxt.text = LocalizationManager.GetTermTranslation("MAX");
-            upArrow.SetActive(false);
-            upLight.SetActive(false);
-            add1.text = string.Empty;
-            add2.text = string.Empty;
-        } else {
-            int cur = item.exp;
-            float progress = (float)cur / levelData.exp_to_next;
-            progress = Mathf.Clamp01(progress);
-            expProgress.DOFillAmount(progress, 0.5f);
-            if(cur < levelData.exp_to_next) {
-                expTxt.text = string.Format("{0}/{1}", cur, levelData.exp_to_next);
-                upArrow.SetActive(false);
-                upLight.SetActive(false);
-            } else {
-                expTxt.text = string.Format("{0}/{1}", levelData.exp_to_next, levelData.exp_to_next);
-                upArrow.SetActive(true);
-                upLight.SetActive(true);
-            }
-            add1.text = "+" + string.Format("{0:F2}", nextLevelData.aim_speed_show - levelData.aim_speed_show);
-            add2.text = "+" + string.Format("{0:F2}", nextLevelData.zoom_show - levelData.zoom_show);
-        }
+        ShowExp(0.5f);
         Sequence seq1 = DOTween.Sequence();
         seq1.AppendInterval(1.4f);
         seq1.AppendCallback(() => {
@@ -277,6 +231,37 @@ public class UpgradeSightWindow : BaseWindow {
                 UnsafeMsgCenter.Instance.RunListener("Msg_UpgradeEquip", cateData.id);
                 Consume(1.5f);
             }
+        }
+    }
+
+    /// <summary>
+    /// The experience bar, its text and the stat gains of the next level; at max level only "MAX".
+    /// </summary>
+    void ShowExp(float time)
+    {
+        if(levelData.exp_to_next == 0) {
+            expProgress.DOFillAmount(0, time);
+            expTxt.text = LocalizationManager.GetTermTranslation("MAX");
+            upArrow.SetActive(false);
+            upLight.SetActive(false);
+            add1.text = string.Empty;
+            add2.text = string.Empty;
+        } else {
+            int cur = item.exp;
+            float progress = (float)cur / levelData.exp_to_next;
+            progress = Mathf.Clamp01(progress);
+            expProgress.DOFillAmount(progress, time);
+            if(cur < levelData.exp_to_next) {
+                expTxt.text = string.Format("{0}/{1}", cur, levelData.exp_to_next);
+                upArrow.SetActive(false);
+                upLight.SetActive(false);
+            } else {
+                expTxt.text = string.Format("{0}/{1}", levelData.exp_to_next, levelData.exp_to_next);
+                upArrow.SetActive(true);
+                upLight.SetActive(true);
+            }
+            add1.text = "+" + string.Format("{0:F2}", nextLevelData.aim_speed_show - levelData.aim_speed_show);
+            add2.text = "+" + string.Format("{0:F2}", nextLevelData.zoom_show - levelData.zoom_show);
         }
     }
 }
