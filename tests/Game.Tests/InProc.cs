@@ -58,6 +58,7 @@ public static class InProc
     public static string Login()
     {
         NetResponse r = Send(HttpNetWork.GetInstance().Login);
+        Assert.False(r.IsError, "login: " + r.Error + " " + r.Data);
         UserData.GetInstance().JsonToUserData(r.Data);
         return r.Data;
     }

@@ -57,9 +57,9 @@ public class ProfileJobsTests
         string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen",
             "click ProfileWindow/selectHeadPanel/heads/head_2", "wait 1", "call ProfileWindow.OnClickFlag", "wait 1",
             "click FlagWindow/root/flag_JP", "call FlagWindow.OnClickChoose", "wait 2", "screen");
-        var row = ((JArray)Ask("rank/info", Id(o), ("type", "0"))["data"]["week"]).Children<JObject>().First(r => (string)r["user_id"] == Id(o));
-        Assert.Equal(2, (int)row["head_id"]);
-        Assert.Equal("JP", (string)row["country"]);
+        Player p = InProc.Players[Id(o)];
+        Assert.Equal(2, p.Head);
+        Assert.Equal("JP", p.Country);
         Assert.DoesNotContain("windows: ChangeNationSure", o);
     }
 

@@ -55,6 +55,8 @@ namespace UnityEngine
             Coroutines.running.Clear();
             Resources.Clear();
             Time.Clear();
+            Networking.HttpJob.Clear();
+            NextFrame.Clear();
             Frame = 0;
         }
 

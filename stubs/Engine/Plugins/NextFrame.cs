@@ -11,6 +11,8 @@ internal static class NextFrame
 
     internal static void Post(Action action) { queue.Add(action); }
 
+    internal static void Clear() { queue.Clear(); }
+
     static void Run()
     {
         if (queue.Count == 0) return;

@@ -86,6 +86,13 @@ namespace UnityEngine.Networking
             finished?.Invoke(this);
         }
 
+        // A reset world drops the requests still on their way: their answers have nobody to go to.
+        internal static void Clear()
+        {
+            foreach (HttpJob job in running) job.cts.Cancel();
+            running.Clear();
+        }
+
         public void Abort()
         {
             if (isDone || aborted) return;
