@@ -12,6 +12,8 @@ public class Handlers
 	public string Notice;
 	public bool StopServer;
 	public int[] NewerVersion;
+	// The operator's mails (from the command line), in every new player's inbox.
+	public readonly List<Mail> News = new List<Mail>();
 	readonly Tables t;
 	readonly Random rnd = new Random();
 	readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
@@ -142,6 +144,7 @@ public class Handlers
 			var m = new Mail { Id = "1", Title = "Welcome", Content = "Welcome, archer!", Sent = DateTime.UtcNow, Attached = true };
 			m.Rewards.Add((Coin, 500));
 			p.Mails.Add(m);
+			foreach (var o in News) p.Mails.Add(new Mail { Id = (p.Mails.Count + 1).ToString(), Title = o.Title, Content = o.Content, Sent = m.Sent, Attached = o.Rewards.Count > 0, Rewards = o.Rewards });
 			players[p.Id] = p;
 		}
 		p.Conn = Guid.NewGuid().ToString("N");

@@ -66,6 +66,16 @@ public class GameServer
 		int port = args.Length > 0 && int.TryParse(args[0], out int p) ? p : 8090;
 		int r = Array.IndexOf(args, "--resources");
 		var s = Start(port, r >= 0 && r + 1 < args.Length ? args[r + 1] : null);
+		// Operator settings: --notice TEXT, --stop, --version X.Y.Z, and --mail TEXT (each a mail to every player) with --mail-coin N / --mail-cash N.
+		for (int i = 1; i < args.Length; i++)
+		{
+			string v = i + 1 < args.Length ? args[i + 1] : "";
+			if (args[i] == "--notice") s.State.Notice = v;
+			else if (args[i] == "--stop") s.State.StopServer = true;
+			else if (args[i] == "--version") s.State.NewerVersion = v.Split('.').Select(int.Parse).ToArray();
+			else if (args[i] == "--mail") s.State.News.Add(new Mail { Title = v, Content = v });
+			else if (args[i] == "--mail-coin" || args[i] == "--mail-cash") s.State.News[^1].Rewards.Add((args[i] == "--mail-coin" ? 800 : 900, int.Parse(v)));
+		}
 		Console.WriteLine("game server on " + s.BaseUrl);
 		Thread.Sleep(Timeout.Infinite);
 	}
