@@ -14,6 +14,8 @@ public class Handlers
 	public int[] NewerVersion;
 	// The operator's mails (from the command line), in every new player's inbox.
 	public readonly List<Mail> News = new List<Mail>();
+	// The server's own address, where the challenge link points.
+	public string BaseUrl = "";
 	readonly Tables t;
 	readonly Random rnd = new Random();
 	readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
@@ -149,6 +151,8 @@ public class Handlers
 		}
 		p.Conn = Guid.NewGuid().ToString("N");
 		RollDaily(p);
+		bool popup = p.LoginDay != DateTime.UtcNow.Date && Offers().Any();
+		p.LoginDay = DateTime.UtcNow.Date;
 		return Ok(new
 		{
 			user_id = p.Id, user_name = p.Name, connection_id = p.Conn, head = p.Head, unlock_head = p.UnlockHead,
@@ -157,8 +161,8 @@ public class Handlers
 			unread_emails = p.Mails.Count(m => !m.Read), daily_receive = !p.DailyClaimed, bonus_receive = p.FreeCoinAt <= DateTime.UtcNow,
 			day_active = DayChestOpen(p), free_spin = p.SpinDay != DateTime.UtcNow.Date, free_match_cool_down = Secs(p.FreeMatchAt),
 			share_receive = p.ShareDay != DateTime.UtcNow.Date, share_reward = ShareReward,
-			normal_deeplink = "archery://invite/" + p.Id, challenge_deeplink = "", map_ad = false, rate = !p.RateGot, rate_reward_got = p.RateGot,
-			popup = false, special_time = 0, auto_jump_bonus = false, no_tip_jump_shop = false, test_device = false
+			normal_deeplink = "archery://invite/" + p.Id, challenge_deeplink = BaseUrl + "challenge?game=archery", map_ad = false, rate = !p.RateGot, rate_reward_got = p.RateGot,
+			popup, special_time = 0, auto_jump_bonus = false, no_tip_jump_shop = false, test_device = false
 		});
 	}
 

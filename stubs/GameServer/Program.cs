@@ -24,6 +24,7 @@ public class GameServer
 			t.Start(); port = ((IPEndPoint)t.LocalEndpoint).Port; t.Stop();
 		}
 		s.Port = port;
+		s.handlers.BaseUrl = s.BaseUrl;
 		s.listener = new HttpListener();
 		s.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		s.listener.Start();

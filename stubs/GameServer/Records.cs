@@ -59,7 +59,7 @@ public class Player
 	// category id -> (level, cards toward next level)
 	public Dictionary<int, int[]> Items = new Dictionary<int, int[]> { [101] = new[] { 1, 1 }, [201] = new[] { 1, 1 }, [301] = new[] { 1, 1 } };
 	public HashSet<string> Codes = new HashSet<string>();
-	public DateTime DailyDay = DateTime.MinValue, SpinDay = DateTime.MinValue, ShareDay = DateTime.MinValue;
+	public DateTime DailyDay = DateTime.MinValue, SpinDay = DateTime.MinValue, ShareDay = DateTime.MinValue, LoginDay = DateTime.MinValue;
 	public int DailyStreak = -1;
 	public bool DailyClaimed, RateGot;
 	public DateTime FreeCoinAt = DateTime.MinValue, VideoSpinAt = DateTime.MinValue, FreeBoxAt = DateTime.MinValue;

@@ -147,7 +147,9 @@ public class ProfileJobsTests
     [Fact]
     public void SpecialThanksAndAboutOpenAndCloseFromSettings()
     {
-        string o = GameRun.Play(Player(), "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
+        string data = Player();
+        Record(data);
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
             "call SettingWindow.OnClickSpecialThanks", "wait 1", "screen", "call SpecialThanksWindow.OnClickClose", "wait 1",
             "call SettingWindow.OnClickAbout", "wait 1", "screen", "call AboutWindow.OnClickClose", "wait 1", "screen");
         Assert.Contains("windows: SpecialThanks Setting", o);

@@ -117,4 +117,17 @@ public class ShopJobsTests
         Assert.DoesNotContain("PurchaseRestore", o.Substring(o.LastIndexOf("windows:")));
         Assert.Contains("\"list\":[]", System.IO.File.ReadAllText(file));
     }
+
+    [Fact]
+    public void TheHotSalePopsAfterTheDailyRewardAtTheDaysFirstLoginOnly()
+    {
+        string data = GameRun.NewData();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"CompleteGuide\":1}}");
+        string[] home = { "wait 5", "call AllBonusWindow.OnClickClose", "wait 3", "screen" };
+        string o = GameRun.Play(data, home);
+        Assert.Contains("windows: SpecialHotSaleWindow Home", o);
+        Assert.Contains("SpecialHotSaleWindowWindow/panel/off = 50%", o);
+        o = GameRun.Play(data, home);
+        Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
+    }
 }
