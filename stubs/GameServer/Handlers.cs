@@ -4,7 +4,7 @@ using F = System.Collections.Generic.Dictionary<string, string>;
 
 public class Handlers
 {
-	const int Coin = 800, Cash = 900, ResetCost = 100, NationCost = 50, SuperCost = 50, ShareReward = 20, RateReward = 20;
+	const int Coin = 800, Cash = 900, ResetCost = 100, NationCost = 50, SuperCost = 50, ShareReward = 20, RateReward = 3000;
 	static readonly int[] BoxHours = { 0, 3, 8, 12, 24 }, BoxCards = { 0, 8, 20, 45, 100 }, BoxCash = { 0, 0, 0, 5, 20 };
 	static readonly (int item, int count)[] Daily = { (Coin, 100), (Coin, 200), (Cash, 5), (Coin, 300), (Coin, 400), (Cash, 10), (Cash, 20) };
 	static readonly string[] Countries = { "US", "GB", "DE", "FR", "JP", "KR", "BR", "IN", "CN", "RU", "TR", "IT" };
@@ -79,7 +79,7 @@ public class Handlers
 			["verificationCode"] = (p, f) => { string c = rnd.Next(0x10000000, int.MaxValue).ToString("x"); p.Codes.Add(c); return Ok(new { code = c }); },
 			["reward/match/freeCoin"] = MatchVideo,
 			["reward/deeplink"] = Share,
-			["head/image/upload"] = (p, f) => { int h = I(f, "head_id"); if (h < 0 || h > p.UnlockHead) return Err("10"); p.Head = h; return Ok(); },
+			["head/image/upload"] = (p, f) => { int h = I(f, "head_id"); if (h < 0 || h > p.UnlockHead || (h == 0 && p.FacebookId == "")) return Err("10"); p.Head = h; return Ok(); },
 			["reward/random/receive"] = RandomGift,
 			["special/chest"] = (p, f) => Ok(),
 			["chest/dayActive/info"] = (p, f) => Ok(DayChest(p)),
@@ -213,7 +213,8 @@ public class Handlers
 		return new { coin = b.Coin, cash = BoxCash[b.Quality], cards };
 	}
 
-	object Opened(Player p, Box b, float reset = 0, int withItem = 0) => Ok(new { current_cash = p.Cash, reset_time = reset, reward = Open(p, b, withItem) });
+	// The reward is opened first, so current_cash holds the chest's cash.
+	object Opened(Player p, Box b, float reset = 0, int withItem = 0) => Ok(new { reward = Open(p, b, withItem), current_cash = p.Cash, reset_time = reset });
 	#endregion
 
 	#region daily, bonus, wheel
@@ -301,7 +302,7 @@ public class Handlers
 		if (I(f, "resource_id") != p.SpinSet) return Err("10");
 		int cost = 0;
 		if (type == 1) { if (p.SpinDay == DateTime.UtcNow.Date) return Err("1"); p.SpinDay = DateTime.UtcNow.Date; }
-		else if (type == 0) { if (p.VideoSpinAt > DateTime.UtcNow) return Err("1"); p.VideoSpinAt = DateTime.UtcNow.AddHours(4); }
+		else if (type == 0) { if (p.VideoSpinAt > DateTime.UtcNow) return Err("1"); p.VideoSpinAt = DateTime.UtcNow.AddMinutes(30); }
 		else { if (p.Cash < SuperCost) return Err("2"); p.Cash -= cost = SuperCost; }
 		int index = rnd.Next(10);
 		var r = (type == 2 ? p.SuperWheel : p.Wheel)[index];
@@ -321,7 +322,7 @@ public class Handlers
 	{
 		if (!UseCode(p, f) || p.RateGot) return Err("1");
 		p.RateGot = true;
-		p.Cash += RateReward;
+		p.Coin += RateReward;
 		return Ok(Money(p));
 	}
 
@@ -634,7 +635,7 @@ public class Handlers
 		int field = I(f, "field");
 		if (Entry(field) == null) return Err("10");
 		bool free = S(f, "is_free").Equals("true", StringComparison.OrdinalIgnoreCase);
-		if (free) { if (p.FreeMatchAt > DateTime.UtcNow) return Err("10"); p.FreeMatchAt = DateTime.UtcNow.AddDays(1); }
+		if (free && field == 2) { if (p.FreeMatchAt > DateTime.UtcNow) return Err("10"); p.FreeMatchAt = DateTime.UtcNow.AddDays(1); }
 		var lv = Level(field);
 		var target = new { name = "Target_" + (string)lv["TargetType"], speed = (float)lv["targetMoveSpeed"] };
 		var status = Enumerable.Range(0, 4).Select(i =>
@@ -685,7 +686,7 @@ public class Handlers
 		p.MatchField = 0;
 		bool win = S(f, "result") == "true";
 		Box b = null;
-		int video = 0;
+		int video = (int)e["fee"] / 2; // a loss's video gives back half the fee, a win's half the prize
 		if (win)
 		{
 			int price = (int)e["price"];

@@ -51,7 +51,7 @@ public class GameServer
 			string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			var q = HttpUtility.ParseQueryString(body);
 			var form = new Dictionary<string, string>();
-			foreach (string k in q.AllKeys) if (k != null) form[k] = q[k];
+			foreach (string k in q.AllKeys) if (k != null) form[k] = q.GetValues(k)[^1];
 			object reply = handlers.Handle(ctx.Request.Url.AbsolutePath, form);
 			byte[] bytes = Encoding.UTF8.GetBytes(reply == null ? "not found" : JsonConvert.SerializeObject(reply));
 			ctx.Response.StatusCode = reply == null ? 404 : 200;

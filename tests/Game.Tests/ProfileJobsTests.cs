@@ -93,6 +93,7 @@ public class ProfileJobsTests
             "call HomeGamePanel.OnClickRate", "wait 2", "call HomeGamePanel.OnClickRate", "wait 2");
         string code = (string)Ask("verificationCode", Id(o))["data"]["code"];
         Assert.Equal("1", (string)Ask("lorrofen/star/reward", Id(o), ("code", code))["code"]);
+        Assert.Equal(1000 + 3000, (int)Ask("reward/freeCoin/info", Id(o))["data"]["current_coin"]);
     }
 
     [Fact]

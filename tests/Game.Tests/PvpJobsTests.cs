@@ -45,6 +45,35 @@ public class PvpJobsTests
     }
 
     [Fact]
+    public void ALostMatchsVideoGivesBackHalfTheFee()
+    {
+        string data = GameRun.NewData();
+        Player p = InProc.NewPlayer(data);
+        string o = GameRun.Play(data, Run(ToMatch, Enumerable.Repeat("wait 12", 14), new[] { "wait 3", "screen", "call FinalResWindow.OnClickVideo", "wait 5" }));
+        Assert.Contains("FinalResWindow/videoTxt = 25", o);
+        Assert.Equal((0, 1), (p.Wins, p.Losses));
+        Assert.Equal(1000 - 50 + 25, p.Coin);
+        Assert.Equal("975", (string)JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")))["strings"]["coin"]);
+    }
+
+    [Fact]
+    public void AFreeMatchOnTheSecondArenaLeavesTheFirstArenaFree()
+    {
+        Player p = InProc.NewPlayer(GameRun.NewData());
+        foreach (int arena in new[] { 2, 1 })
+        {
+            var host = new GameHost();
+            host.Start();
+            host.Execute("wait 5");
+            host.UIRoot.GetComponentsInChildren<SingleEntry>()[arena - 1].OnClickVideo();
+            host.Execute("wait 5");
+            Assert.Equal(arena, p.MatchField);
+            InProc.Restart();
+        }
+        Assert.True(p.FreeMatchAt > System.DateTime.UtcNow.AddHours(23));
+    }
+
+    [Fact]
     public void AResultNotUploadedIsUploadedAtTheNextLogin()
     {
         string data = GameRun.NewData();

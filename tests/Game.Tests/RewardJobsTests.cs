@@ -35,7 +35,7 @@ public class RewardJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        p.Slots[0] = new Box { Id = 900, Quality = 2, Field = 1, Total = 20, Coin = 50, Duration = 8 * 3600 };
+        p.Slots[0] = new Box { Id = 900, Quality = 3, Field = 1, Total = 20, Coin = 50, Duration = 8 * 3600 };
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickUnlock", "wait 2", "screen",
             "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickVideo", "wait 3", "screen",
             "call SlotsInfoWindow.OnClickOpen", "wait 3", "screen");
@@ -43,7 +43,8 @@ public class RewardJobsTests
         Assert.Contains("SlotsInfoWindow/timeTxt = 06:59:5", o);
         Assert.Contains("windows: OpenBox Home", o);
         Assert.Null(p.Slots[0]);
-        Assert.Equal(50 - 42, p.Cash);
+        Assert.Equal(50 - 42 + 5, p.Cash);
+        Assert.Equal(p.Cash, (int)Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "playerprefs.json")))["ints"]["cash"]);
         Assert.Equal(1050, p.Coin);
     }
 
