@@ -93,6 +93,7 @@ public class ProfileJobsTests
             "call HomeGamePanel.OnClickRate", "wait 2", "call HomeGamePanel.OnClickRate", "wait 2");
         string code = (string)Ask("verificationCode", Id(o))["data"]["code"];
         Assert.Equal("1", (string)Ask("lorrofen/star/reward", Id(o), ("code", code))["code"]);
+        Assert.Equal(1000 + 3000, (int)Ask("reward/freeCoin/info", Id(o))["data"]["current_coin"]);
     }
 
     [Fact]
@@ -147,7 +148,9 @@ public class ProfileJobsTests
     [Fact]
     public void SpecialThanksAndAboutOpenAndCloseFromSettings()
     {
-        string o = GameRun.Play(Player(), "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
+        string data = Player();
+        Record(data);
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
             "call SettingWindow.OnClickSpecialThanks", "wait 1", "screen", "call SpecialThanksWindow.OnClickClose", "wait 1",
             "call SettingWindow.OnClickAbout", "wait 1", "screen", "call AboutWindow.OnClickClose", "wait 1", "screen");
         Assert.Contains("windows: SpecialThanks Setting", o);
