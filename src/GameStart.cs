@@ -79,7 +79,15 @@ public class GameStart : SceneBase
 
     void OnUploadLevel(object data)
     {
-        HttpNetWork.GetInstance().UploadLevelInfo(0, GameData.GetInstance().localLevelStr, OnNetDone);
+        HttpNetWork.GetInstance().UploadLevelInfo(0, GameData.GetInstance().localLevelStr, OnLevelUploaded);
+    }
+
+    /// <summary>
+    /// Any answer tells the map the upload is done: a level unlocked by a video opens and its Waiting window closes.
+    /// </summary>
+    void OnLevelUploaded(NetResponse res)
+    {
+        UnsafeMsgCenter.Instance.RunListener("Msg_UploadLevelComplete", null);
     }
 
     /// <summary>

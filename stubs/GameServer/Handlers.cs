@@ -154,7 +154,7 @@ public class Handlers
 			unread_emails = p.Mails.Count(m => !m.Read), daily_receive = !p.DailyClaimed, bonus_receive = p.FreeCoinAt <= DateTime.UtcNow,
 			day_active = DayChestOpen(p), free_spin = p.SpinDay != DateTime.UtcNow.Date, free_match_cool_down = Secs(p.FreeMatchAt),
 			share_receive = p.ShareDay != DateTime.UtcNow.Date, share_reward = ShareReward,
-			normal_deeplink = "archery://invite/" + p.Id, challenge_deeplink = "", map_ad = false, rate = !p.RateGot, rate_reward_got = p.RateGot,
+			normal_deeplink = "archery://invite/" + p.Id, challenge_deeplink = "", map_ad = true, rate = !p.RateGot, rate_reward_got = p.RateGot,
 			popup = false, special_time = 0, auto_jump_bonus = false, no_tip_jump_shop = false, test_device = false
 		});
 	}

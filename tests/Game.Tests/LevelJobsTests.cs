@@ -98,4 +98,18 @@ public class LevelJobsTests
         Assert.Contains("windows: OpenBox", o);
         Assert.Contains(1, p.StarClaimed[0]);
     }
+
+    [Fact]
+    public void AVideoUnlocksTheNextLevelOnTheMapAndClosesItsWaiting()
+    {
+        Player p = InProc.NewPlayer(GameRun.NewData());
+        var host = new GameHost();
+        host.Start();
+        foreach (string c in new[] { "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3" }) host.Execute(c);
+        // The level buttons share one name: level 2's is tapped as its prefab button would be.
+        host.Windows().OfType<MapWindow>().Single().GetComponentsInChildren<SingleLevel>().Single(l => l.Level == 2).GetComponent<UnityEngine.UI.Button>().Press();
+        host.Execute("wait 3");
+        Assert.StartsWith("windows: Map Home", host.Screen());
+        Assert.Equal("00", p.Levels[0]);
+    }
 }
