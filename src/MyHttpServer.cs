@@ -20,6 +20,7 @@ using UnityEngine;
 public class MyHttpServer
 {
     public static MyHttpServer Instance = new MyHttpServer();
+    const int Unheard = 5;
 
     HttpListener listener;
     readonly object locker = new object();
@@ -30,12 +31,14 @@ public class MyHttpServer
     SinglePlayerData[] players;
     bool[] ready;
     int[] emoji;
+    int[] unheard;
     int bet;
     int entryId;
 
     bool started;
     bool over;
     bool settled;
+    bool refused;
     bool uploading;
     int firstIndex;
     int winner;
@@ -111,7 +114,9 @@ public class MyHttpServer
         if (result == null || result.code == "1") return;
         lock (locker)
         {
-            if (result.code == "200" && result.data != null && result.data.list != null)
+            // Any other refusal (e.g. "4", the loser short of coins) moves no coins: the bet stays unsettled.
+            refused = result.code != "200";
+            if (!refused && result.data != null && result.data.list != null)
             {
                 foreach (OneResult one in result.data.list)
                 {
@@ -121,7 +126,7 @@ public class MyHttpServer
                     }
                 }
             }
-            settled = true;
+            settled = !refused;
             HttpServer.checkUploadState = false;
         }
     }
@@ -225,6 +230,7 @@ public class MyHttpServer
         bet = p.bet;
         entryId = p.entry_id;
         players[1] = p;
+        unheard[1] = 0;
         return Reply(new RoomInfoWrapper { data = RoomInfoFor(1) }, "200");
     }
 
@@ -238,6 +244,7 @@ public class MyHttpServer
         p.bet = bet;
         p.entry_id = entryId;
         players[2] = p;
+        unheard[2] = 0;
         ready[1] = ready[2] = false;
         return Reply(new RoomInfoWrapper { data = RoomInfoFor(2) }, "200");
     }
@@ -270,13 +277,15 @@ public class MyHttpServer
     string Quit(NameValueCollection form)
     {
         int idx = Index(form);
-        if (idx != 0)
-        {
-            players[idx] = null;
-            ready[1] = ready[2] = false;
-            emoji[1] = emoji[2] = -1;
-        }
+        if (idx != 0) Leave(idx);
         return Reply(new NetBaseData(), "200");
+    }
+
+    void Leave(int idx)
+    {
+        players[idx] = null;
+        ready[1] = ready[2] = false;
+        emoji[1] = emoji[2] = -1;
     }
 
     string Beat(NameValueCollection form)
@@ -284,6 +293,10 @@ public class MyHttpServer
         int idx = Index(form);
         BattleHeartBeat beat = new BattleHeartBeat { playerIndex = idx, bet = bet };
         if (idx == 0 || players[idx] == null) return Reply(new BattleHeartBeatWrapper { data = beat }, "1001");
+        // A player's last hearing is counted in the other's beats (one a second of that phone's time): one not heard
+        // for more than Unheard of them (its game ended without leaving) leaves as Quit() does.
+        unheard[idx] = 0;
+        if (players[3 - idx] != null && ++unheard[3 - idx] > Unheard) Leave(3 - idx);
         beat.playerCount = Count();
         // The emoji the other player sent since the last beat, handed over once.
         beat.emoji = emoji[idx];
@@ -324,6 +337,9 @@ public class MyHttpServer
     {
         int idx = Index(form);
         GameOverData data = new GameOverData { isFinished = started && over && settled };
+        // A refused bet has no result to give: after three tries each phone shows the match without coins
+        // (WifiGameWindow.OnRequestRes).
+        if (refused) return null;
         if (idx == 0) return Reply(new GameOverDataWrapper { data = data }, "1001");
         data.player = inMatch[idx] ?? players[idx];
         return Reply(new GameOverDataWrapper { data = data }, "200");
@@ -497,9 +513,10 @@ public class MyHttpServer
         players = new SinglePlayerData[3];
         ready = new bool[3];
         emoji = new int[] { -1, -1, -1 };
+        unheard = new int[3];
         bet = 0;
         entryId = 0;
-        started = over = settled = uploading = false;
+        started = over = settled = refused = uploading = false;
         firstIndex = 1;
         winner = 0;
         nextRound = nextShoot = 1;

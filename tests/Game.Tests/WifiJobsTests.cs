@@ -44,7 +44,8 @@ public class WifiJobsTests
             return sb.ToString();
         }
 
-        public long Coin => InProc.Players[Ints().Properties().Select(x => x.Name).Single(n => n.StartsWith("start")).Substring(5)].Coin;
+        public Player Record => InProc.Players[Ints().Properties().Select(x => x.Name).Single(n => n.StartsWith("start")).Substring(5)];
+        public long Coin => Record.Coin;
 
         JObject Ints() => (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Data, "playerprefs.json")))["ints"];
 
@@ -80,18 +81,24 @@ public class WifiJobsTests
         return (h, g);
     }
 
-    [Fact]
-    public void HostedRoomIsJoinedPlayedToWifiOverOnBothAndTheBetSettled()
+    // The host aims at the centre, the guest wide: the host takes the sets until WifiOver shows on both.
+    static (string host, string guest) PlayToOver(Phone host, Phone guest)
     {
-        using Phone host = new Phone(), guest = new Phone();
-        var (h, g) = Start(host, guest);
-
-        // The host aims at the centre, the guest wide: the host takes the sets until WifiOver shows on both.
+        string h = "", g = "";
         for (int i = 0; i < 40 && !(h.Contains("windows: WifiOver") && g.Contains("windows: WifiOver")); i++)
         {
             h = host.Do(Centre);
             g = guest.Do(Wide);
         }
+        return (h, g);
+    }
+
+    [Fact]
+    public void HostedRoomIsJoinedPlayedToWifiOverOnBothAndTheBetSettled()
+    {
+        using Phone host = new Phone(), guest = new Phone();
+        Start(host, guest);
+        var (h, g) = PlayToOver(host, guest);
         Assert.Contains("windows: WifiOver", h);
         Assert.Contains("windows: WifiOver", g);
         Assert.Contains("WifiOverWindow/oppScore_0 = 0", h);
@@ -113,5 +120,29 @@ public class WifiJobsTests
         Assert.Contains("contentTxt = room_dismiss", h);
         Assert.Equal(1000, host.Coin);
         Assert.Equal(1000, guest.Coin);
+    }
+
+    [Fact]
+    public void ABetTheLoserCanNoLongerPayEndsTheMatchWithNoCoinsShownOrMoved()
+    {
+        using Phone host = new Phone(), guest = new Phone();
+        Start(host, guest);
+        guest.Record.Coin = 100;
+        var (h, g) = PlayToOver(host, guest);
+        Assert.Contains("windows: WifiOver", h);
+        Assert.Contains("windows: WifiOver", g);
+        Assert.DoesNotContain("selfCoin", host.Do("wait 4", "screen") + guest.Do("wait 4", "screen"));
+        Assert.Equal(1000, host.Coin);
+        Assert.Equal(100, guest.Coin);
+    }
+
+    [Fact]
+    public void APhoneWhoseGameEndsWithoutLeavingIsDroppedAndTheRoomDismissed()
+    {
+        using Phone host = new Phone();
+        using (Phone guest = new Phone()) Start(host, guest);
+        string h = host.Do("wait 8", "screen");
+        Assert.Contains("windows: TipsSingleButton Bg", h);
+        Assert.Contains("contentTxt = room_dismiss", h);
     }
 }
