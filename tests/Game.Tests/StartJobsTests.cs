@@ -98,6 +98,26 @@ public class StartJobsTests
     }
 
     [Fact]
+    public void AFacebookPlayerComesBackAsThemselvesAfterARestart()
+    {
+        string data = Phone(null, ("CompleteGuide", 1));
+        Play(data, "wait 5|call HomeWindow.OnClickLogin|wait 2|click LoginWindow/BtnFB|wait 3");
+        Player fb = Record(data);
+        string conn = fb.Conn;
+        Play(data, "wait 5");
+        Assert.NotEqual(conn, fb.Conn);
+    }
+
+    [Fact]
+    public void TheChosenLanguageStaysAfterARestart()
+    {
+        string data = Phone(null, ("CompleteGuide", 1));
+        Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|click LanguageWindow/countries_3|call LanguageWindow.OnClickOk|wait 2");
+        Assert.Contains("toggle LanguageWindow/countries_3 [x]", Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|screen"));
+        Assert.Equal("french", Record(data).Language);
+    }
+
+    [Fact]
     public void ConnectionFailureOffersOfflinePlayWhichOpensHomeWithThePolicyAccepted()
     {
         string data = Phone(null, ("android_shell_agree_policy", 1));

@@ -1,6 +1,8 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): sign-in, share and Graph answers for one local account, no network.
+// Stand-in for the Facebook SDK (Facebook.Unity): sign-in, share and Graph answers for one local account, no network;
+// the session kept on the phone as the SDK keeps its access token (a file under Application.persistentDataPath).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -63,6 +65,8 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
+        static string TokenFile => Path.Combine(Application.persistentDataPath, "facebook_token");
+
         static void Log(string call)
         {
             Debug.Log("FB " + call);
@@ -71,7 +75,14 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
         {
             Log("Init");
-            NextFrame.Post(() => { IsInitialized = true; onInitComplete?.Invoke(); });
+            NextFrame.Post(() =>
+            {
+                // Init restores the session kept on the phone.
+                string id = File.Exists(TokenFile) ? File.ReadAllText(TokenFile) : null;
+                AccessToken.CurrentAccessToken = id == null ? null : new AccessToken(id, "local-token-" + id);
+                IsInitialized = true;
+                onInitComplete?.Invoke();
+            });
         }
 
         public static void ActivateApp() { Log("ActivateApp"); }
@@ -83,6 +94,7 @@ namespace Facebook.Unity
             {
                 var token = new AccessToken(LocalUserId, "local-token-" + LocalUserId);
                 AccessToken.CurrentAccessToken = token;
+                File.WriteAllText(TokenFile, token.UserId);
                 callback?.Invoke(new Result { AccessToken = token, RawResult = "{\"user_id\":\"" + token.UserId + "\"}" });
             });
         }

@@ -1,4 +1,5 @@
-// Stand-in for I2 Localization (I2.Loc.LocalizationManager): terms from Resources/I2Languages.json when present.
+// Stand-in for I2 Localization (I2.Loc.LocalizationManager): terms from Resources/I2Languages.json when present; the
+// chosen language kept on the phone as the plug-in keeps it (PlayerPrefs "I2 Language"), English until one is chosen.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -11,17 +12,16 @@ namespace I2.Loc
         public delegate void OnLocalizeCallback();
         public static event OnLocalizeCallback OnLocalizeEvent;
 
-        static string currentLanguage = "English";
         static Dictionary<string, Dictionary<string, string>> table;
         static bool loaded;
 
         public static string CurrentLanguage
         {
-            get { return currentLanguage; }
+            get { return PlayerPrefs.GetString("I2 Language", "English"); }
             set
             {
-                if (value == currentLanguage) return;
-                currentLanguage = value;
+                if (value == CurrentLanguage) return;
+                PlayerPrefs.SetString("I2 Language", value);
                 OnLocalizeEvent?.Invoke();
             }
         }
@@ -55,7 +55,7 @@ namespace I2.Loc
             if (Table == null) return true;
             Dictionary<string, string> terms;
             string text;
-            if (Term != null && Table.TryGetValue(currentLanguage, out terms) && terms.TryGetValue(Term, out text))
+            if (Term != null && Table.TryGetValue(CurrentLanguage, out terms) && terms.TryGetValue(Term, out text))
             {
                 Translation = text;
                 return true;
