@@ -57,6 +57,7 @@ public class GameHost
                 Input.SetTouch(phase, new Vector2(float.Parse(t[2], CultureInfo.InvariantCulture), float.Parse(t[3], CultureInfo.InvariantCulture)));
                 Wait(EngineLoop.FrameTime);
                 return "touch " + t[1];
+            case "focus": EngineLoop.SendApplicationFocus(bool.Parse(p[1])); Wait(EngineLoop.FrameTime); return "focus " + p[1];
             case "quit": Application.Quit(); return "quit";
         }
         return "unknown command: " + p[0];
@@ -131,7 +132,9 @@ public class GameHost
         if (c == null) throw new ArgumentException("not open: " + owner);
         string[] a = string.IsNullOrEmpty(args) ? new string[0] : args.Split(' ');
         MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).First(x => x.Name == method && x.GetParameters().Length == a.Length);
-        object[] vals = m.GetParameters().Select((pi, i) => pi.ParameterType.IsEnum ? Enum.Parse(pi.ParameterType, a[i]) : Convert.ChangeType(a[i], pi.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        // A number given to an object parameter goes as an int (the handlers cast it back).
+        object[] vals = m.GetParameters().Select((pi, i) => pi.ParameterType.IsEnum ? Enum.Parse(pi.ParameterType, a[i])
+            : pi.ParameterType == typeof(object) && int.TryParse(a[i], out int n) ? n : Convert.ChangeType(a[i], pi.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         object r = m.Invoke(c, vals);
         if (r is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
         Wait(EngineLoop.FrameTime);
