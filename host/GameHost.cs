@@ -57,7 +57,9 @@ public class GameHost
                 Input.SetTouch(phase, new Vector2(float.Parse(t[2], CultureInfo.InvariantCulture), float.Parse(t[3], CultureInfo.InvariantCulture)));
                 Wait(EngineLoop.FrameTime);
                 return "touch " + t[1];
-            case "focus": EngineLoop.SendApplicationFocus(bool.Parse(p[1])); Wait(EngineLoop.FrameTime); return "focus " + p[1];
+            case "focus":
+                if (p.Length > 2) AndroidShell.OpenLink(p[2]);
+                EngineLoop.SendApplicationFocus(bool.Parse(p[1])); Wait(EngineLoop.FrameTime); return "focus " + p[1];
             case "quit": Application.Quit(); return "quit";
         }
         return "unknown command: " + p[0];

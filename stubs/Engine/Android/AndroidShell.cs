@@ -12,6 +12,15 @@ namespace UnityEngine
         internal const string DeeplinkKey = "android_shell_deeplink_";
         static int orders;
 
+        // The phone is opened with a challenge link (its race_id and user_id), as the shell keeps it for the game to read.
+        public static void OpenLink(string url)
+        {
+            var q = System.Web.HttpUtility.ParseQueryString(new Uri(url).Query);
+            PlayerPrefs.SetString(DeeplinkKey + "race", q["race_id"] ?? "");
+            PlayerPrefs.SetString(DeeplinkKey + "user", q["user_id"] ?? "");
+            PlayerPrefs.Save();
+        }
+
         // Set only by a test: the next purchase is answered paid, with a receipt.
         public static bool PaidForTest;
 
