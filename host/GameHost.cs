@@ -93,13 +93,26 @@ public class GameHost
     string PathOf(Transform t)
     {
         var names = new List<string>();
-        for (; t != null && t != UIRoot.transform; t = t.parent) names.Insert(0, t.name);
+        for (; t != null && t != UIRoot.transform; t = t.parent)
+        {
+            // The second and later of same-named siblings (a list's cells) are told apart as NAME#2, NAME#3...
+            int k = 1;
+            for (int i = 0; i < t.GetSiblingIndex(); i++) if (t.parent.GetChild(i).name == t.name) k++;
+            names.Insert(0, k > 1 ? t.name + "#" + k : t.name);
+        }
         return string.Join("/", names);
     }
 
     Transform Find(string path)
     {
-        Transform t = UIRoot.transform.Find(path);
+        Transform t = UIRoot.transform;
+        foreach (string part in path.Split('/'))
+        {
+            int hash = part.LastIndexOf('#');
+            if (t == null || hash < 0 || !int.TryParse(part.Substring(hash + 1), out int k)) { t = t?.Find(part); continue; }
+            Transform parent = t;
+            t = Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Where(c => c.name == part.Substring(0, hash)).Skip(k - 1).FirstOrDefault();
+        }
         if (t == null || !t.gameObject.activeInHierarchy) throw new ArgumentException("not on screen: " + path);
         return t;
     }

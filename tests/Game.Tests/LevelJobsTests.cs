@@ -102,14 +102,10 @@ public class LevelJobsTests
     [Fact]
     public void AVideoUnlocksTheNextLevelOnTheMapAndClosesItsWaiting()
     {
-        Player p = InProc.NewPlayer(GameRun.NewData());
-        var host = new GameHost();
-        host.Start();
-        foreach (string c in new[] { "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3" }) host.Execute(c);
-        // The level buttons share one name: level 2's is tapped as its prefab button would be.
-        host.Windows().OfType<MapWindow>().Single().GetComponentsInChildren<SingleLevel>().Single(l => l.Level == 2).GetComponent<UnityEngine.UI.Button>().Press();
-        host.Execute("wait 3");
-        Assert.StartsWith("windows: Map Home", host.Screen());
+        string data = GameRun.NewData();
+        Player p = InProc.NewPlayer(data);
+        string o = GameRun.Play(data, "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3", "click MapWindow/root/levelPrefab(Clone)#2", "wait 3", "screen");
+        Assert.StartsWith("windows: Map Home", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal("00", p.Levels[0]);
     }
 }

@@ -23,7 +23,7 @@ public class RewardJobsTests
         string o = Play(out Player p, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "click OpenBoxWindow/shadow", "wait 20", "screen",
             "click OpenBoxWindow/Ok", "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "screen");
         Assert.Contains("windows: OpenBox Home", o);
-        Assert.Contains("OpenBoxWindow/cardRoot/posPrefab(Clone)/equipPrefab(Clone)/num = x", o);
+        Assert.Matches(@"OpenBoxWindow/cardRoot/posPrefab\(Clone\)(#\d+)?/equipPrefab\(Clone\)/num = x", o);
         Assert.Contains("cardsPanel/freeTimeTxt = NEXT: 03:59", o);
         Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
         Assert.True(p.Coin > 1000);
