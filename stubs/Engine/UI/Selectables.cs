@@ -88,6 +88,10 @@ namespace UnityEngine.UI
             }
         }
 
+        // As Unity: an enabled toggle joins its group (the manifest's "Toggle.m_Group": "^"), a disabled one leaves it.
+        protected override void OnEnable() { base.OnEnable(); if (m_Group != null) group = m_Group; }
+        protected override void OnDisable() { m_Group?.toggles.Remove(this); base.OnDisable(); }
+
         // Host: a tap on the toggle.
         public void Press() { if (CanPress()) isOn = !isOn; }
 
