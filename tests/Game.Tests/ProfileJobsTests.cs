@@ -26,7 +26,7 @@ public class ProfileJobsTests
         return players[UserData.GetInstance().user_id];
     }
 
-    const string Close = "call AllBonusWindow.OnClickClose";
+    const string Close = "click AllBonusWindow/close";
 
     static string Id(string output) => Regex.Match(output, @"ProfileWindow/idTxt = ID:(\d+)").Groups[1].Value;
 
@@ -41,7 +41,7 @@ public class ProfileJobsTests
     public void RankPagesListTheServersRowsAndARowOpensThatPlayersProfile()
     {
         GameRun.Play(Player(), "wait 5");
-        string o = GameRun.Play(Player(), "wait 5", "click " + Rank + "nationalPanel/rankPage/lastBtn", "screen",
+        string o = GameRun.Play(Player(), "wait 5", "click HomeWindow/RankToggle", "wait 2", "click " + Rank + "nationalPanel/rankPage/lastBtn", "screen",
             "click " + Rank + "nationalPanel/lastPage/backBtn", "click " + Rank + "globalToggle", "wait 1",
             "click " + Rank + "globalPanel/rankPage/root/prefabs_0(Clone)/self", "wait 2", "screen");
         Assert.Contains(Rank + "nationalPanel/lastPage/myRank = ", o);
@@ -79,7 +79,7 @@ public class ProfileJobsTests
     {
         string data = Player();
         string o = GameRun.Play(data, "wait 5", "click TopWindow/settingBtn", "wait 1",
-            "call SettingWindow.OnClickLanguage", "wait 1", "click LanguageWindow/countries_0", "call LanguageWindow.OnClickOk", "wait 1",
+            "call SettingWindow.OnClickLanguage", "wait 1", "click LanguageWindow/countries_0", "click LanguageWindow/btnOK", "wait 1",
             "call SettingWindow.OnClickContact", "wait 1", "call ContactWindow.OnClickContact", "wait 1", "screen");
         Assert.Contains("TipsSingleButtonWindow/contentTxt = please enter your feedback!", o);
         var prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
@@ -99,7 +99,8 @@ public class ProfileJobsTests
     public void InboxRewardsAreClaimedAndTheMailsDeleted()
     {
         string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
-            "call GiftWindow.OnClickGetAll", "wait 2", "screen", "call GiftWindow.OnClickDeleteAll", "wait 1", "click TipsDoubleButtonWindow/rightBtn", "wait 2");
+            "click HomeWindow/InboxToggle", "wait 2", "call GiftWindow.OnClickGetAll", "wait 2", "screen", "call GiftWindow.OnClickDeleteAll", "wait 1",
+            "click TipsDoubleButtonWindow/rightBtn", "wait 2");
         Assert.Contains("GetRewardWindow/cardRoot/posPrefab(Clone)/coinPrefab(Clone)/num = 500", o);
         Assert.Empty((JArray)Ask("email/info", Id(o))["data"]["list"]);
     }

@@ -12,7 +12,7 @@ public class PvpJobsTests
     // Enough turns for any 1v1 (sets and a shoot-off); a touch out of turn does nothing.
     static readonly string[] Shots = Enumerable.Repeat(new[] { "wait 6", "touch down 540 960", "wait 2.5", "touch up 540 960", "wait 4" }, 14).SelectMany(s => s).ToArray();
 
-    static readonly string[] GiveUp = { "call OneVsOneGameWindow.OnClickPause", "screen", "call TipsDoubleButtonWindow.OnClickRight", "wait 5" };
+    static readonly string[] GiveUp = { "click OneVsOneGameWindow/pause", "screen", "call TipsDoubleButtonWindow.OnClickRight", "wait 5" };
 
     static string[] Run(params IEnumerable<string>[] parts) => parts.SelectMany(p => p).ToArray();
 
@@ -74,10 +74,10 @@ public class PvpJobsTests
     {
         string a = GameRun.NewData(), b = GameRun.NewData();
         Player owner = InProc.NewPlayer(a);
-        GameRun.Play(a, Run(ToMatch, Shots, new[] { "wait 3", "call FinalResWindow.OnClickShare", "wait 3" }));
+        GameRun.Play(a, Run(ToMatch, Shots, new[] { "wait 3", "click FinalResWindow/share", "wait 3" }));
         string id = LastChallenge(owner.Id);
         Player friend = InProc.NewPlayer(b, ("android_shell_deeplink_race", id), ("android_shell_deeplink_user", owner.Id));
-        string o = GameRun.Play(b, Run(new[] { "wait 23", "screen" }, Shots, new[] { "wait 3", "screen", "call ChallengeOverWindow.OnClickBack", "wait 5",
+        string o = GameRun.Play(b, Run(new[] { "wait 23", "screen" }, Shots, new[] { "wait 3", "screen", "click ChallengeOverWindow/back", "wait 5",
             "call LobbyWindow.OnClickHead", "wait 3", "call ProfileWindow.OnClickChallengeRecord", "wait 3", "screen" }));
         Assert.Contains("windows: ChallengeGame", o);
         Assert.Contains("windows: ChallengeOver Bg", o);
@@ -102,7 +102,7 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 3", "call HomeGamePanel.OnClickAR", "wait 5", "screen", "call ARWindow.OnClickQuit", "wait 5", "screen");
+        string o = GameRun.Play(data, "wait 3", "call HomeGamePanel.OnClickAR", "wait 5", "screen", "click ARWindow/quit", "wait 5", "screen");
         Assert.Contains("windows: AR\n", o);
         Assert.Contains("Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
     }
@@ -113,7 +113,7 @@ public class PvpJobsTests
         InProc.NewPlayer(GameRun.NewData());
         var host = new GameHost();
         host.Start();
-        foreach (string c in ToMatch.Concat(new[] { "call OneVsOneGameWindow.OnClickEmoji", "wait 1", "call EmojiWindow.OnClickLaugh", "wait 1" }))
+        foreach (string c in ToMatch.Concat(new[] { "click OneVsOneGameWindow/BtnEmoji", "wait 1", "click EmojiWindow/laugh", "wait 1" }))
             host.Execute(c);
         Transform shown = host.Windows().OfType<OneVsOneGameWindow>().Single().transform.Find("selfEmoji");
         Assert.True(shown.gameObject.activeInHierarchy);

@@ -8,7 +8,7 @@ public class RewardJobsTests
 {
 
     // The daily reward pops over Home at login until it is claimed; the player closes it.
-    const string Close = "call AllBonusWindow.OnClickClose";
+    const string Close = "click AllBonusWindow/close";
 
     static string Play(out Player p, params string[] commands)
     {
@@ -36,9 +36,9 @@ public class RewardJobsTests
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
         p.Slots[0] = new Box { Id = 900, Quality = 2, Field = 1, Total = 20, Coin = 50, Duration = 8 * 3600 };
-        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickUnlock", "wait 2", "screen",
-            "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "call SlotsInfoWindow.OnClickVideo", "wait 3", "screen",
-            "call SlotsInfoWindow.OnClickOpen", "wait 3", "screen");
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "click SlotsInfoWindow/UnlockBtnObj", "wait 2", "screen",
+            "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "click SlotsInfoWindow/videoObj/video", "wait 3", "screen",
+            "click SlotsInfoWindow/OpenBtnObj", "wait 3", "screen");
         Assert.Contains("SlotsInfoWindow/timeTxt = 07:59:5", o);
         Assert.Contains("SlotsInfoWindow/timeTxt = 06:59:5", o);
         Assert.Contains("windows: OpenBox Home", o);
@@ -50,7 +50,7 @@ public class RewardJobsTests
     [Fact]
     public void DailyRewardIsClaimedOnceADay()
     {
-        string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "click AllBonusWindow/dailyToggle",
+        string o = Play(out Player p, "wait 5", "click HomeWindow/MatchPage/leftPanel/spineBonus", "wait 2", "click AllBonusWindow/dailyToggle",
             "click AllBonusWindow/dailyPanel/btnGet", "wait 2", "screen", "call DailyWindow.OnClickObtain", "wait 2", "screen");
         Assert.Contains("button AllBonusWindow/dailyPanel/btnGet (off)", o);
         Assert.Contains("TipsDoubleButtonWindow/contentTxt = You already claimed this!", o);
@@ -60,7 +60,7 @@ public class RewardJobsTests
     [Fact]
     public void DailyRewardAfterAVideoIsDoubled()
     {
-        Play(out Player p, "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "click AllBonusWindow/dailyToggle",
+        Play(out Player p, "wait 5", "click HomeWindow/MatchPage/leftPanel/spineBonus", "wait 2", "click AllBonusWindow/dailyToggle",
             "click AllBonusWindow/dailyPanel/buttonVideo", "wait 3");
         Assert.True(p.DailyClaimed);
         Assert.Equal(1200, p.Coin);
@@ -69,7 +69,7 @@ public class RewardJobsTests
     [Fact]
     public void FreeCoinsVideoCoinsAndVideoCashAddOnTheBonusPage()
     {
-        string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "click AllBonusWindow/bonusPanel/freeBtn", "wait 3",
+        string o = Play(out Player p, "wait 5", "click HomeWindow/MatchPage/leftPanel/spineBonus", "wait 2", "click AllBonusWindow/bonusPanel/freeBtn", "wait 3",
             "click AllBonusWindow/bonusPanel/vvedioBtn", "wait 3", "click AllBonusWindow/bonusPanel/vvedioBtnCash", "wait 3", "screen",
             "call BonusWindow.OnClickFree", "wait 3", "screen");
         Assert.Contains("AllBonusWindow/bonusPanel/freeTime = 03:59:", o);
@@ -81,9 +81,10 @@ public class RewardJobsTests
     [Fact]
     public void VideoTaskChestOpensAtTheDaysGoal()
     {
-        var c = new List<string> { "wait 5", "call HomeGamePanel.OnCliclAllBonus", "wait 2", "call BonusWindow.OnClickVideoBox", "wait 1", "screen", "call VideoTaskWindow.OnClickClose", "wait 1" };
+        var c = new List<string> { "wait 5", "click HomeWindow/MatchPage/leftPanel/spineBonus", "wait 2", "click AllBonusWindow/bonusPanel/VideoBoxImg", "wait 1", "screen",
+            "click VideoTaskWindow/close", "wait 1" };
         for (int i = 0; i < 5; i++) c.AddRange(new[] { "click AllBonusWindow/bonusPanel/vvedioBtn", "wait 2" });
-        c.AddRange(new[] { "call BonusWindow.OnClickVideoBox", "wait 1", "screen", "call VideoTaskWindow.OnClickOpen", "wait 3", "screen" });
+        c.AddRange(new[] { "click AllBonusWindow/bonusPanel/VideoBoxImg", "wait 1", "screen", "click VideoTaskWindow/OpenObj", "wait 3", "screen" });
         string o = Play(out Player p, c.ToArray());
         Assert.Contains("VideoTaskWindow/VideoBoxProgressTxt = 0/5", o);
         Assert.Contains("VideoTaskWindow/VideoBoxProgressTxt = 5/5", o);
@@ -94,7 +95,7 @@ public class RewardJobsTests
     [Fact]
     public void LuckyWheelSpinAddsTheRewardTheServerDrew()
     {
-        string o = Play(out Player p, "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 12", "screen");
+        string o = Play(out Player p, "wait 5", "click HomeWindow/MatchPage/rightPanel/spineWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 12", "screen");
         Assert.Equal(DateTime.UtcNow.Date, p.SpinDay);
         Assert.True(p.Coin > 1000 || p.Cash > 50 || p.Items.Values.Sum(v => v[1]) > 3);
         Assert.DoesNotContain("button LuckyWheelWindow/btnSpin", o);
@@ -103,7 +104,7 @@ public class RewardJobsTests
     [Fact]
     public void LuckyWheelVideoSpinIsTakenThenTheSuperWheelFollows()
     {
-        var c = new List<string> { "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 2", "screen", "wait 12", "click LuckyWheelWindow/btnVideo" };
+        var c = new List<string> { "wait 5", "click HomeWindow/MatchPage/rightPanel/spineWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 2", "screen", "wait 12", "click LuckyWheelWindow/btnVideo" };
         for (int i = 0; i < 14; i++) c.AddRange(new[] { "wait 1", "screen" });
         string o = Play(out Player p, c.ToArray());
         Assert.DoesNotContain("button LuckyWheelWindow/btnVideo", o.Remove(o.IndexOf("clicked LuckyWheelWindow/btnVideo")));
@@ -116,7 +117,7 @@ public class RewardJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string[] spin = { "wait 5", "call HomeGamePanel.OnClickLuckyWheel", "wait 2", "call LuckyWheelWindow.OnClickVideoUnable", "wait 2", "click SuperWheelWindow/btnSpin", "wait 12", "screen" };
+        string[] spin = { "wait 5", "click HomeWindow/MatchPage/rightPanel/spineWheel", "wait 2", "click LuckyWheelWindow/btnSuper", "wait 2", "click SuperWheelWindow/btnSpin", "wait 12", "screen" };
         p.Cash = 40;
         Assert.Contains("windows: GotoCashShop SuperWheel", GameRun.Play(data, spin));
         Assert.Equal(40, p.Cash);
@@ -129,7 +130,7 @@ public class RewardJobsTests
     [Fact]
     public void RandomGiftOfTheDayOpensForCash()
     {
-        string o = Play(out Player p, "wait 5", Close, "wait 65", "click HomeWindow/EquipToggle", "wait 2", "screen", "call RandomGiftWindow.OnClickOpen", "wait 3", "screen");
+        string o = Play(out Player p, "wait 5", Close, "wait 65", "click HomeWindow/EquipToggle", "wait 2", "screen", "click RandomGiftWindow/OpenBtnObj", "wait 3", "screen");
         Assert.Contains("windows: RandomGift Home", o);
         Assert.Contains("windows: OpenBox", o);
         Assert.Equal(p.DayIndex, p.DayChestDay);

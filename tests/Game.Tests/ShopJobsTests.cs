@@ -47,7 +47,7 @@ public class ShopJobsTests
         Player p = InProc.NewPlayer(data);
         p.Cash = 100;
         int items = p.Items.Count;
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call EquipShopSingleCard.OnClickSelf", "wait 1",
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "click HomeWindow/ShopPage/CardsPanel/cards_0", "wait 1",
             "call PackInfoWindow.OnClickOpen", "wait 2", "screen");
         Assert.Equal(40, p.Cash);
         Assert.Contains("windows: OpenBox", o);
@@ -61,7 +61,7 @@ public class ShopJobsTests
         Player p = InProc.NewPlayer(data);
         p.Cash = 200;
         int items = p.Items.Count;
-        string o = GameRun.Play(data, "wait 5", "call AllBonusWindow.OnClickClose", "wait 1", "click HomeWindow/ShopToggle", "wait 1",
+        string o = GameRun.Play(data, "wait 5", "click AllBonusWindow/close", "wait 1", "click HomeWindow/ShopToggle", "wait 1",
             "click HomeWindow/ShopPage/HalloweenBoxPanel/card", "wait 1", "click HalloweenPackInfoWindow/open", "wait 2", "screen");
         Assert.Equal(200 - 120 + 5, p.Cash); // the chest's box (quality 3) holds 5 cash
         Assert.Equal(1000 + 270, p.Coin);

@@ -25,6 +25,7 @@ public class StartTests
     {
         string output = GameRun.Play(GameRun.NewData(), "screen");
         Assert.StartsWith("windows: Login", output);
-        Assert.Contains("button LoginWindow/BtnGuest", output);
+        // The login buttons show only when the login needs the player; at the start it runs by itself.
+        Assert.DoesNotContain("button LoginWindow/BtnGuest", output);
     }
 }

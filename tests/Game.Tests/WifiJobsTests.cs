@@ -69,7 +69,7 @@ public class WifiJobsTests
         Assert.Contains("roomPrefab(Clone)/playerCount = 1/2", list);
         Assert.Contains("roomPrefab(Clone)/bet = ENTRY FEE:500", list);
 
-        guest.Do("click HomeSearchWindow/root/roomPrefab(Clone)/BtnJoin", "wait 1");
+        guest.Do("click HomeSearchWindow/content/root/roomPrefab(Clone)/BtnJoin", "wait 1");
         Assert.Contains("myroom/player2/myName = Guest", host.Do("wait 2", "screen"));
         host.Do("click HomeSearchWindow/myroom/readyObj", "wait 1");
         guest.Do("click HomeSearchWindow/myroom/readyObj", "wait 1");
