@@ -49,7 +49,7 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, Run(ToMatch, Enumerable.Repeat("wait 12", 14), new[] { "wait 3", "screen", "call FinalResWindow.OnClickVideo", "wait 5" }));
+        string o = GameRun.Play(data, Run(ToMatch, Enumerable.Repeat("wait 12", 14), new[] { "wait 3", "screen", "click FinalResWindow/video", "wait 5" }));
         Assert.Contains("FinalResWindow/videoTxt = 25", o);
         Assert.Equal((0, 1), (p.Wins, p.Losses));
         Assert.Equal(1000 - 50 + 25, p.Coin);
@@ -59,16 +59,12 @@ public class PvpJobsTests
     [Fact]
     public void AFreeMatchOnTheSecondArenaLeavesTheFirstArenaFree()
     {
-        Player p = InProc.NewPlayer(GameRun.NewData());
+        string data = GameRun.NewData();
+        Player p = InProc.NewPlayer(data);
         foreach (int arena in new[] { 2, 1 })
         {
-            var host = new GameHost();
-            host.Start();
-            host.Execute("wait 5");
-            host.UIRoot.GetComponentsInChildren<SingleEntry>()[arena - 1].OnClickVideo();
-            host.Execute("wait 5");
+            GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/pvpEntrys_" + (arena - 1) + "/video", "wait 5");
             Assert.Equal(arena, p.MatchField);
-            InProc.Restart();
         }
         Assert.True(p.FreeMatchAt > System.DateTime.UtcNow.AddHours(23));
     }

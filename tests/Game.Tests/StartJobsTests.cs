@@ -112,7 +112,7 @@ public class StartJobsTests
     public void TheChosenLanguageStaysAfterARestart()
     {
         string data = Phone(null, ("CompleteGuide", 1));
-        Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|click LanguageWindow/countries_3|call LanguageWindow.OnClickOk|wait 2");
+        Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|click LanguageWindow/countries_3|click LanguageWindow/btnOK|wait 2");
         Assert.Contains("toggle LanguageWindow/countries_3 [x]", Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|screen"));
         Assert.Equal("french", Record(data).Language);
     }
