@@ -4,7 +4,7 @@ using F = System.Collections.Generic.Dictionary<string, string>;
 
 public class Handlers
 {
-	const int Coin = 800, Cash = 900, ResetCost = 100, NationCost = 50, SuperCost = 50, ShareReward = 20, RateReward = 3000;
+	internal const int Coin = 800, Cash = 900, ResetCost = 100, NationCost = 50, SuperCost = 50, ShareReward = 20, RateReward = 3000;
 	static readonly int[] BoxHours = { 0, 3, 8, 12, 24 }, BoxCards = { 0, 8, 20, 45, 100 }, BoxCash = { 0, 0, 0, 5, 20 };
 	static readonly (int item, int count)[] Daily = { (Coin, 100), (Coin, 200), (Cash, 5), (Coin, 300), (Coin, 400), (Cash, 10), (Cash, 20) };
 	static readonly string[] Countries = { "US", "GB", "DE", "FR", "JP", "KR", "BR", "IN", "CN", "RU", "TR", "IT" };

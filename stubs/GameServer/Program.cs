@@ -75,7 +75,7 @@ public class GameServer
 			else if (args[i] == "--stop") s.State.StopServer = true;
 			else if (args[i] == "--version") s.State.NewerVersion = v.Split('.').Select(int.Parse).ToArray();
 			else if (args[i] == "--mail") s.State.News.Add(new Mail { Title = v, Content = v });
-			else if (args[i] == "--mail-coin" || args[i] == "--mail-cash") s.State.News[^1].Rewards.Add((args[i] == "--mail-coin" ? 800 : 900, int.Parse(v)));
+			else if (args[i] == "--mail-coin" || args[i] == "--mail-cash") s.State.News[^1].Rewards.Add((args[i] == "--mail-coin" ? Handlers.Coin : Handlers.Cash, int.Parse(v)));
 		}
 		Console.WriteLine("game server on " + s.BaseUrl);
 		Thread.Sleep(Timeout.Infinite);

@@ -20,6 +20,14 @@ public static class GameRun
         return dir;
     }
 
+    // A new phone whose player finished the tutorial (the server meets them at their first login).
+    public static string PastTutorial()
+    {
+        string data = NewData();
+        File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"CompleteGuide\":1}}");
+        return data;
+    }
+
     public static string Play(string data, params string[] commands) => PlayAt(Server.BaseUrl, data, commands);
 
     // The game as the README starts it, its stdin and output redirected.

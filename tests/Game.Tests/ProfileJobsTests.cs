@@ -10,13 +10,6 @@ public class ProfileJobsTests
 {
     const string Rank = "HomeWindow/RankPage/";
 
-    static string Player()
-    {
-        string data = GameRun.NewData();
-        File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"CompleteGuide\":1}}");
-        return data;
-    }
-
     // A player who exists on the server already (logged in once in this process); returns their record there.
     static Player Record(string data)
     {
@@ -40,8 +33,8 @@ public class ProfileJobsTests
     [Fact]
     public void RankPagesListTheServersRowsAndARowOpensThatPlayersProfile()
     {
-        GameRun.Play(Player(), "wait 5");
-        string o = GameRun.Play(Player(), "wait 5", "click HomeWindow/RankToggle", "wait 2", "click " + Rank + "nationalPanel/rankPage/lastBtn", "screen",
+        GameRun.Play(GameRun.PastTutorial(), "wait 5");
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click HomeWindow/RankToggle", "wait 2", "click " + Rank + "nationalPanel/rankPage/lastBtn", "screen",
             "click " + Rank + "nationalPanel/lastPage/backBtn", "click " + Rank + "globalToggle", "wait 1",
             "click " + Rank + "globalPanel/rankPage/root/prefabs_0(Clone)/self", "wait 2", "screen");
         Assert.Contains(Rank + "nationalPanel/lastPage/myRank = ", o);
@@ -54,7 +47,7 @@ public class ProfileJobsTests
     [Fact]
     public void HeadAndNationChangesAreUploadedTheFirstNationChangeIsFree()
     {
-        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen",
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen",
             "click ProfileWindow/selectHeadPanel/heads/head_2", "wait 1", "call ProfileWindow.OnClickFlag", "wait 1",
             "click FlagWindow/root/flag_JP", "call FlagWindow.OnClickChoose", "wait 2", "screen");
         Player p = InProc.Players[Id(o)];
@@ -67,7 +60,7 @@ public class ProfileJobsTests
     public void AnEmptyNameIsRefusedAndANewNameGoesThroughTheServer()
     {
         string name = "Robin" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
-        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "call ProfileWindow.OnClickEditName", "wait 1",
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "call ProfileWindow.OnClickEditName", "wait 1",
             "type EditNameWindow/nameInput  ", "call EditNameWindow.OnClickSure", "wait 1", "screen",
             "type EditNameWindow/nameInput " + name, "call EditNameWindow.OnClickSure", "wait 2", "screen");
         Assert.Contains("windows: EditName Profile", o);
@@ -77,7 +70,7 @@ public class ProfileJobsTests
     [Fact]
     public void TheLanguageIsKeptAndAnEmptyFeedbackIsRefused()
     {
-        string data = Player();
+        string data = GameRun.PastTutorial();
         string o = GameRun.Play(data, "wait 5", "click TopWindow/settingBtn", "wait 1",
             "call SettingWindow.OnClickLanguage", "wait 1", "click LanguageWindow/countries_0", "click LanguageWindow/btnOK", "wait 1",
             "call SettingWindow.OnClickContact", "wait 1", "call ContactWindow.OnClickContact", "wait 1", "screen");
@@ -89,7 +82,7 @@ public class ProfileJobsTests
     [Fact]
     public void RatingInTheStoreIsRewardedOnce()
     {
-        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
             "call HomeGamePanel.OnClickRate", "wait 2", "call HomeGamePanel.OnClickRate", "wait 2");
         string code = (string)Ask("verificationCode", Id(o))["data"]["code"];
         Assert.Equal("1", (string)Ask("lorrofen/star/reward", Id(o), ("code", code))["code"]);
@@ -99,7 +92,7 @@ public class ProfileJobsTests
     [Fact]
     public void InboxRewardsAreClaimedAndTheMailsDeleted()
     {
-        string o = GameRun.Play(Player(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
             "click HomeWindow/InboxToggle", "wait 2", "call GiftWindow.OnClickGetAll", "wait 2", "screen", "call GiftWindow.OnClickDeleteAll", "wait 1",
             "click TipsDoubleButtonWindow/rightBtn", "wait 2");
         Assert.Contains("GetRewardWindow/cardRoot/posPrefab(Clone)/coinPrefab(Clone)/num = 500", o);
@@ -109,7 +102,7 @@ public class ProfileJobsTests
     [Fact]
     public void CareerResetIsConfirmedAndCostsItsCash()
     {
-        string data = Player();
+        string data = GameRun.PastTutorial();
         Player p = Record(data);
         p.Wins = 3; p.Losses = 1; p.Cash = 150;
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2", "screen",
@@ -124,7 +117,7 @@ public class ProfileJobsTests
     [Fact]
     public void CareerResetIsRefusedWhenShortOfCash()
     {
-        string data = Player();
+        string data = GameRun.PastTutorial();
         Player p = Record(data);
         p.Wins = 3;
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2",
@@ -138,7 +131,7 @@ public class ProfileJobsTests
     [Fact]
     public void SoundTogglesAreKeptAcrossARestart()
     {
-        string data = Player();
+        string data = GameRun.PastTutorial();
         GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
             "click SettingWindow/lobbyToggle", "click SettingWindow/ingameToggle", "click SettingWindow/soundToggle");
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1", "screen");
@@ -149,7 +142,7 @@ public class ProfileJobsTests
     [Fact]
     public void SpecialThanksAndAboutOpenAndCloseFromSettings()
     {
-        string data = Player();
+        string data = GameRun.PastTutorial();
         Record(data);
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
             "call SettingWindow.OnClickSpecialThanks", "wait 1", "screen", "call SpecialThanksWindow.OnClickClose", "wait 1",
@@ -163,7 +156,7 @@ public class ProfileJobsTests
     [Fact]
     public void TheInboxPageRefreshesItsMailFromTheServer()
     {
-        string data = Player();
+        string data = GameRun.PastTutorial();
         Player p = Record(data);
         p.Mails.Add(new Mail { Id = "77", Title = "Prize", Content = "For you", Sent = System.DateTime.UtcNow });
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/InboxToggle", "wait 2", "screen");

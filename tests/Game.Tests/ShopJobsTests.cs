@@ -121,8 +121,7 @@ public class ShopJobsTests
     [Fact]
     public void TheHotSalePopsAfterTheDailyRewardAtTheDaysFirstLoginOnly()
     {
-        string data = GameRun.NewData();
-        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"CompleteGuide\":1}}");
+        string data = GameRun.PastTutorial();
         string[] home = { "wait 5", "call AllBonusWindow.OnClickClose", "wait 3", "screen" };
         string o = GameRun.Play(data, home);
         Assert.Contains("windows: SpecialHotSaleWindow Home", o);
