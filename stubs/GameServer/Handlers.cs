@@ -106,7 +106,7 @@ public class Handlers
 			string Is(string k) => url.EndsWith("/" + k) ? k : null;
 			if (Is("version") != null) return Version(f);
 			if (Is("login") != null) return Login(f);
-			if (Is("notice/info") != null) return Ok(new { show_announcement = Notice != null, stop_server = StopServer, content = Notice ?? "" });
+			if (Is("notice/info") != null) return Ok(new { show_announcement = Notice != null || StopServer, stop_server = StopServer, content = Notice ?? (StopServer ? "The server is under maintenance. Please try again later." : "") });
 			if (Is("lorrofen/callback") != null) return Err("14");
 			string key = paths.Keys.Where(k => Is(k) != null).OrderByDescending(k => k.Length).FirstOrDefault();
 			if (key == null) return null;
@@ -655,7 +655,7 @@ public class Handlers
 		};
 		float skill = 0.9f - 0.05f * field;
 		var rounds = Enumerable.Range(0, 4).Select(i => new { vaild = true, shots = Enumerable.Range(0, i == 3 ? 1 : 2).Select(_ => (float)Math.Round(rnd.NextDouble() * skill, 3)).ToArray() }).ToArray();
-		p.MatchField = field;
+		p.MatchField = field; p.MatchFree = free;
 		p.LastMatch = JObject.FromObject(new { target, status, enrty = Entry(field) });
 		return Ok(new { opp_info = opp, rounds, status, target });
 	}
@@ -686,7 +686,7 @@ public class Handlers
 		p.MatchField = 0;
 		bool win = S(f, "result") == "true";
 		Box b = null;
-		int video = (int)e["fee"] / 2; // a loss's video gives back half the fee, a win's half the prize
+		int video = p.MatchFree ? 0 : (int)e["fee"] / 2; // a loss's video gives back half the fee paid, a win's half the prize
 		if (win)
 		{
 			int price = (int)e["price"];

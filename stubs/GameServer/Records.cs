@@ -71,6 +71,7 @@ public class Player
 	public Box[] Slots = new Box[4];
 	public Box Unplaced;
 	public int MatchField;
+	public bool MatchFree;
 	public int Beats;
 	public int Wins, Losses, TenPoints, TwoRoundWon, WeekGold, LastWeekGold, BestShootOff = -1;
 	public int ChWin, ChLose, ChDraw;

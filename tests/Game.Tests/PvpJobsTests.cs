@@ -57,15 +57,16 @@ public class PvpJobsTests
     }
 
     [Fact]
-    public void AFreeMatchOnTheSecondArenaLeavesTheFirstArenaFree()
+    public void AFreeMatchOnTheSecondArenaLeavesTheFirstArenaFreeAndItsLossPaysNothingBack()
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        foreach (int arena in new[] { 2, 1 })
-        {
-            GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/pvpEntrys_" + (arena - 1) + "/video", "wait 5");
-            Assert.Equal(arena, p.MatchField);
-        }
+        string o = GameRun.Play(data, Run(new[] { "wait 5", "click HomeWindow/MatchPage/pvpEntrys_1/video", "wait 20" }, Enumerable.Repeat("wait 12", 14),
+            new[] { "wait 3", "screen", "click FinalResWindow/video", "wait 5" }));
+        Assert.Contains("FinalResWindow/videoTxt = 0", o);
+        Assert.Equal((0, 1, 1000L), (p.Wins, p.Losses, p.Coin));
+        GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/pvpEntrys_0/video", "wait 5");
+        Assert.Equal(1, p.MatchField);
         Assert.True(p.FreeMatchAt > System.DateTime.UtcNow.AddHours(23));
     }
 

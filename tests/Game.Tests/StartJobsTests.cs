@@ -158,14 +158,11 @@ public class StartJobsTests
         string o = GameRun.PlayAt("http://127.0.0.1:1/Archery/", GameRun.NewData(), "wait 3", "screen", "click TipsDoubleButtonWindow/leftBtn", "wait 1", "screen");
         Assert.Contains("leftButtonTxt = Exit", o);
         Assert.DoesNotContain("windows:", o.Substring(o.IndexOf("clicked")));
-        GameRun.Server.State.Notice = "Closed";
         GameRun.Server.State.StopServer = true;
-        try { o = Play(GameRun.NewData(), "wait 3|click AnnouncementWindow/btnExit|wait 1|screen"); }
-        finally
-        {
-            GameRun.Server.State.Notice = null;
-            GameRun.Server.State.StopServer = false;
-        }
+        try { o = Play(GameRun.NewData(), "wait 3|screen|click AnnouncementWindow/btnExit|wait 1|screen"); }
+        finally { GameRun.Server.State.StopServer = false; }
+        Assert.Contains("AnnouncementWindow/content = The server is under maintenance.", o);
+        Assert.Contains("button AnnouncementWindow/btnOffline", o);
         Assert.DoesNotContain("windows:", o.Substring(o.IndexOf("clicked")));
     }
 }
