@@ -27,6 +27,7 @@ public class OpenBoxWindow : BaseWindow
 	{
 		base.Awake();
 		this.source = base.GetComponent<AudioSource>();
+		UnsafeMsgCenter.Instance.Register("Msg_FirstArrive", this.OnFirstArrive);
 	}
 
 	public override void Start()
@@ -136,6 +137,7 @@ public class OpenBoxWindow : BaseWindow
 		MicData micData = new MicData("lobby_bgm", true);
 		UnsafeMsgCenter.Instance.RunListener("PLAY_LobbyBGM", micData);
 		UIManager.Instance.RemoveWindow(this.WindowName);
+		UnsafeMsgCenter.Instance.Remove("Msg_FirstArrive", this.OnFirstArrive);
 	}
 
 	/// <summary>

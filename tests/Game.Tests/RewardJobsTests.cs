@@ -27,6 +27,7 @@ public class RewardJobsTests
         Assert.Contains("cardsPanel/freeTimeTxt = NEXT: 03:59", o);
         Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
         Assert.True(p.Coin > 1000);
+        Assert.Contains($"TopWindow/coin = {p.Coin:N0}", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal(0, p.FreeBoxCount);
     }
 
@@ -52,7 +53,7 @@ public class RewardJobsTests
     public void DailyRewardIsClaimedOnceADay()
     {
         string o = Play(out Player p, "wait 5", "click HomeWindow/MatchPage/leftPanel/spineBonus", "wait 2", "click AllBonusWindow/dailyToggle",
-            "click AllBonusWindow/dailyPanel/btnGet", "wait 2", "screen", "call DailyWindow.OnClickObtain", "wait 2", "screen");
+            "click AllBonusWindow/dailyPanel/btnGet", "wait 3", "screen", "call DailyWindow.OnClickObtain", "wait 2", "screen");
         Assert.Contains("button AllBonusWindow/dailyPanel/btnGet (off)", o);
         Assert.Contains("TipsDoubleButtonWindow/contentTxt = You already claimed this!", o);
         Assert.Equal(1100, p.Coin);
@@ -75,6 +76,8 @@ public class RewardJobsTests
             "call BonusWindow.OnClickFree", "wait 3", "screen");
         Assert.Contains("AllBonusWindow/bonusPanel/freeTime = 03:59:", o);
         Assert.Contains("TipsSingleButtonWindow/contentTxt = You already claimed this!", o);
+        Assert.Contains("TopWindow/coin = 1,300", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Contains("TopWindow/cash = 55", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal(1000 + 100 + 200, p.Coin);
         Assert.Equal(55, p.Cash);
     }
@@ -84,7 +87,7 @@ public class RewardJobsTests
     {
         var c = new List<string> { "wait 5", "click HomeWindow/MatchPage/leftPanel/spineBonus", "wait 2", "click AllBonusWindow/bonusPanel/VideoBoxImg", "wait 1", "screen",
             "click VideoTaskWindow/close", "wait 1" };
-        for (int i = 0; i < 5; i++) c.AddRange(new[] { "click AllBonusWindow/bonusPanel/vvedioBtn", "wait 2" });
+        for (int i = 0; i < 5; i++) c.AddRange(new[] { "click AllBonusWindow/bonusPanel/vvedioBtn", "wait 3" });
         c.AddRange(new[] { "click AllBonusWindow/bonusPanel/VideoBoxImg", "wait 1", "screen", "click VideoTaskWindow/OpenObj", "wait 3", "screen" });
         string o = Play(out Player p, c.ToArray());
         Assert.Contains("VideoTaskWindow/VideoBoxProgressTxt = 0/5", o);
