@@ -6,7 +6,7 @@ using Xunit;
 public class LevelJobsTests
 {
     // Home → Single → level 1 on the map → Play, then wait for the intro.
-    static readonly string[] ToLevel1 = { "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3", "click MapWindow/root/levelPrefab(Clone)", "wait 1", "click LevelInfoWindow/play", "wait 8" };
+    static readonly string[] ToLevel1 = { "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "click MapWindow/root/levelPrefab(Clone)", "wait 1", "click LevelInfoWindow/play", "wait 8" };
 
     // One arrow: press, wait for the draw and zoom, drag dx pixels sideways (moves frames of it) and release.
     static string[] Shot(int dx = 0, int moves = 0) =>
@@ -92,7 +92,7 @@ public class LevelJobsTests
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
         p.Levels[0] = "3333333";
-        string o = GameRun.Play(data, "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3", "screen", "click MapWindow/box1", "wait 3", "screen");
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "screen", "click MapWindow/box1", "wait 3", "screen");
         Assert.Contains("MapWindow/starNum = 21/60", o);
         Assert.Contains("button MapWindow/box2 (off)", o);
         Assert.Contains("windows: OpenBox", o);
@@ -104,7 +104,7 @@ public class LevelJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 5", "call HomeGamePanel.OnClickSingle", "wait 3", "click MapWindow/root/levelPrefab(Clone)#2", "wait 3", "screen");
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "click MapWindow/root/levelPrefab(Clone)#2", "wait 3", "screen");
         Assert.StartsWith("windows: Map Home", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal("00", p.Levels[0]);
     }

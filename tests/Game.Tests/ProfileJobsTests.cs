@@ -48,8 +48,8 @@ public class ProfileJobsTests
     public void HeadAndNationChangesAreUploadedTheFirstNationChangeIsFree()
     {
         string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen",
-            "click ProfileWindow/selectHeadPanel/heads/head_2", "wait 1", "call ProfileWindow.OnClickFlag", "wait 1",
-            "click FlagWindow/root/flag_JP", "call FlagWindow.OnClickChoose", "wait 2", "screen");
+            "click ProfileWindow/selectHeadPanel/heads/head_2", "wait 1", "click ProfileWindow/flag", "wait 1",
+            "click FlagWindow/root/flag_JP", "click FlagWindow/btnChoose", "wait 2", "screen");
         Player p = InProc.Players[Id(o)];
         Assert.Equal(2, p.Head);
         Assert.Equal("JP", p.Country);
@@ -60,9 +60,9 @@ public class ProfileJobsTests
     public void AnEmptyNameIsRefusedAndANewNameGoesThroughTheServer()
     {
         string name = "Robin" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
-        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "call ProfileWindow.OnClickEditName", "wait 1",
-            "type EditNameWindow/nameInput  ", "call EditNameWindow.OnClickSure", "wait 1", "screen",
-            "type EditNameWindow/nameInput " + name, "call EditNameWindow.OnClickSure", "wait 2", "screen");
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "click ProfileWindow/EditNameBtn", "wait 1",
+            "type EditNameWindow/nameInput  ", "click EditNameWindow/sureBtn", "wait 1", "screen",
+            "type EditNameWindow/nameInput " + name, "click EditNameWindow/sureBtn", "wait 2", "screen");
         Assert.Contains("windows: EditName Profile", o);
         Assert.Contains("ProfileWindow/myName = " + name, o);
     }
@@ -72,8 +72,8 @@ public class ProfileJobsTests
     {
         string data = GameRun.PastTutorial();
         string o = GameRun.Play(data, "wait 5", "click TopWindow/settingBtn", "wait 1",
-            "call SettingWindow.OnClickLanguage", "wait 1", "click LanguageWindow/countries_0", "click LanguageWindow/btnOK", "wait 1",
-            "call SettingWindow.OnClickContact", "wait 1", "call ContactWindow.OnClickContact", "wait 1", "screen");
+            "click SettingWindow/btnLanguage", "wait 1", "click LanguageWindow/countries_0", "click LanguageWindow/btnOK", "wait 1",
+            "click SettingWindow/btnContact", "wait 1", "click ContactWindow/btnSend", "wait 1", "screen");
         Assert.Contains("TipsSingleButtonWindow/contentTxt = please enter your feedback!", o);
         var prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
         Assert.False(string.IsNullOrEmpty((string)prefs["strings"]["language"]));
@@ -82,8 +82,8 @@ public class ProfileJobsTests
     [Fact]
     public void RatingInTheStoreIsRewardedOnce()
     {
-        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
-            "call HomeGamePanel.OnClickRate", "wait 2", "call HomeGamePanel.OnClickRate", "wait 2");
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "click ProfileWindow/closeBtn", "wait 1",
+            "click TopWindow/settingBtn", "wait 1", "click SettingWindow/btnRate", "wait 2", "click SettingWindow/btnRate", "wait 2");
         string code = (string)Ask("verificationCode", Id(o))["data"]["code"];
         Assert.Equal("1", (string)Ask("lorrofen/star/reward", Id(o), ("code", code))["code"]);
         Assert.Equal(1000 + 3000, (int)Ask("reward/freeCoin/info", Id(o))["data"]["current_coin"]);
@@ -92,8 +92,8 @@ public class ProfileJobsTests
     [Fact]
     public void InboxRewardsAreClaimedAndTheMailsDeleted()
     {
-        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "call ProfileWindow.OnClickClose", "wait 1",
-            "click HomeWindow/InboxToggle", "wait 2", "call GiftWindow.OnClickGetAll", "wait 2", "screen", "call GiftWindow.OnClickDeleteAll", "wait 1",
+        string o = GameRun.Play(GameRun.PastTutorial(), "wait 5", "click TopWindow/headBtn", "wait 2", "screen", "click ProfileWindow/closeBtn", "wait 1",
+            "click HomeWindow/InboxToggle", "wait 2", "click HomeWindow/InboxPage/btnGetAll", "wait 2", "screen", "click HomeWindow/InboxPage/btnDeleteAll", "wait 1",
             "click TipsDoubleButtonWindow/rightBtn", "wait 2");
         Assert.Contains("GetRewardWindow/cardRoot/posPrefab(Clone)/coinPrefab(Clone)/num = 500", o);
         Assert.Empty((JArray)Ask("email/info", Id(o))["data"]["list"]);
@@ -106,7 +106,7 @@ public class ProfileJobsTests
         Player p = Record(data);
         p.Wins = 3; p.Losses = 1; p.Cash = 150;
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2", "screen",
-            "click ProfileWindow/resetBtn", "wait 1", "call ResetSureWindow.OnClickContinue", "wait 2", "screen");
+            "click ProfileWindow/resetBtn", "wait 1", "click ResetSureWindow/continueBtn", "wait 2", "screen");
         Assert.Contains("ProfileWindow/recordTxt = 3-1", o);
         Assert.Contains("ProfileWindow/recordTxt = 0-0", o);
         Assert.Contains("TipsSingleButtonWindow/contentTxt = Reset success!", o);
@@ -121,7 +121,7 @@ public class ProfileJobsTests
         Player p = Record(data);
         p.Wins = 3;
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2",
-            "click ProfileWindow/resetBtn", "wait 1", "call ResetSureWindow.OnClickContinue", "wait 2", "screen");
+            "click ProfileWindow/resetBtn", "wait 1", "click ResetSureWindow/continueBtn", "wait 2", "screen");
         Assert.DoesNotContain("Reset success!", o);
         Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal(3, p.Wins);
@@ -145,8 +145,8 @@ public class ProfileJobsTests
         string data = GameRun.PastTutorial();
         Record(data);
         string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
-            "call SettingWindow.OnClickSpecialThanks", "wait 1", "screen", "call SpecialThanksWindow.OnClickClose", "wait 1",
-            "call SettingWindow.OnClickAbout", "wait 1", "screen", "call AboutWindow.OnClickClose", "wait 1", "screen");
+            "click SettingWindow/btnSpecialThanks", "wait 1", "screen", "click SpecialThanksWindow/closeBtn", "wait 1",
+            "call SettingWindow.OnClickAbout", "wait 1", "screen", "click AboutWindow/closeBtn", "wait 1", "screen");
         Assert.Contains("windows: SpecialThanks Setting", o);
         Assert.Contains("windows: About Setting", o);
         Assert.Contains("AboutWindow/version = 版本 ", o);
@@ -154,12 +154,20 @@ public class ProfileJobsTests
     }
 
     [Fact]
-    public void TheInboxPageRefreshesItsMailFromTheServer()
+    public void TheInboxPageRefreshesItsMailFromTheServerAndAMailIsTakenThenDeleted()
     {
         string data = GameRun.PastTutorial();
         Player p = Record(data);
-        p.Mails.Add(new Mail { Id = "77", Title = "Prize", Content = "For you", Sent = System.DateTime.UtcNow });
-        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/InboxToggle", "wait 2", "screen");
-        Assert.Contains("= Prize", o);
+        var prize = new Mail { Id = "77", Title = "Prize", Content = "For you", Sent = System.DateTime.UtcNow, Attached = true };
+        prize.Rewards.Add((900, 20));
+        p.Mails.Add(prize);
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/InboxToggle", "wait 2", "screen",
+            "click HomeWindow/InboxPage/root/prefab(Clone)#2", "wait 1", "click SingleEmailWindow/btnGet", "wait 3", "screen",
+            "click SingleEmailWindow/btnDelete", "wait 2", "screen");
+        Assert.Contains("InboxPage/root/prefab(Clone)#2/title = Prize", o);
+        Assert.Contains("button SingleEmailWindow/btnDelete", o);
+        Assert.DoesNotContain("= Prize", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Equal(50 + 20, p.Cash);
+        Assert.DoesNotContain(p.Mails, m => m.Id == "77");
     }
 }

@@ -103,7 +103,7 @@ public class PvpJobsTests
         string id = LastChallenge(owner.Id);
         Player friend = InProc.NewPlayer(b, ("android_shell_deeplink_race", id), ("android_shell_deeplink_user", owner.Id));
         string o = GameRun.Play(b, Run(new[] { "wait 23", "screen" }, Shots, new[] { "wait 3", "screen", "click ChallengeOverWindow/back", "wait 5",
-            "call LobbyWindow.OnClickHead", "wait 3", "call ProfileWindow.OnClickChallengeRecord", "wait 3", "screen" }));
+            "call LobbyWindow.OnClickHead", "wait 3", "click ProfileWindow/challengeBtn", "wait 3", "screen" }));
         Assert.Contains("windows: ChallengeGame", o);
         Assert.Contains("windows: ChallengeOver Bg", o);
         string last = o.Substring(o.LastIndexOf("windows:"));
@@ -127,7 +127,7 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 3", "call HomeGamePanel.OnClickAR", "wait 5", "screen", "click ARWindow/quit", "wait 5", "screen");
+        string o = GameRun.Play(data, "wait 3", "click HomeWindow/MatchPage/btnAR", "wait 5", "screen", "click ARWindow/quit", "wait 5", "screen");
         Assert.Contains("windows: AR\n", o);
         Assert.Contains("Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
     }

@@ -112,8 +112,8 @@ public class StartJobsTests
     public void TheChosenLanguageStaysAfterARestart()
     {
         string data = Phone(null, ("CompleteGuide", 1));
-        Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|click LanguageWindow/countries_3|click LanguageWindow/btnOK|wait 2");
-        Assert.Contains("toggle LanguageWindow/countries_3 [x]", Play(data, "wait 5|click TopWindow/settingBtn|wait 1|call SettingWindow.OnClickLanguage|wait 1|screen"));
+        Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|click LanguageWindow/countries_3|click LanguageWindow/btnOK|wait 2");
+        Assert.Contains("toggle LanguageWindow/countries_3 [x]", Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|screen"));
         Assert.Equal("french", Record(data).Language);
     }
 
@@ -144,7 +144,7 @@ public class StartJobsTests
     public void ReLoginAndUploadsReachTheServer()
     {
         string data = Phone("3320", ("CompleteGuide", 1));
-        string o = Play(data, "wait 5|call HomeWindow.OnClickLogin|wait 2|screen|click LoginWindow/BtnGuest|wait 3|call HomeGamePanel.OnClickSingle|wait 3|screen");
+        string o = Play(data, "wait 5|call HomeWindow.OnClickLogin|wait 2|screen|click LoginWindow/BtnGuest|wait 3|click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle|wait 3|screen");
         Assert.Contains("windows: Login\n", o.Replace("\r", ""));
         Assert.Contains("windows: Map", o);
         Player p = Record(data);

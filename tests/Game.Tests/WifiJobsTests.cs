@@ -63,7 +63,7 @@ public class WifiJobsTests
     // Both open HomeSearch; the host creates a 500-coin room, the guest finds and joins it, both get ready and the match starts.
     static (string host, string guest) Start(Phone host, Phone guest)
     {
-        foreach (Phone p in new[] { host, guest }) p.Do("wait 3", "call HomeGamePanel.OnClickWIFI", "wait 1");
+        foreach (Phone p in new[] { host, guest }) p.Do("wait 3", "click HomeWindow/MatchPage/page/m_Content/page_1/btnWIFI", "wait 1");
         host.Do("click HomeSearchWindow/content/BtnCreate", "click HomeSearchWindow/btnAdd", "click HomeSearchWindow/betWindow/BtnSure", "wait 2");
         string list = "";
         for (int i = 0; i < 2; i++) list = host.Do("wait 1") + guest.Do("wait 1", "screen");
