@@ -94,12 +94,14 @@ public class RewardJobsTests
     }
 
     [Fact]
-    public void LuckyWheelSpinAddsTheRewardTheServerDrew()
+    public void LuckyWheelSpinAddsTheRewardTheServerDrewAndTheWheelIsLeft()
     {
-        string o = Play(out Player p, "wait 5", "click HomeWindow/MatchPage/rightPanel/spineWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 12", "screen");
+        string o = Play(out Player p, "wait 5", "click HomeWindow/MatchPage/rightPanel/spineWheel", "wait 2", "click LuckyWheelWindow/btnSpin", "wait 12", "screen",
+            "click LuckyWheelWindow/btnClose", "wait 2", "screen");
         Assert.Equal(DateTime.UtcNow.Date, p.SpinDay);
         Assert.True(p.Coin > 1000 || p.Cash > 50 || p.Items.Values.Sum(v => v[1]) > 3);
         Assert.DoesNotContain("button LuckyWheelWindow/btnSpin", o);
+        Assert.DoesNotContain("LuckyWheel", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
     }
 
     [Fact]

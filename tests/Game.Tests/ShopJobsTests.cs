@@ -1,8 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class ShopJobsTests
 {
+    const string Bow = "HomeWindow/EquipPage/bowPanel/unlockPanel/";
 
     // The player also holds two cards of bow 102 (owned, enough to upgrade), on the phone and on the server.
     static Player WithBow102(string data)
@@ -19,25 +21,28 @@ public class ShopJobsTests
     {
         string data = GameRun.NewData();
         Player p = WithBow102(data);
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1", "call EquipShopBowPanel.OnClickUse", "wait 1",
-            "call EquipShopBowPanel.OnClickUpgrade", "wait 1", "call UpgradeBowWindow.OnClickUpgrade", "wait 1", "screen");
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1", "click " + Bow + "btnUse", "wait 1",
+            "click " + Bow + "upgradeBtn", "wait 1", "click UpgradeBowWindow/upgrade", "wait 1", "screen", "wait 3", "click UpgradeBowWindow/close", "wait 1", "screen");
         Assert.Equal(102, p.Bow);
         Assert.Equal(new[] { 2, 0 }, p.Items[102]);
         Assert.Equal(1000 - 20, p.Coin);
         Assert.Contains("bowPanel/itemName = Ash Bow", o);
         Assert.Contains("bowPanel/level = 2", o);
+        Assert.DoesNotContain("UpgradeBow", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
     }
 
     [Fact]
-    public void UpgradeWithTooFewCoinsOpensGotoCoinShop()
+    public void UpgradeWithTooFewCoinsOpensGotoCoinShopWhoseVideoPaysForIt()
     {
         string data = GameRun.NewData();
         Player p = WithBow102(data);
         p.Coin = 10;
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1",
-            "call EquipShopBowPanel.OnClickUpgrade", "wait 1", "call UpgradeBowWindow.OnClickUpgrade", "wait 1", "screen");
+        string[] upgrade = { "click " + Bow + "upgradeBtn", "wait 1", "click UpgradeBowWindow/upgrade", "wait 1", "screen" };
+        string o = GameRun.Play(data, new[] { "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1" }
+            .Concat(upgrade).Concat(new[] { "click GotoCoinShopWindow/video", "wait 3" }).Concat(upgrade).ToArray());
         Assert.Contains("windows: GotoCoinShop", o);
-        Assert.Equal(new[] { 1, 2 }, p.Items[102]);
+        Assert.Equal(new[] { 2, 0 }, p.Items[102]); // the video's coins paid for the upgrade
+        Assert.Equal(10 + 200 - 20, p.Coin);
     }
 
     [Fact]
@@ -48,7 +53,7 @@ public class ShopJobsTests
         p.Cash = 100;
         int items = p.Items.Count;
         string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "click HomeWindow/ShopPage/CardsPanel/cards_0", "wait 1",
-            "call PackInfoWindow.OnClickOpen", "wait 2", "screen");
+            "click PackInfoWindow/open", "wait 2", "screen");
         Assert.Equal(40, p.Cash);
         Assert.Contains("windows: OpenBox", o);
         Assert.True(p.Items.Count > items);
