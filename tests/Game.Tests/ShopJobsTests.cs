@@ -22,13 +22,16 @@ public class ShopJobsTests
         string data = GameRun.NewData();
         Player p = WithBow102(data);
         string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1", "click " + Bow + "btnUse", "wait 1",
-            "click " + Bow + "upgradeBtn", "wait 1", "click UpgradeBowWindow/upgrade", "wait 1", "screen", "wait 3", "click UpgradeBowWindow/close", "wait 1", "screen");
+            "click " + Bow + "upgradeBtn", "wait 1", "click UpgradeBowWindow/upgrade", "wait 1", "screen", "wait 3", "click UpgradeBowWindow/close", "wait 1", "screen",
+            "click HomeWindow/EquipPage/ownToggle", "wait 1", "screen");
         Assert.Equal(102, p.Bow);
         Assert.Equal(new[] { 2, 0 }, p.Items[102]);
         Assert.Equal(1000 - 20, p.Coin);
         Assert.Contains("bowPanel/itemName = Ash Bow", o);
         Assert.Contains("bowPanel/level = 2", o);
         Assert.DoesNotContain("UpgradeBow", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
+        Assert.Contains("bowPanel/ownedPageview/m_Content/EquipShopItemCell(Clone)#2/itemName = Ash Bow", o);
+        Assert.DoesNotContain("error:", o);
     }
 
     [Fact]
