@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class GameHost
@@ -50,6 +51,7 @@ public class GameHost
             case "screen": return Screen();
             case "click": return Click(p[1]);
             case "type": return Type(p[1], p.Length > 2 ? p[2] : "");
+            case "drag": return Drag(p[1], int.Parse(p[2]));
             case "call": return Call(p[1], p.Length > 2 ? p[2] : null);
             case "touch":
                 string[] t = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -127,6 +129,25 @@ public class GameHost
         else t.GetComponent<Button>().Press();
         Wait(EngineLoop.FrameTime);
         return "clicked " + path;
+    }
+
+    // A finger swiping a UI object (a page view) DX pixels sideways at a steady 2 pixels a frame, then lifting.
+    string Drag(string path, int dx)
+    {
+        Transform t = Find(path);
+        var e = new PointerEventData(null);
+        foreach (IBeginDragHandler h in t.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(e);
+        for (int moved = 0; moved != dx; Wait(EngineLoop.FrameTime))
+        {
+            int step = Math.Sign(dx) * Math.Min(2, Math.Abs(dx - moved));
+            moved += step;
+            e.delta = new Vector2(step, 0);
+            e.position = new Vector2(moved, 0);
+            foreach (IDragHandler h in t.GetComponents<IDragHandler>()) h.OnDrag(e);
+        }
+        foreach (IEndDragHandler h in t.GetComponents<IEndDragHandler>()) h.OnEndDrag(e);
+        Wait(EngineLoop.FrameTime);
+        return "dragged " + path;
     }
 
     string Type(string path, string text)

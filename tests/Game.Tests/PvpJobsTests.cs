@@ -12,7 +12,7 @@ public class PvpJobsTests
     // Enough turns for any 1v1 (sets and a shoot-off); a touch out of turn does nothing.
     static readonly string[] Shots = Enumerable.Repeat(new[] { "wait 6", "touch down 540 960", "wait 2.5", "touch up 540 960", "wait 4" }, 14).SelectMany(s => s).ToArray();
 
-    static readonly string[] GiveUp = { "click OneVsOneGameWindow/pause", "screen", "call TipsDoubleButtonWindow.OnClickRight", "wait 5" };
+    static readonly string[] GiveUp = { "click OneVsOneGameWindow/pause", "wait 1", "screen", "click TipsDoubleButtonWindow/rightBtn", "wait 5" };
 
     static string[] Run(params IEnumerable<string>[] parts) => parts.SelectMany(p => p).ToArray();
 

@@ -21,7 +21,7 @@ public class ShopJobsTests
     {
         string data = GameRun.NewData();
         Player p = WithBow102(data);
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1", "click " + Bow + "btnUse", "wait 1",
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "drag HomeWindow/EquipPage/bowPanel/allPageview -200", "click " + Bow + "btnUse", "wait 1",
             "click " + Bow + "upgradeBtn", "wait 1", "click UpgradeBowWindow/upgrade", "wait 1", "screen", "wait 3", "click UpgradeBowWindow/close", "wait 1", "screen",
             "click HomeWindow/EquipPage/ownToggle", "wait 1", "screen");
         Assert.Equal(102, p.Bow);
@@ -41,7 +41,7 @@ public class ShopJobsTests
         Player p = WithBow102(data);
         p.Coin = 10;
         string[] upgrade = { "click " + Bow + "upgradeBtn", "wait 1", "click UpgradeBowWindow/upgrade", "wait 1", "screen" };
-        string o = GameRun.Play(data, new[] { "wait 5", "click HomeWindow/EquipToggle", "call UIPageView.SetCurrentPage 1" }
+        string o = GameRun.Play(data, new[] { "wait 5", "click HomeWindow/EquipToggle", "drag HomeWindow/EquipPage/bowPanel/allPageview -200" }
             .Concat(upgrade).Concat(new[] { "click GotoCoinShopWindow/video", "wait 3" }).Concat(upgrade).ToArray());
         Assert.Contains("windows: GotoCoinShop", o);
         Assert.Equal(new[] { 2, 0 }, p.Items[102]); // the video's coins paid for the upgrade
@@ -82,7 +82,7 @@ public class ShopJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call CoinShopCoinCell.OnClickSelf", "wait 0.1", "screen");
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "click HomeWindow/ShopPage/CoinPanel/root/cell_1", "wait 0.1", "screen");
         Assert.Equal(50 - 20, p.Cash);
         Assert.Equal(1000 + 1000, p.Coin);
         Assert.Contains("windows: AddCurrency", o);
@@ -93,8 +93,8 @@ public class ShopJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "call CoinShopCashCell.OnClickSelf", "wait 1", "screen",
-            "call TipsSingleButtonWindow.OnClick", "wait 1", "call CoinShopCashCell.OnClickSelf", "wait 1", "screen");
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/ShopToggle", "wait 1", "click HomeWindow/ShopPage/CashPanel/root/cell_1", "wait 1", "screen",
+            "click TipsSingleButtonWindow/btn", "wait 1", "click HomeWindow/ShopPage/CashPanel/root/cell_1", "wait 1", "screen");
         Assert.Equal(2, o.Split("Purchase failed!").Length - 1);
         Assert.Equal(50, p.Cash);
     }
@@ -108,7 +108,7 @@ public class ShopJobsTests
         host.Start();
         foreach (string c in new[] { "wait 5", "click HomeWindow/ShopToggle", "wait 1" }) host.Execute(c);
         AndroidShell.PaidForTest = true;
-        try { host.Execute("call CoinShopCashCell.OnClickSelf"); host.Execute("wait 8"); }
+        try { host.Execute("click HomeWindow/ShopPage/CashPanel/root/cell_1"); host.Execute("wait 8"); }
         finally { AndroidShell.PaidForTest = false; }
         Assert.Contains("Verification failed", host.Screen());
         Assert.Equal(50, p.Cash);
@@ -130,7 +130,7 @@ public class ShopJobsTests
     public void TheHotSalePopsAfterTheDailyRewardAtTheDaysFirstLoginOnly()
     {
         string data = GameRun.PastTutorial();
-        string[] home = { "wait 5", "call AllBonusWindow.OnClickClose", "wait 3", "screen" };
+        string[] home = { "wait 5", "click AllBonusWindow/close", "wait 3", "screen" };
         string o = GameRun.Play(data, home);
         Assert.Contains("windows: SpecialHotSaleWindow Home", o);
         Assert.Contains("SpecialHotSaleWindowWindow/panel/off = 50%", o);
