@@ -12,6 +12,9 @@ public class PvpJobsTests
     // Enough turns for any 1v1 (sets and a shoot-off); a touch out of turn does nothing.
     static readonly string[] Shots = Enumerable.Repeat(new[] { "wait 6", "touch down 540 960", "wait 2.5", "touch up 540 960", "wait 4" }, 14).SelectMany(s => s).ToArray();
 
+    // Every turn let pass loses the match; then the result's video is watched.
+    static readonly string[] LoseAndWatch = Enumerable.Repeat("wait 12", 14).Concat(new[] { "wait 3", "screen", "click FinalResWindow/video", "wait 5" }).ToArray();
+
     static readonly string[] GiveUp = { "click OneVsOneGameWindow/pause", "wait 1", "screen", "click TipsDoubleButtonWindow/rightBtn", "wait 5" };
 
     static string[] Run(params IEnumerable<string>[] parts) => parts.SelectMany(p => p).ToArray();
@@ -49,7 +52,7 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, Run(ToMatch, Enumerable.Repeat("wait 12", 14), new[] { "wait 3", "screen", "click FinalResWindow/video", "wait 5" }));
+        string o = GameRun.Play(data, Run(ToMatch, LoseAndWatch));
         Assert.Contains("FinalResWindow/videoTxt = 25", o);
         Assert.Equal((0, 1), (p.Wins, p.Losses));
         Assert.Equal(1000 - 50 + 25, p.Coin);
@@ -61,8 +64,7 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, Run(new[] { "wait 5", "click HomeWindow/MatchPage/pvpEntrys_1/video", "wait 20" }, Enumerable.Repeat("wait 12", 14),
-            new[] { "wait 3", "screen", "click FinalResWindow/video", "wait 5" }));
+        string o = GameRun.Play(data, Run(new[] { "wait 5", "click HomeWindow/MatchPage/pvpEntrys_1/video", "wait 20" }, LoseAndWatch));
         Assert.Contains("FinalResWindow/videoTxt = 0", o);
         Assert.Equal((0, 1, 1000L), (p.Wins, p.Losses, p.Coin));
         GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/pvpEntrys_0/video", "wait 5");
