@@ -708,7 +708,7 @@ public class Handlers
 
 	object MatchVideo(Player p, F f)
 	{
-		if (!UseCode(p, f) || p.MatchVideoCoin == 0) return Err("1");
+		if (!UseCode(p, f)) return Err("1");
 		p.Coin += p.MatchVideoCoin; p.MatchVideoCoin = 0;
 		return Ok(Money(p));
 	}

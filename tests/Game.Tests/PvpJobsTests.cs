@@ -64,11 +64,14 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, Run(new[] { "wait 5", "click HomeWindow/MatchPage/pvpEntrys_1/video", "wait 20" }, LoseAndWatch));
+        string o = GameRun.Play(data, Run(new[] { "wait 5", "click HomeWindow/MatchPage/pvpEntrys_1/video", "wait 20" }, LoseAndWatch,
+            new[] { "click FinalResWindow/back", "wait 6", "screen", "click HomeWindow/MatchPage/pvpEntrys_0/self", "wait 3", "screen" }));
         Assert.Contains("FinalResWindow/videoTxt = 0", o);
+        Assert.Contains("TopWindow/coin = 1,000", o.Substring(o.IndexOf("clicked FinalResWindow/back")));
+        Assert.StartsWith("windows: RandomGift Match", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal((0, 1, 1000L), (p.Wins, p.Losses, p.Coin));
         GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/pvpEntrys_0/video", "wait 5");
-        Assert.Equal(1, p.MatchField);
+        Assert.Equal((1, true), (p.MatchField, p.MatchFree));
         Assert.True(p.FreeMatchAt > System.DateTime.UtcNow.AddHours(23));
     }
 
