@@ -28,10 +28,20 @@ public class ShopJobsTests
         Assert.Equal(new[] { 2, 0 }, p.Items[102]);
         Assert.Equal(1000 - 20, p.Coin);
         Assert.Contains("bowPanel/itemName = Ash Bow", o);
-        Assert.Contains("bowPanel/level = 2", o);
+        Assert.Contains(Bow + "level = 2", o);
         Assert.DoesNotContain("UpgradeBow", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
         Assert.Contains("bowPanel/ownedPageview/m_Content/EquipShopItemCell(Clone)#2/itemName = Ash Bow", o);
         Assert.DoesNotContain("error:", o);
+    }
+
+    [Fact]
+    public void ALockedBowShowsNoLevel()
+    {
+        string data = GameRun.NewData();
+        InProc.NewPlayer(data);
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/EquipToggle", "drag HomeWindow/EquipPage/bowPanel/allPageview -200", "screen");
+        Assert.Contains("bowPanel/lockPanel/btnGet", o);
+        Assert.DoesNotContain("level =", o.Substring(o.LastIndexOf("windows:")));
     }
 
     [Fact]

@@ -112,7 +112,8 @@ public class StartJobsTests
     public void TheChosenLanguageStaysAfterARestart()
     {
         string data = Phone(null, ("CompleteGuide", 1));
-        Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|click LanguageWindow/countries_3|click LanguageWindow/btnOK|wait 2");
+        string o = Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|click LanguageWindow/countries_3|click LanguageWindow/countries_3|screen|click LanguageWindow/btnOK|wait 2");
+        Assert.Contains("countries_2 [ ]\n  toggle LanguageWindow/countries_3 [x]", o);
         Assert.Contains("toggle LanguageWindow/countries_3 [x]", Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|screen"));
         Assert.Equal("french", Record(data).Language);
     }

@@ -64,11 +64,12 @@ public class WifiJobsTests
     static (string host, string guest) Start(Phone host, Phone guest)
     {
         foreach (Phone p in new[] { host, guest }) p.Do("wait 3", "click HomeWindow/MatchPage/page/m_Content/page_1/btnWIFI", "wait 1");
-        host.Do("click HomeSearchWindow/content/BtnCreate", "click HomeSearchWindow/btnAdd", "click HomeSearchWindow/betWindow/BtnSure", "wait 2");
+        host.Do("click HomeSearchWindow/content/BtnCreate", "click HomeSearchWindow/betWindow/btnAdd", "click HomeSearchWindow/betWindow/BtnSure", "wait 2");
         string list = "";
         for (int i = 0; i < 2; i++) list = host.Do("wait 1") + guest.Do("wait 1", "screen");
         Assert.Contains("roomPrefab(Clone)/playerCount = 1/2", list);
         Assert.Contains("roomPrefab(Clone)/bet = ENTRY FEE:500", list);
+        Assert.DoesNotContain("btnAdd", list);
 
         guest.Do("click HomeSearchWindow/content/root/roomPrefab(Clone)/BtnJoin", "wait 1");
         Assert.Contains("myroom/player2/myName = Guest", host.Do("wait 2", "screen"));
