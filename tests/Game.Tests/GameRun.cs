@@ -28,6 +28,9 @@ public static class GameRun
         return data;
     }
 
+    // What the phone saved (PlayerPrefs' file).
+    public static Newtonsoft.Json.Linq.JObject Prefs(string data) => Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
+
     public static string Play(string data, params string[] commands) => PlayAt(Server.BaseUrl, data, commands);
 
     // The game as the README starts it, its stdin and output redirected.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.IO;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -75,8 +74,7 @@ public class ProfileJobsTests
             "click SettingWindow/btnLanguage", "wait 1", "click LanguageWindow/countries_0", "click LanguageWindow/btnOK", "wait 1",
             "click SettingWindow/btnContact", "wait 1", "click ContactWindow/btnSend", "wait 1", "screen");
         Assert.Contains("TipsSingleButtonWindow/contentTxt = please enter your feedback!", o);
-        var prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
-        Assert.False(string.IsNullOrEmpty((string)prefs["strings"]["language"]));
+        Assert.False(string.IsNullOrEmpty((string)GameRun.Prefs(data)["strings"]["language"]));
     }
 
     [Fact]

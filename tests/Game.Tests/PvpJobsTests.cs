@@ -56,7 +56,7 @@ public class PvpJobsTests
         Assert.Contains("FinalResWindow/videoTxt = 25", o);
         Assert.Equal((0, 1), (p.Wins, p.Losses));
         Assert.Equal(1000 - 50 + 25, p.Coin);
-        Assert.Equal("975", (string)JObject.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")))["strings"]["coin"]);
+        Assert.Equal("975", (string)GameRun.Prefs(data)["strings"]["coin"]);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class RewardJobsTests
         Assert.Contains("windows: OpenBox Home", o);
         Assert.Null(p.Slots[0]);
         Assert.Equal(50 - 42 + 5, p.Cash);
-        Assert.Equal(p.Cash, (int)Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "playerprefs.json")))["ints"]["cash"]);
+        Assert.Equal(p.Cash, (int)GameRun.Prefs(data)["ints"]["cash"]);
         Assert.Equal(1050, p.Coin);
     }
 

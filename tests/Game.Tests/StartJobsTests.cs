@@ -76,7 +76,7 @@ public class StartJobsTests
     [Fact]
     public void GuestLoginOpensHomeOnTheMatchPageAndStartsTheHeartbeat()
     {
-        string data = Phone(null, ("CompleteGuide", 1));
+        string data = GameRun.PastTutorial();
         string o = Play(data, "wait 35|screen");
         Assert.Contains("Home Top Bg", o);
         Assert.Contains("toggle HomeWindow/MatchToggle [x]", o);
@@ -89,7 +89,7 @@ public class StartJobsTests
     public void FacebookLoginBringsBackTheSamePlayerOnAnotherPhone()
     {
         string cmds = "wait 5|call HomeWindow.OnClickLogin|wait 2|click LoginWindow/BtnFB|wait 3|screen";
-        string a = Phone(null, ("CompleteGuide", 1)), b = Phone(null, ("CompleteGuide", 1));
+        string a = GameRun.PastTutorial(), b = GameRun.PastTutorial();
         Assert.Contains("Home Top Bg", Play(a, cmds));
         Play(b, cmds);
         Player pa = Record(a);
@@ -100,7 +100,7 @@ public class StartJobsTests
     [Fact]
     public void AFacebookPlayerComesBackAsThemselvesAfterARestart()
     {
-        string data = Phone(null, ("CompleteGuide", 1));
+        string data = GameRun.PastTutorial();
         Play(data, "wait 5|call HomeWindow.OnClickLogin|wait 2|click LoginWindow/BtnFB|wait 3");
         Player fb = Record(data);
         string conn = fb.Conn;
@@ -111,7 +111,7 @@ public class StartJobsTests
     [Fact]
     public void TheChosenLanguageStaysAfterARestart()
     {
-        string data = Phone(null, ("CompleteGuide", 1));
+        string data = GameRun.PastTutorial();
         string o = Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|click LanguageWindow/countries_3|click LanguageWindow/countries_3|screen|click LanguageWindow/btnOK|wait 2");
         Assert.Contains("countries_2 [ ]\n  toggle LanguageWindow/countries_3 [x]", o);
         Assert.Contains("toggle LanguageWindow/countries_3 [x]", Play(data, "wait 5|click TopWindow/settingBtn|wait 1|click SettingWindow/btnLanguage|wait 1|screen"));

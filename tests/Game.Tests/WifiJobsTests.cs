@@ -47,7 +47,7 @@ public class WifiJobsTests
         public Player Record => InProc.Players[Ints().Properties().Select(x => x.Name).Single(n => n.StartsWith("start")).Substring(5)];
         public long Coin => Record.Coin;
 
-        JObject Ints() => (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Data, "playerprefs.json")))["ints"];
+        JObject Ints() => (JObject)GameRun.Prefs(Data)["ints"];
 
         public void Dispose()
         {
