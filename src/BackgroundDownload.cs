@@ -31,7 +31,7 @@ public class BackgroundDownload : MonoBehaviour
     /// The flag blocks a second random gift request while one is in flight; the moment throttles
     /// new requests to one per 60 seconds of real time.
     /// </summary>
-    private bool isRequestingRandomGift; private float requestRandomMoment; // 是否屏蔽，定时屏蔽
+    private bool isRequestingRandomGift; private float requestRandomMoment = float.NegativeInfinity; // 是否屏蔽，定时屏蔽
 
     // Use this for initialization
     void Start ()

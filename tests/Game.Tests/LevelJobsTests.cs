@@ -104,7 +104,7 @@ public class LevelJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "click MapWindow/root/levelPrefab(Clone)#2", "wait 3", "screen");
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "click RandomGiftWindow/close", "wait 1", "click MapWindow/root/levelPrefab(Clone)#2", "wait 3", "screen");
         Assert.StartsWith("windows: Map Home", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal("00", p.Levels[0]);
     }

@@ -118,7 +118,7 @@ public class ProfileJobsTests
         string data = GameRun.PastTutorial();
         Player p = Record(data);
         p.Wins = 3;
-        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/headBtn", "wait 2",
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click RandomGiftWindow/close", "wait 1", "click TopWindow/headBtn", "wait 2",
             "click ProfileWindow/resetBtn", "wait 1", "click ResetSureWindow/continueBtn", "wait 2", "screen");
         Assert.DoesNotContain("Reset success!", o);
         Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
@@ -142,7 +142,7 @@ public class ProfileJobsTests
     {
         string data = GameRun.PastTutorial();
         Record(data);
-        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click TopWindow/settingBtn", "wait 1",
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click RandomGiftWindow/close", "wait 1", "click TopWindow/settingBtn", "wait 1",
             "click SettingWindow/btnSpecialThanks", "wait 1", "screen", "click SpecialThanksWindow/closeBtn", "wait 1",
             "call SettingWindow.OnClickAbout", "wait 1", "screen", "click AboutWindow/closeBtn", "wait 1", "screen");
         Assert.Contains("windows: SpecialThanks Setting", o);

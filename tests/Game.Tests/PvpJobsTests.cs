@@ -133,7 +133,7 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 3", "click HomeWindow/MatchPage/btnAR", "wait 5", "screen", "click ARWindow/quit", "wait 5", "screen");
+        string o = GameRun.Play(data, "wait 3", "click AllBonusWindow/close", "wait 1", "click RandomGiftWindow/close", "wait 1", "click HomeWindow/MatchPage/btnAR", "wait 5", "screen", "click ARWindow/quit", "wait 5", "screen");
         Assert.Contains("windows: AR\n", o);
         Assert.Contains("Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
     }

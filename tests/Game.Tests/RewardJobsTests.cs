@@ -20,7 +20,7 @@ public class RewardJobsTests
     [Fact]
     public void FreeChestOpensWithItsCardsAndWaitsForItsReset()
     {
-        string o = Play(out Player p, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "click OpenBoxWindow/shadow", "wait 20", "screen",
+        string o = Play(out Player p, "wait 5", Close, "wait 1", "click RandomGiftWindow/close", "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "click OpenBoxWindow/shadow", "wait 20", "screen",
             "click OpenBoxWindow/Ok", "wait 1", "click HomeWindow/MatchPage/cardsPanel/freeBtn", "wait 2", "screen");
         Assert.Contains("windows: OpenBox Home", o);
         Assert.Matches(@"OpenBoxWindow/cardRoot/posPrefab\(Clone\)(#\d+)?/equipPrefab\(Clone\)/num = x", o);
@@ -37,7 +37,7 @@ public class RewardJobsTests
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
         p.Slots[0] = new Box { Id = 900, Quality = 3, Field = 1, Total = 20, Coin = 50, Duration = 8 * 3600 };
-        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "click SlotsInfoWindow/UnlockBtnObj", "wait 2", "screen",
+        string o = GameRun.Play(data, "wait 5", Close, "wait 1", "click RandomGiftWindow/close", "wait 1", "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "click SlotsInfoWindow/UnlockBtnObj", "wait 2", "screen",
             "click HomeWindow/MatchPage/cardsPanel/slots_0", "wait 1", "click SlotsInfoWindow/videoObj/video", "wait 3", "screen",
             "click SlotsInfoWindow/OpenBtnObj", "wait 3", "screen");
         Assert.Contains("SlotsInfoWindow/timeTxt = 07:59:5", o);
@@ -136,7 +136,7 @@ public class RewardJobsTests
     [Fact]
     public void RandomGiftOfTheDayOpensForCash()
     {
-        string o = Play(out Player p, "wait 5", Close, "wait 65", "click HomeWindow/EquipToggle", "wait 2", "screen", "click RandomGiftWindow/OpenBtnObj", "wait 3", "screen");
+        string o = Play(out Player p, "wait 5", Close, "wait 2", "screen", "click RandomGiftWindow/OpenBtnObj", "wait 3", "screen");
         Assert.Contains("windows: RandomGift Home", o);
         Assert.Contains("windows: OpenBox", o);
         Assert.Equal(p.DayIndex, p.DayChestDay);

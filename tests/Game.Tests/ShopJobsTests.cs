@@ -145,6 +145,6 @@ public class ShopJobsTests
         Assert.Contains("windows: SpecialHotSaleWindow Home", o);
         Assert.Contains("SpecialHotSaleWindowWindow/panel/off = 50%", o);
         o = GameRun.Play(data, home);
-        Assert.StartsWith("windows: Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
+        Assert.StartsWith("windows: RandomGift Home Top Bg", o.Substring(o.LastIndexOf("windows:")));
     }
 }
