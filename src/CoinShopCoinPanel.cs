@@ -58,8 +58,8 @@ public class CoinShopCoinPanel : MonoBehaviour {
 
 	public void OnCoinSuccess (NetResponse data) {
 		if (data.IsError) {
-			// While still connected, the request is sent again at once with no retry limit, and
-			// the waiting window stays open.
+			// While still connected, the waiting window is closed and the error is shown; the
+			// request is not sent again automatically.
 			if (!HttpNetWork.isConnect) {
 				UIManager.Instance.PopWindow (true);
 				UIManager.Instance.PushWindow (UIWindowName.TipsSingleButton, false, false, (win => {
@@ -68,7 +68,12 @@ public class CoinShopCoinPanel : MonoBehaviour {
 					fWin.OnClickButton = OnClickLogin;
 				}));
 			} else {
-				HttpNetWork.GetInstance ().BuyCoin (currentId, OnCoinSuccess);
+				UIManager.Instance.PopWindow (true);
+				UIManager.Instance.PushWindow (UIWindowName.TipsSingleButton, false, false, (win => {
+					TipsSingleButtonWindow fWin = (TipsSingleButtonWindow)win;
+					fWin.SetTipInfo (data.Error, I2.Loc.LocalizationManager.GetTermTranslation ("Continue"));
+					fWin.OnClickButton = null;
+				}));
 			}
 		} else {
 			UIManager.Instance.PopWindow (true);
