@@ -17,6 +17,7 @@ public class PlayerInfoData
 /// Groups the opponent profile, shot grades, target, per-round states and entry for one challenge
 /// payload.
 /// </summary>
+[System.Serializable]
 public class DataPvpData
 {
     public PlayerInfoData opp_info;
