@@ -66,8 +66,7 @@ public class EquipShopArrowPanel : MonoBehaviour
     private List<EquipShopItemCell> ownCells = new List<EquipShopItemCell>();
 
     /// <summary>
-    /// Loaded models are keyed by page index, not item id, so in the owned view the same index can
-    /// point to a different arrow.
+    /// Loaded models are keyed by item id, so each arrow keeps its own model in both views.
     /// </summary>
     private Dictionary<int, GameObject> objs = new Dictionary<int, GameObject>();
     private Category cateData;
@@ -332,12 +331,12 @@ public class EquipShopArrowPanel : MonoBehaviour
             lockPanel.SetActive(true);
         }
         // A cached model is reused and the rest are hidden. Otherwise everything is hidden and a
-        // new model is loaded, which OnEquipLoaded stores under the current curIndex.
-        if (objs.ContainsKey(curIndex))
+        // new model is loaded, which OnEquipLoaded stores under the current cateData id.
+        if (objs.ContainsKey(cateData.id))
         {
             foreach (var obj in objs)
             {
-                if (obj.Key == curIndex)
+                if (obj.Key == cateData.id)
                 {
                     obj.Value.SetActive(true);
                 }
@@ -480,9 +479,9 @@ public class EquipShopArrowPanel : MonoBehaviour
         equip.transform.localEulerAngles = new Vector3(55,-89,-74);
 
         equip.AddComponent<ArrowAround>();
-        // The model is keyed by curIndex at the time the load finishes, so the selection must not
-        // change during a load.
-        objs.Add(curIndex, equip);
+        // The model is keyed by the cateData id at the time the load finishes, so the selection
+        // must not change during a load.
+        objs.Add(cateData.id, equip);
         equipRoot.localEulerAngles = Vector3.zero;
     }
 
@@ -502,6 +501,7 @@ public class EquipShopArrowPanel : MonoBehaviour
             return;
         }
         curIndex = index;
+        cateData = pWindow.OwnedOn ? ownDatas[index] : allDatas[index];
         Init();
     }
 
