@@ -493,6 +493,7 @@ public class EquipShopBowPanel : MonoBehaviour
         if (index != curIndex)
         {
             curIndex = index;
+            cateData = pWindow.OwnedOn ? ownDatas[index] : allDatas[index];
             Init();
         }
     }
