@@ -341,14 +341,14 @@ public class EquipShopSightPanel : MonoBehaviour
             unlockPanel.SetActive(false);
             lockPanel.SetActive(true);
         }
-        // Loaded models are cached in objs by page index, not by category id, so the all and owned
-        // lists share entries whenever their indices match.
-        if (objs.ContainsKey(curIndex))
+        // Loaded models are cached in objs by category id, so the all and owned lists share the
+        // entry of the same sight.
+        if (objs.ContainsKey(cateData.id))
         {
             Dictionary<int, GameObject>.Enumerator itr = objs.GetEnumerator();
             while (itr.MoveNext())
             {
-                if (itr.Current.Key == curIndex)
+                if (itr.Current.Key == cateData.id)
                 {
                     itr.Current.Value.SetActive(true);
                 }
@@ -366,8 +366,8 @@ public class EquipShopSightPanel : MonoBehaviour
             {
                 itr.Current.Value.SetActive(false);
             }
-            // The model is loaded only when no model is cached for curIndex; OnEquipLoaded stores
-            // it under whatever curIndex is when the callback runs.
+            // The model is loaded only when no model is cached for cateData.id; OnEquipLoaded stores
+            // it under whatever cateData.id is when the callback runs.
             ResourcesManager.LoadSync("prefab/miaozhun/maozhun_" + cateData.id, OnEquipLoaded);
         }
     }
@@ -466,9 +466,9 @@ public class EquipShopSightPanel : MonoBehaviour
         action.transform.localScale = new Vector3(192f, 192f, 192f);
         action.transform.localEulerAngles = new Vector3(-90f, 0, 0);
         action.AddComponent<ArrowAround>();
-        // Dictionary.Add throws if curIndex already has a model, so this relies on loading only
-        // for indices missing from objs.
-        objs.Add(curIndex, action);
+        // Dictionary.Add throws if cateData.id already has a model, so this relies on loading only
+        // for ids missing from objs.
+        objs.Add(cateData.id, action);
         equipRoot.localEulerAngles = Vector3.zero;
     }
 
@@ -489,6 +489,7 @@ public class EquipShopSightPanel : MonoBehaviour
         if (index != curIndex)
         {
             curIndex = index;
+            cateData = pWindow.OwnedOn ? ownDatas[index] : allDatas[index];
             Init();
         }
     }
