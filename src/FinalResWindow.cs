@@ -956,7 +956,7 @@ public class FinalResWindow : BaseWindow
 
 	private void OnSureVideo(NetResponse data)
 	{
-		if (data.IsError)
+		if (data.IsError || JsonUtility.FromJson<CoinShopCondom>(data.Data).code != "200")
 		{
 			UIManager.Instance.PopWindow(true);
 			UIManager.Instance.PushWindow(UIWindowName.TipsDoubleButton, false, true, (win) =>
