@@ -276,11 +276,10 @@ public class GiftWindow : MonoBehaviour
 
     private void OnDeleteEmail(object data)
     {
-        // If no cell has this id, index stays 0 and the first cell is removed. With no cells at
-        // all, indexing throws.
+        // If no cell has this id, or there are no cells at all, nothing is removed.
         string emailId = (string)data;
         int len = cells.Count;
-        int index = 0;
+        int index = -1;
         // The loop does not break, so with duplicate ids the last match wins.
         for (int i = 0; i <len; i++)
         {
@@ -288,6 +287,10 @@ public class GiftWindow : MonoBehaviour
             {
                 index = i;
             }
+        }
+        if (index < 0)
+        {
+            return;
         }
         cells[index].DeleteEmail();
         cells.RemoveAt(index);
@@ -297,7 +300,7 @@ public class GiftWindow : MonoBehaviour
     {
         string emailId = (string)data;
         int len = cells.Count;
-        int index = 0;
+        int index = -1;
         for (int i = 0; i < len; i++)
         {
             if (cells[i].data.id == emailId)
@@ -308,7 +311,10 @@ public class GiftWindow : MonoBehaviour
 
         // The same index is used for the cell and the data list, which holds only while both are
         // in the same order.
-        cells[index].Refresh(UserData.GetInstance().inboxData.list[index]);
+        if (index >= 0)
+        {
+            cells[index].Refresh(UserData.GetInstance().inboxData.list[index]);
+        }
         UnsafeMsgCenter.Instance.RunListener("Msg_UpdateInboxDot", null);
     }
 
