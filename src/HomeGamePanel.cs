@@ -844,6 +844,7 @@ public class HomeGamePanel : MonoBehaviour
             // With no network at all the request fails quietly.
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
+                UIManager.Instance.PopWindow(true);
                 return;
             }
             else
@@ -947,6 +948,8 @@ public class HomeGamePanel : MonoBehaviour
                 UserData.GetInstance().spinResetTime = wheelData.video_time;
                 TimeManager.GetWheelVideoMoment = Time.realtimeSinceStartup;
 
+                // The wheel takes Home's place: this second pop closes Home, and the wheels push it
+                // again when they close.
                 UIManager.Instance.PopWindow(true);
                 if (string.IsNullOrEmpty(jump2wheel))
                 {
