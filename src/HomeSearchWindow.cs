@@ -549,7 +549,7 @@ public class HomeSearchWindow : BaseWindow
         else
         {
             // A player who is not logged in skips the stake picker. The room is then created with
-            // the current betIndex, whose stake is reset to 0 only when the picker opens.
+            // betIndex reset to 0, a free stake.
             if (HttpNetWork.isLogin)
             {
                 betIndex = 0;
@@ -560,6 +560,7 @@ public class HomeSearchWindow : BaseWindow
             }
             else
             {
+                betIndex = 0;
                 OnClickCreateRoom();
             }
         }
