@@ -439,10 +439,15 @@ public class LoginWindow :BaseWindow
         else
         {
             NetBaseData notba = JsonUtility.FromJson<NetBaseData>(data.Data);
-            // A reply whose code is not "200" is sent again at once, with no limit and no delay.
+            // A reply whose code is not "200" offers offline play or a manual Retry.
             if(notba.code != "200")
             {
-                HttpNetWork.GetInstance().Login(OnLogin);
+                UIManager.Instance.PushWindow(UIWindowName.TipsDoubleButton, false, true, (BaseWindow win) => {
+                    TipsDoubleButtonWindow window = win as TipsDoubleButtonWindow;
+                    window.SetTipInfo(LocalizationManager.GetTermTranslation("Network error!can not connect to server!"), LocalizationManager.GetTermTranslation("Play offline"), LocalizationManager.GetTermTranslation("Retry"));
+                    window.OnClickLeftButton = OnClickOffline;
+                    window.OnClickRightButton = GuestLogin;
+                });
                 return;
             }
             // Order matters here: dailyData is cleared before the reply is parsed into UserData,
@@ -784,7 +789,7 @@ public class LoginWindow :BaseWindow
             AnnouncementData announcement = JsonUtility.FromJson<AnnouncementCondom>(data.Data).data;
             UserData.GetInstance().announcementData = announcement;
             // A stopped server with an announcement shows it and stops here; a stopped server
-            // without one does nothing further, and the login buttons stay hidden.
+            // without one continues to JudgeLogin, which sends the player offline.
             if (announcement.stop_server && announcement.show_announcement)
             {
                 UIManager.Instance.PushWindow(UIWindowName.Announcement);
@@ -799,6 +804,10 @@ public class LoginWindow :BaseWindow
                 {
                     DidGetVersion();
                 }
+            }
+            else
+            {
+                JudgeLogin();
             }
         }
     }
