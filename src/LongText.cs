@@ -151,6 +151,7 @@ public class LongText : MonoBehaviour
         // were.
         if (GameUtil.IsNullOrEmpty(s))
         {
+            StopAllCoroutines();
             ClearAllExist();
             return;
         }
