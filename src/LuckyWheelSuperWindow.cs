@@ -363,6 +363,7 @@ public class LuckyWheelSuperWindow : BaseWindow
     public void OnGetSpinResult(NetResponse data){
         if(data.IsError){
             if(!HttpNetWork.isConnect){
+                OnClickCancel();
                 btnClose.SetActive(true);
                 btnSuper.gameObject.SetActive(true);
                 UIManager.Instance.PopWindow(true);
