@@ -298,7 +298,14 @@ public class LuckyWheelWindow : BaseWindow
 				{
 					TipsDoubleButtonWindow realWin = (TipsDoubleButtonWindow)win;
 					realWin.SetTipInfo(data.Error, I2.Loc.LocalizationManager.GetTermTranslation("Retry"), I2.Loc.LocalizationManager.GetTermTranslation("Cancel"));
-					realWin.OnClickLeftButton = OnClickSpin;
+					if (videoWheel) {
+						realWin.OnClickLeftButton = delegate {
+							UIManager.Instance.PushWindow(UIWindowName.Waiting, false, false, null);
+							BaseAllSceneSingleton<HttpNetWork>.GetInstance().GetVertificationCode (OnGetVertificationCode);
+						};
+					} else {
+						realWin.OnClickLeftButton = OnClickSpin;
+					}
 					realWin.OnClickRightButton = OnClickCancel;
 				});
 		} else {
@@ -568,6 +575,7 @@ public class LuckyWheelWindow : BaseWindow
 	{
 		if (data.IsError) {
 			if(!HttpNetWork.isConnect) {
+				OnClickCancel ();
 				btnClose.SetActive (true);
 				btnSuper.gameObject.SetActive (true);
 				UIManager.Instance.PopWindow (true);
