@@ -474,6 +474,7 @@ public class MapWindow : BaseWindow
 			}
 			starNum.text = UserData.GetInstance().starData.star.ToString()+"/"+ bs3;
 		} else {
+			star = miniLevel - 1;
 			box1Level = star + 1;
 			box2Level = star + 1;
 			box3Level = star + 1;
@@ -635,11 +636,11 @@ public class MapWindow : BaseWindow
 		if (justVideo) {
 			levels[newestLevel-1].Init ();
 			levels[newestLevel].Init();
-			if(newestLevel < MaxLevel)
+			if(newestLevel + 1 < MaxLevel)
 			{
 				levels[newestLevel + 1].Init();
-				newestLevel++;
 			}
+			newestLevel++;
 			justVideo = false;
 			UIManager.Instance.PopWindow();
 		}

@@ -99,13 +99,17 @@ public class LevelJobsTests
         Assert.Contains(1, p.StarClaimed[0]);
     }
 
-    [Fact]
-    public void AVideoUnlocksTheNextLevelOnTheMapAndClosesItsWaiting()
+    // The newest level is 1, or 239 so that the video opens the map's last level.
+    [Theory]
+    [InlineData(1)]
+    [InlineData(239)]
+    public void AVideoUnlocksTheNextLevelOnTheMapAndClosesItsWaiting(int newest)
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "click RandomGiftWindow/close", "wait 1", "click MapWindow/root/levelPrefab(Clone)#2", "wait 3", "screen");
+        p.Levels[0] = new string('0', newest);
+        string o = GameRun.Play(data, "wait 5", "click HomeWindow/MatchPage/page/m_Content/page_0/btnSingle", "wait 3", "click RandomGiftWindow/close", "wait 1", "click MapWindow/root/levelPrefab(Clone)#" + (newest + 1), "wait 3", "screen");
         Assert.StartsWith("windows: Map Home", o.Substring(o.LastIndexOf("windows:")));
-        Assert.Equal("00", p.Levels[0]);
+        Assert.Equal(new string('0', newest + 1), p.Levels[0]);
     }
 }
