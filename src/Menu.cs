@@ -23,6 +23,9 @@ public class Menu : MonoBehaviour
 
     void OnDestroy()
     {
+        UnsafeMsgCenter.Instance.Remove("Msg_LoadingUIExitOver", OnLoadingOver);
+        UnsafeMsgCenter.Instance.Remove("OPEN_LobbyBGM", OnOpenBgm);
+        UnsafeMsgCenter.Instance.Remove("CLOSE_MENU", OnCloseSelf);
     }
 
     // Start is called before the first frame update
@@ -101,8 +104,8 @@ public class Menu : MonoBehaviour
 
     void OnCloseSelf(object data)
     {
-        // Listeners are removed here rather than in OnDestroy, which is empty, so closing by any
-        // other path leaves them registered.
+        // Listeners are removed here and also in OnDestroy, so closing by any other path
+        // releases them as well.
         UnsafeMsgCenter.Instance.Remove("Msg_LoadingUIExitOver", OnLoadingOver);
         UnsafeMsgCenter.Instance.Remove("OPEN_LobbyBGM", OnOpenBgm);
         UnsafeMsgCenter.Instance.Remove("CLOSE_MENU", OnCloseSelf);
