@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -58,9 +59,11 @@ public class NumberChange : MonoBehaviour
             { //大于或者等于变化速度
                 // Steps by whole units for all time gathered, keeping the remainder, so low frame
                 // rates still finish on time.
-                add = Mathf.FloorToInt(count / speed);
-                count = count - add * speed;
-                startNum += add * bijiao;
+                double steps = speed > 0 ? Math.Floor(count / speed) : double.PositiveInfinity;
+                steps = Math.Min(steps, Math.Abs((double)endNum - startNum));
+                add = (int)Math.Min(steps, int.MaxValue);
+                count = count - (float)(steps * speed);
+                startNum += (long)steps * bijiao;
                 curNum = startNum;
                 if (bijiao == 1)
                 {
@@ -133,12 +136,12 @@ public class NumberChange : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts from the shown text, which must hold only a number with commas; a non-empty tail
+    /// Starts from the shown text, which must hold only a number with group separators; a non-empty tail
     /// makes the parse fail.
     /// </summary>
     public void Change(long e, float t, string tail = "", Action cb = null)
     {
-        startNum = long.Parse(txt.text.Replace(",", string.Empty));
+        startNum = long.Parse(txt.text.Replace(",", string.Empty), NumberStyles.Number, CultureInfo.CurrentCulture);
         Change(startNum, e, t, tail, cb);
     }
 
