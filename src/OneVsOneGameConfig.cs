@@ -354,17 +354,17 @@ public class OneVsOneGameConfig
 			{
 				//无效
 				Debug.Log("计算大比分：  " + "第4局 _______ 无效");
-			}else if(!OppShotData.valid && !selfShotData.valid)
+			}else if((OppShotData == null || !OppShotData.valid) && (selfShotData == null || !selfShotData.valid))
 			{
 				Debug.Log("计算大比分：  " + "第4局 _______ 平局");
 				//平局双方大比分增加
 				scoreSelf += 1;
 				scoreOpp += 1;
-			}else if(!OppShotData.valid)
+			}else if(OppShotData == null || !OppShotData.valid)
 			{
 				Debug.Log("计算大比分：  " + "第4局 _______ 自己胜利");
 				scoreSelf += 1;
-			}else if(!selfShotData.valid)
+			}else if(selfShotData == null || !selfShotData.valid)
 			{
 				Debug.Log("计算大比分：  " + "第4局 _______ 对手胜利");
 				scoreOpp += 1;
@@ -425,11 +425,11 @@ public class OneVsOneGameConfig
 		}
 		if(GameShare.CurMode == 4)
     	{
-			int index = TurnIndex(truecount, RealPVPGameData.other_index);
+			int index = trueround < round - 1 ? 1 : TurnIndex(truecount, RealPVPGameData.other_index);
 			return battleData.otherPlayer.score[trueround][index];
 		}else
 		{
-	        int index = TurnIndex(truecount, RealPVPGameData.other_index);
+	        int index = trueround < round - 1 ? 1 : TurnIndex(truecount, RealPVPGameData.other_index);
 	        return oppRecordData.grades[trueround][index];
 		}
 	}
