@@ -496,16 +496,16 @@ public class OneVsOneGameWindow : BaseWindow
         {
             OneShotData selfdata = OneVsOneGameConfig.GetSelfCurrentGrade();
             OneShotData oppdata = OneVsOneGameConfig.GetOppCurrentGradeLocal();
-            // In the shoot-off, a missing self shot counts as a win. Otherwise the smaller
-            // distance wins, and equal distances go to this player. If the opponent has no shot
-            // while this player has one, the opponent is shown as the winner.
-            if (selfdata == null)
+            // In the shoot-off, a missing or invalid self shot counts as a loss. Otherwise the
+            // smaller distance wins, and equal distances go to this player. If the opponent has no
+            // valid shot while this player has one, this player is shown as the winner.
+            if (selfdata == null || !selfdata.valid)
             {
-                setResDesc.text = I2.Loc.LocalizationManager.GetTermTranslation("YOU WIN");
-                round_red.SetActive(false);
-                setResSetNum.color = txtblue;
+                setResDesc.text = I2.Loc.LocalizationManager.GetTermTranslation("OPPONENT WIN");
+                round_red.SetActive(true);
+                setResSetNum.color = txtred;
             }
-            else if(oppdata != null && selfdata.distance <= oppdata.distance)
+            else if(oppdata == null || !oppdata.valid || selfdata.distance <= oppdata.distance)
             {
                 setResDesc.text = I2.Loc.LocalizationManager.GetTermTranslation("YOU WIN");
                 round_red.SetActive(false);
