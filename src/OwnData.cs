@@ -65,10 +65,20 @@ public class OwnData
 		string path = Application.persistentDataPath + "/ownData.txt";
 		if (File.Exists(path))
 		{
-			// A file that exists but is malformed is not caught here, unlike a failed write.
-			OwnData data = JsonUtility.FromJson<OwnData>(File.ReadAllText(path));
-			data.Init();
-			return data;
+			// A file that exists but is malformed is logged and the defaults below are used.
+			try
+			{
+				OwnData data = JsonUtility.FromJson<OwnData>(File.ReadAllText(path));
+				if (data != null)
+				{
+					data.Init();
+					return data;
+				}
+			}
+			catch(Exception e)
+			{
+				Debug.LogError("Read From " + path + " Error! ErrorLog: " + e.Message);
+			}
 		}
 		OwnData ret = new OwnData();
 		ret.Init();

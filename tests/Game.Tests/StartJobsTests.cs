@@ -86,6 +86,14 @@ public class StartJobsTests
     }
 
     [Fact]
+    public void AHalfWrittenItemFileStillStartsTheGame()
+    {
+        string data = GameRun.PastTutorial();
+        File.WriteAllText(Path.Combine(data, "ownData.txt"), "{\"items\":[{\"id\":");
+        Assert.Contains("Home Top Bg", Play(data, "wait 5|screen"));
+    }
+
+    [Fact]
     public void FacebookLoginBringsBackTheSamePlayerOnAnotherPhone()
     {
         string cmds = "wait 5|call HomeWindow.OnClickLogin|wait 2|click LoginWindow/BtnFB|wait 3|screen";
