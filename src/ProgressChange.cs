@@ -104,7 +104,11 @@ public class ProgressChange : MonoBehaviour
 
     public void Change(float e, float t, Action cb = null)
     {
-        // Starts from the current fill, so Start must already have set progress.
+        // Starts from the current fill; progress is looked up here if Start has not run yet.
+        if (progress == null)
+        {
+            progress = GetComponent<Image>();
+        }
         startNum = progress.fillAmount;
         endNum = Mathf.Clamp01(e);
         time = t;
