@@ -172,8 +172,8 @@ public class PurchaseRestoreWindow : BaseWindow {
             {
                 CoinShopData cldata = JsonUtility.FromJson<CoinShopCondom>(data.Data).data;
                 // Packs play coin, then cash, then item (level 1→2→3). Plain cash purchases play
-                // only the cash animation. Offers start no animation here, so nothing advances
-                // them.
+                // only the cash animation. Offers start no animation here and move straight on
+                // to the next record.
                 if (records[restoreIndex].identifier.Contains("pack"))
                 {
                     limit = 3;
@@ -190,6 +190,7 @@ public class PurchaseRestoreWindow : BaseWindow {
                 {
                     limit = 1;
                     level = 1;
+                    RestoreNext();
                 }
                 else
                 {
