@@ -311,8 +311,7 @@ public class RandomGiftWindow : BaseWindow
         if (UserData.GetInstance().GetCash() >= this.boxData.cost)
         {
             GameAnalytics.NewDesignEvent("offer_box_cash");
-            UIManager.Instance.PushWindow(UIWindowName.Waiting);
-            HttpNetWork.GetInstance().OpenRandomGift(0, this.boxData.cost, this.boxData.item_id, OnQuickOpenCard);
+            GetVertification();
         }
         else
         {
