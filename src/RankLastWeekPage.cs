@@ -41,6 +41,7 @@ public class RankLastWeekPage : MonoBehaviour
         if(this.started && this.dirty)
         {
             this.Init();
+            this.StopAllCoroutines();
             this.StartCoroutine(this.CreateCells());
         }
     }
@@ -50,6 +51,7 @@ public class RankLastWeekPage : MonoBehaviour
         if (this.started && this.dirty)
         {
             this.Init();
+            this.StopAllCoroutines();
             this.StartCoroutine(this.CreateCells());
         }
     }
@@ -129,6 +131,7 @@ public class RankLastWeekPage : MonoBehaviour
         if(this.gameObject.activeSelf)
         {
             this.Init();
+            this.StopAllCoroutines();
             this.StartCoroutine(this.CreateCells());
         }
     }
