@@ -291,6 +291,7 @@ public class RoomPanel : MonoBehaviour
         RoomStatusWrapper rw = JsonUtility.FromJson<RoomStatusWrapper>(data.Data);
         RoomStatus rs = rw.data;
         if(rs.isStart){
+            isReady = false;
             RealPVPGameData.targetData = rs.targetData;
             RealPVPGameData.oneRoundStates = rs.oneRoundStates;
             RealPVPGameData.gameStarted = true;
