@@ -123,11 +123,15 @@ public class SelectEntryWindow : BaseWindow
         // Cell ids start at 1 while entryData.data is zero-based, hence the minus one.
         OneVsOneGameConfig.pvpEntry = (int)data;
         OneVsOneGameConfig.curEntry = entryData.data[OneVsOneGameConfig.pvpEntry -1];
-        // Short of the fee, no window opens and enter stays true, so further clicks are ignored
-        // until OnResume.
+        // Short of the fee, no window opens and the window is made usable again at once.
         if (OneVsOneGameConfig.curEntry.fee <= UserData.GetInstance().GetCoin())
         {
             UIManager.Instance.PushWindow(UIWindowName.Match, true, true);
+        }
+        else
+        {
+            enter = false;
+            canvasGroup.interactable = true;
         }
     }
 
