@@ -13,8 +13,8 @@ using UnityEngine.UI;
 public class SelectServiceWindow : BaseWindow
 {
     /// <summary>
-    /// Static, so the chosen base URL outlives this window. It keeps this default until the
-    /// dropdown reports a change.
+    /// Static, so the chosen base URL outlives this window. Start sets it to the shown dropdown
+    /// option, and it follows later changes.
     /// </summary>
     public static string ip = "http://192.168.4.41/Archery/";
 
@@ -59,6 +59,7 @@ public class SelectServiceWindow : BaseWindow
     public override void Start()
     {
         base.Start();
+        ip = ips[btnDrop.value];
         btnDrop.onValueChanged.AddListener(OnDropChange);
         toggle.onValueChanged.AddListener(OnToggleChange);
     }
