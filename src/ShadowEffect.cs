@@ -104,6 +104,8 @@ public class ShadowEffect : GamestrapEffect
     protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int endAlpha, int start, int end, float x, float y)
     {
         UIVertex vt;
+        if (verts.Count == 0)
+            return;
         // Bounds come from the unshifted mesh, before any copies are appended.
         float min_y = verts.Min(t => t.position.y);
         float max_y = verts.Max(t => t.position.y);
