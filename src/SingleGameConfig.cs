@@ -334,21 +334,35 @@ public class SingleGameConfig
 		// For example, level 999 with 2 stars gives 200 + 999*2*10 = 20180 coins.
 		Coin = 200 + config.levelId * CurData.Star * 10;
 
+		bool isChange = false;
 		int nowScore = data.Score;
 		if(CurData.Score > nowScore)
 		{
 			nowScore = CurData.Score;
+			isChange = true;
 		}
 		int nowStar = data.Star;
 		if(CurData.Star > nowStar)
 		{
 			nowStar = CurData.Star;
+			isChange = true;
+		}
+		if(isChange)
+		{
+			data.Score = nowScore;
+			data.Star = nowStar;
+			GameData.GetInstance().ChangeLevelInfo(data);
 		}
 
 		// Here unlocking also needs the player's total stars to reach the next level's unlockStar.
 		if(!GameData.GetInstance().IsLevelUnlock(config.levelId + 1) && nextConfig != null && UserData.GetInstance().GetAllStar() >= nextConfig.unlockStar)
 		{
 			GameData.GetInstance().UnlockLevel(config.levelId + 1);
+			isChange = true;
+		}
+		if(isChange && HttpNetWork.isLogin)
+		{
+			UnsafeMsgCenter.Instance.RunListener("Msg_UploadLevel");
 		}
 	}
 
