@@ -82,7 +82,7 @@ public class SingleHead : MonoBehaviour
     {
         string id = (string)dat;
         // Only slot 0 applies a download, and only for the current Facebook id.
-        if (id != UserData.GetInstance().facebook_id || transform.GetSiblingIndex() != 0)
+        if (id != UserData.GetInstance().facebook_id || transform.GetSiblingIndex() != 0 || GameShare.player1Tex == null)
         {
             return;
         }
