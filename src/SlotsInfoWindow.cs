@@ -91,9 +91,9 @@ public class SlotsInfoWindow : BaseWindow
 
     private void Update()
     {
-        // The live countdown and price refresh only while the slot is counting down and ads are
-        // enabled. Otherwise the texts keep the values Init wrote.
-        if (slot.state == SlotsState.CountDown && SDKManager.GetInstance().ShouldShowAD())
+        // The live countdown and price refresh only while the slot is counting down. Otherwise
+        // the texts keep the values Init wrote.
+        if (slot.state == SlotsState.CountDown)
         {
             float time = slot.data.coolDown - TimeManager.GetCardThroughTime();
 
