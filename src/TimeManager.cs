@@ -196,6 +196,7 @@ public class TimeManager : MonoBehaviour {
             {
                 isContinue++;
                 PlayerPrefs.SetInt("continue", isContinue);
+                PlayerPrefs.SetString("offline_time", GameUtil.ConvertDateTimeString(OnlineTime));
 
                 // The 10 and 7 day events are guarded by flags so they fire once per install. The
                 // 3 day event "2bjudq" fires every time the count equals 3, while "k6zbfg" fires
