@@ -178,7 +178,10 @@ public class UIManager : MonoBehaviour
         topPanel.Exit(anim);
 
         if (panelStack.Count <= 0)
+        {
+            curWindow = UIWindowName.None;
             return;
+        }
 
         BaseWindow topPanelPop = panelStack.Peek();
         topPanelPop.Resume();//处于激活状态
@@ -215,12 +218,15 @@ public class UIManager : MonoBehaviour
     }
     public void ClearAllWindow()
     {
+        if (panelStack == null)
+            panelStack = new Stack<BaseWindow>();
         int panelCount = panelStack.Count;
         for (int i = 0; i < panelCount; i++)
         {
             BaseWindow panelTemp = panelStack.Pop();
             panelTemp.Exit(false);
         }
+        curWindow = UIWindowName.None;
     }
 
     public void RemoveWindow(UIWindowName windowType)
