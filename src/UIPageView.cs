@@ -203,19 +203,26 @@ public class UIPageView : ScrollRect
         GameObject go = GameObject.Instantiate(prefab) as GameObject;
         RectTransform temp = go.GetComponent<RectTransform>();
         temp.SetParent(root, false);
+        temp.anchoredPosition = new Vector2(myTransform.rect.width * 0.5f + realInstancePageNum * (temp.rect.width + spacing), 0);
         pages.Add(temp);
         realInstancePageNum++;
         UpdatePoslist();
+        InitContentLayoutSize();
     }
 
     public void AddPage(int num)
     {
-        GameObject go = GameObject.Instantiate(prefab) as GameObject;
-        RectTransform temp = go.GetComponent<RectTransform>();
-        temp.SetParent(root, false);
-        pages.Add(temp);
-        realInstancePageNum++;
+        for (int n = 0; n < num; n++)
+        {
+            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            RectTransform temp = go.GetComponent<RectTransform>();
+            temp.SetParent(root, false);
+            temp.anchoredPosition = new Vector2(myTransform.rect.width * 0.5f + realInstancePageNum * (temp.rect.width + spacing), 0);
+            pages.Add(temp);
+            realInstancePageNum++;
+        }
         UpdatePoslist();
+        InitContentLayoutSize();
     }
     /// <summary>
     /// 从外部加入RectTransform
@@ -250,6 +257,7 @@ public class UIPageView : ScrollRect
         temp.SetSiblingIndex(index);
         pages.Insert(index, temp);
         realInstancePageNum++;
+        UpdatePoslist();
     }
 
     public void InsertPage(int index, RectTransform trans)
@@ -258,6 +266,7 @@ public class UIPageView : ScrollRect
         trans.SetSiblingIndex(index);
         pages.Insert(index, trans);
         realInstancePageNum++;
+        UpdatePoslist();
     }
 
 
