@@ -514,13 +514,13 @@ public class WifiGameWindow : BaseWindow
             OneShotData myData = OneVsOneGameConfig.GetSelfCurrentGrade();
             OneShotData oppData = OneVsOneGameConfig.GetOppCurrentGradeLocal();
 
-            if (myData == null)
+            if (myData != null && myData.valid && (oppData == null || !oppData.valid))
             {
                 setResDesc.text = LocalizationManager.GetTermTranslation("YOU WIN");
                 round_red.SetActive(false);
                 setResSetNum.color = txtblue;
             }
-            else if (oppData != null && myData.distance <= oppData.distance)
+            else if (myData != null && myData.valid && myData.distance <= oppData.distance)
             {
                 setResDesc.text = LocalizationManager.GetTermTranslation("YOU WIN");
                 round_red.SetActive(false);
