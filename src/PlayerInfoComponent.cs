@@ -67,6 +67,10 @@ public class PlayerInfoComponent : MonoBehaviour
 			this.head.sprite = Resources.Load<Sprite>("head/head_" + UserData.GetInstance().selectHead);
 			return;
 		}
+		if (GameShare.player1Tex == null)
+		{
+			return;
+		}
 		this.head.color = Color.white;
 		this.head.sprite = Sprite.Create(GameShare.player1Tex, new Rect(0f, 0f, (float)GameShare.player1Tex.width, (float)GameShare.player1Tex.height), new Vector2(0.5f, 0.5f));
 	}

@@ -649,10 +649,8 @@ public class ProfileWindow : BaseWindow {
                 head.color = Color.white;
                 head.sprite = Resources.Load<Sprite>("head/head_" + UserData.GetInstance().selectHead);
             }
-            else {
+            else if (GameShare.player1Tex != null) {
                 head.color = Color.white;
-                // Assumes player1Tex is set once the local player's download arrives; if it is
-                // null this throws.
                 head.sprite = Sprite.Create(GameShare.player1Tex,
             new Rect(0f, 0f, GameShare.player1Tex.width, GameShare.player1Tex.height), new Vector2(0.5f, 0.5f));
             }
