@@ -245,7 +245,7 @@ public class SingleWinWindow : BaseWindow
 	}
 
 	private void OnSureVideo(NetResponse data){
-		if(data.IsError == true){
+		if(data.IsError == true || JsonUtility.FromJson<CoinShopCondom>(data.Data).code != "200"){
 			UIManager.Instance.PopWindow(true);
 			UIManager.Instance.PushWindow(UIWindowName.TipsDoubleButton ,false,true, (win) =>
 			                              {
