@@ -639,8 +639,8 @@ public class EquipShopBowPanel : MonoBehaviour
             }
             // The same payload is parsed a second time as EquipCondom to read the coin balance
             // returned by the server.
-            EquipCondom eqre = JsonUtility.FromJson<EquipCondom>(data.Data);
-            long coinChange = eqre.data.current_coin;
+            EquipCondom condom = JsonUtility.FromJson<EquipCondom>(data.Data);
+            long coinChange = condom.data.current_coin;
             // Sets the coin balance to the server value returned with the upgrade.
             UserData.GetInstance().SetCoin(coinChange, true);
             GameData.GetInstance().UpgradeBow(cateData.id);

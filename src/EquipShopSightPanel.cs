@@ -512,9 +512,9 @@ public class EquipShopSightPanel : MonoBehaviour
 
     private void OnSingleTipsLoaded(BaseWindow win, string cs, string bs, Action cb)
     {
-        TipsSingleButtonWindow Ptrip = (TipsSingleButtonWindow)win;
-        Ptrip.SetTipInfo(cs, bs);
-        Ptrip.OnClickButton = cb;
+        TipsSingleButtonWindow tWin = (TipsSingleButtonWindow)win;
+        tWin.SetTipInfo(cs, bs);
+        tWin.OnClickButton = cb;
     }
 
     public void OnClickUse()

@@ -180,18 +180,18 @@ public class OneVsOneGameConfig
 	public static int GetRoundTotalScoreSelf(int round)
 	{
 		int score = 0;
-		List<OneShotData> strless = Player1Grades[round - 1];
+		List<OneShotData> shots = Player1Grades[round - 1];
 		// Returns -1 only when both slots are empty, so a round in which nobody shot is told apart
 		// from a real score of 0.
-		if(strless[0] == null && strless[1] == null)
+		if(shots[0] == null && shots[1] == null)
 		{
 			return -1;
 		}
 		for(int i = 0;i < 2; i ++)
 		{
-			if(strless[i] != null)
+			if(shots[i] != null)
 			{
-				int singleS = strless[i].result;
+				int singleS = shots[i].result;
 				// Negative shot results count as 0, so a round of -1 and 8 scores 8.
 				singleS = singleS >= 0 ? singleS : 0;
 				score += singleS;
@@ -203,16 +203,16 @@ public class OneVsOneGameConfig
 	public static int GetRoundTotalScoreOpp(int round)
 	{
 		int score = 0;
-		List<OneShotData> strless = Player2Grades[round - 1];
-		if(strless[0] == null && strless[1] == null)
+		List<OneShotData> shots = Player2Grades[round - 1];
+		if(shots[0] == null && shots[1] == null)
 		{
 			return -1;
 		}
 		for(int i = 0;i < 2; i ++)
 		{
-			if(strless[i] != null)
+			if(shots[i] != null)
 			{
-				int singleS = strless[i].result;
+				int singleS = shots[i].result;
 				singleS = singleS >= 0 ? singleS : 0;
 				score += singleS;
 			}
