@@ -402,7 +402,7 @@ public class CardsWindow : MonoBehaviour
         {
             // Network errors retry silently up to 2 times, for 3 requests in total, while the
             // Waiting window stays up.
-            if (tryTime < 2)
+            if (tryTime < ProjectConst.NetRetryLimite)
             {
                 tryTime++;
                 HttpNetWork.GetInstance().OpenFreeMasterBox(1, OnOpenMasterSuccess);

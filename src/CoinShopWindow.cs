@@ -294,7 +294,7 @@ public class CoinShopWindow : MonoBehaviour {
 			} else {
 				// Retries silently twice, then asks the user; tryTime is cleared on success or
 				// when the prompt is shown.
-				if (tryTime < 2) {
+				if (tryTime < ProjectConst.NetRetryLimite) {
 					tryTime++;
 					HttpNetWork.GetInstance ().GetCareerInfo (OnGetCareerInfo);
 				} else {

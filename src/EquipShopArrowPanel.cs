@@ -548,7 +548,7 @@ public class EquipShopArrowPanel : MonoBehaviour
             {
                 // Silent resends go out first. The waiting window stays open until the last one
                 // fails.
-                if (tryTime < 2)
+                if (tryTime < ProjectConst.NetRetryLimite)
                 {
                     ++tryTime;
                     BaseAllSceneSingleton<HttpNetWork>.GetInstance().ChangeEquip(cateData.id, OnEquipChange);
@@ -636,7 +636,7 @@ public class EquipShopArrowPanel : MonoBehaviour
             }
             else
             {
-                if (tryTime < 2)
+                if (tryTime < ProjectConst.NetRetryLimite)
                 {
                     ++tryTime;
                     BaseAllSceneSingleton<HttpNetWork>.GetInstance().UpgradeEquip(cateData.id, OnEquipUpgrade);

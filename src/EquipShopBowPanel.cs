@@ -526,7 +526,7 @@ public class EquipShopBowPanel : MonoBehaviour
                     tWin.OnClickButton = OnClickLogin;
                 });
             }
-            else if (tryTime < 2)
+            else if (tryTime < ProjectConst.NetRetryLimite)
             {
                 tryTime += 1;
                 HttpNetWork.GetInstance().ChangeEquip(cateData.id, OnEquipChange);
@@ -604,7 +604,7 @@ public class EquipShopBowPanel : MonoBehaviour
                     tWin.OnClickButton = OnClickLogin;
                 });
             }
-            else if (tryTime < 2)
+            else if (tryTime < ProjectConst.NetRetryLimite)
             {
                 tryTime += 1;
                 HttpNetWork.GetInstance().UpgradeEquip(cateData.id, OnEquipUpgrade);

@@ -539,7 +539,7 @@ public class EquipShopSightPanel : MonoBehaviour
                     t.OnClickButton = OnClickLogin;
                 });
             }
-            else if (tryTime < 2)
+            else if (tryTime < ProjectConst.NetRetryLimite)
             {
                 tryTime++;
                 BaseAllSceneSingleton<HttpNetWork>.GetInstance().ChangeEquip(cateData.id, OnEquipChange);
@@ -621,7 +621,7 @@ public class EquipShopSightPanel : MonoBehaviour
                     t.OnClickButton = OnClickLogin;
                 });
             }
-            else if (tryTime < 2)
+            else if (tryTime < ProjectConst.NetRetryLimite)
             {
                 tryTime++;
                 BaseAllSceneSingleton<HttpNetWork>.GetInstance().UpgradeEquip(cateData.id, OnEquipUpgrade);

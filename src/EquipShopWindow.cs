@@ -190,9 +190,8 @@ public class EquipShopWindow : MonoBehaviour
             rtarrow.offsetMin = osarrow;
             rtarrow.offsetMax = new Vector2(0f,rtarrow.offsetMax.y);
             rts.offsetMin = ossights;
-            // Shows owned count over a fixed total, e.g. 5 owned bows gives "5/27"; the total must
-            // change here if the catalogue size changes.
-            this.ownNum.text = GameData.GetInstance().GetOwneBowNum() + "/" + 27;
+            // Shows owned count over a fixed total, e.g. 5 owned bows gives "5/27".
+            this.ownNum.text = GameData.GetInstance().GetOwneBowNum() + "/" + ProjectConst.TotalBow;
         }
         else
         {
@@ -223,7 +222,7 @@ public class EquipShopWindow : MonoBehaviour
             rtarrow.offsetMax = new Vector2(0f,rtarrow.offsetMax.y);
             rts.offsetMin = os3;
             // Arrow total is fixed at 18, e.g. "3/18".
-            this.ownNum.text = GameData.GetInstance().GetOwneArrowNum() + "/"  + 18;
+            this.ownNum.text = GameData.GetInstance().GetOwneArrowNum() + "/"  + ProjectConst.TotalArrow;
         }
         else
         {
@@ -255,7 +254,7 @@ public class EquipShopWindow : MonoBehaviour
             rtarrow.offsetMin = new Vector2(0f,rtarrow.offsetMin.y);
             rts.offsetMin = osights;
             // Sight total is also fixed at 18.
-            this.ownNum.text = GameData.GetInstance().GetOwneSightNum() + "/"  + 18;
+            this.ownNum.text = GameData.GetInstance().GetOwneSightNum() + "/"  + ProjectConst.TotalSight;
         }
         else
         {

@@ -298,7 +298,7 @@ public class FlagWindow : BaseWindow
             }
             else
             {
-                if (tryTime < 2)
+                if (tryTime < ProjectConst.NetRetryLimite)
                 {
                     tryTime = tryTime + 1;
                     HttpNetWork.GetInstance().CountryReplace(nation, OnChangeNation);

@@ -233,7 +233,7 @@ public class LobbyWindow : BaseWindow
 					tipsSingleButtonWindow.OnClickButton = OnClickLogin;
 				});
 			}
-			else if (tryTime < 2)
+			else if (tryTime < ProjectConst.NetRetryLimite)
 			{
 				tryTime++;
 				BaseAllSceneSingleton<HttpNetWork>.GetInstance().GetCareerInfo(OnGetCareerInfo);

@@ -473,7 +473,7 @@ public class LuckyWheelSuperWindow : BaseWindow
             }else{
                 // Career info is retried silently up to two extra times before the dialog is
                 // shown. tryTime is reset on every final outcome.
-                if(tryTime<2){
+                if(tryTime<ProjectConst.NetRetryLimite){
                     tryTime++;
                     HttpNetWork.GetInstance().GetCareerInfo(OnGetCareerInfo);
                 }else{

@@ -661,7 +661,7 @@ public class LuckyWheelWindow : BaseWindow
 			{
 				// Retries silently up to two more times and then asks the user. tryTime is shared
 				// with the career request and reset on success or when the dialog is shown.
-				if (tryTime < 2) {
+				if (tryTime < ProjectConst.NetRetryLimite) {
 					tryTime += 1;
 					BaseAllSceneSingleton<HttpNetWork> .GetInstance().GetSpinInfo (OnGetSpinInfo);
 				} else {
@@ -727,7 +727,7 @@ public class LuckyWheelWindow : BaseWindow
 			}
 			else
 			{
-				if (tryTime < 2) {
+				if (tryTime < ProjectConst.NetRetryLimite) {
 					tryTime += 1;
 					BaseAllSceneSingleton<HttpNetWork> .GetInstance().GetCareerInfo (OnGetCareerInfo);
 				} else {

@@ -36,7 +36,7 @@ public class MapWindow : BaseWindow
 
 	private List<SingleLevel> levels = new List<SingleLevel>();
 
-	private int MaxLevel = 240;
+	private int MaxLevel = ProjectConst.MaxLevels;
 
 	private int newestLevel = 1;
 

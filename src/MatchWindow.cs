@@ -293,7 +293,7 @@ public class MatchWindow : BaseWindow
 					// tryTime allows one retry, so at most two download attempts; after that the
 					// screen goes on without an avatar.
 					tryTime++;
-					if (tryTime < 2)
+					if (tryTime < ProjectConst.NetRetryLimite)
 					{
 						// The retry is a fresh coroutine, not a loop, so this one finishes here.
 						StartCoroutine(LoadHeadIcon());

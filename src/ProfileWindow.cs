@@ -355,7 +355,7 @@ public class ProfileWindow : BaseWindow {
     {
         if (data.IsError)
         {
-            if (tryTime < 2)
+            if (tryTime < ProjectConst.NetRetryLimite)
             {
                 tryTime++;
                 HttpNetWork.GetInstance().ResetCareerInfo(OnResetCareerInfo);

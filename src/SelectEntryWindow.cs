@@ -164,7 +164,7 @@ public class SelectEntryWindow : BaseWindow
             }
             else
             {
-                if(tryTime < 2){
+                if(tryTime < ProjectConst.NetRetryLimite){
                     tryTime++;
                     BaseAllSceneSingleton<HttpNetWork>.GetInstance().EntryInfo(OnEntryInfo);
                 }else{

@@ -64,7 +64,7 @@ public class SingleGameConfig
 	{
 		data = GameData.GetInstance().UnlockLevelDic[config.levelId];
 		// 240 is treated as the last level, so there is no next config past it.
-		if(config.levelId < 240)
+		if(config.levelId < ProjectConst.MaxLevels)
 		{
 			nextConfig = Resources.Load("levels/level_" + (config.levelId + 1)) as LevelInfo;
 		}else

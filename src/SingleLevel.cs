@@ -36,7 +36,7 @@ public class SingleLevel : MonoBehaviour
     /// The last level never shows the current marker and shows its stars even when it is the newest
     /// level.
     /// </summary>
-    private int MaxLevel = 240;
+    private int MaxLevel = ProjectConst.MaxLevels;
 
     void Start()
     {

@@ -277,7 +277,7 @@ public class SingleWinWindow : BaseWindow
 		if(GameShare.CurMode == 1){
 				// Mode 1 ends at level 240 and the other mode at level 40, so no Next button
 				// appears on the last level.
-				if(SingleGameConfig.config.levelId == 240){
+				if(SingleGameConfig.config.levelId == ProjectConst.MaxLevels){
 					next.SetActive(false);
 				}
 		}else{

@@ -111,7 +111,7 @@ public class SlotsInfoWindow : BaseWindow
             {
                 // Price is one premium unit per started block of 600 in the remaining time,
                 // rounded up. For example, 1250 left gives ceil(2.08) = 3, and 600 left gives 1.
-                cashNum = Mathf.CeilToInt(time / 600.0f);
+                cashNum = Mathf.CeilToInt(time / ProjectConst.FastUnlockFactor);
                 priceTxt.text = cashNum.ToString();
             }
 
@@ -334,7 +334,7 @@ public class SlotsInfoWindow : BaseWindow
         // cooldown, and no video option is offered.
         if (string.IsNullOrEmpty(slot.data.start_at))
         {
-            cashNum = Mathf.CeilToInt(slot.data.coolDown / 600.0f);
+            cashNum = Mathf.CeilToInt(slot.data.coolDown / ProjectConst.FastUnlockFactor);
             priceTxt.text = cashNum.ToString();
 
             videoObj.SetActive(false);
