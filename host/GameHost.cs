@@ -1,4 +1,4 @@
-// The host: builds the first scene as Unity loads it, runs the frame loop and carries out the commands of DESIGN.md.
+// The host: builds the first scene as Unity loads it, runs the frame loop and carries out the commands the README lists.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
