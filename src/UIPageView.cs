@@ -200,14 +200,7 @@ public class UIPageView : ScrollRect
     /// </summary>
     public void AddPage()
     {
-        GameObject go = GameObject.Instantiate(prefab) as GameObject;
-        RectTransform temp = go.GetComponent<RectTransform>();
-        temp.SetParent(root, false);
-        temp.anchoredPosition = new Vector2(myTransform.rect.width * 0.5f + realInstancePageNum * (temp.rect.width + spacing), 0);
-        pages.Add(temp);
-        realInstancePageNum++;
-        UpdatePoslist();
-        InitContentLayoutSize();
+        AddPage(1);
     }
 
     public void AddPage(int num)
