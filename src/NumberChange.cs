@@ -61,7 +61,6 @@ public class NumberChange : MonoBehaviour
                 // rates still finish on time.
                 double steps = speed > 0 ? Math.Floor(count / speed) : double.PositiveInfinity;
                 steps = Math.Min(steps, Math.Abs((double)endNum - startNum));
-                add = (int)Math.Min(steps, int.MaxValue);
                 count = count - (float)(steps * speed);
                 startNum += (long)steps * bijiao;
                 curNum = startNum;
