@@ -234,15 +234,16 @@ public class FollowTarget : MonoBehaviour
 			this.myTransform.DORotate(new Vector3(-1.5f, -8f, 2f), 1.1f, RotateMode.Fast).OnComplete(delegate()
 			{
 				// A zero score is reported here only for a miss with no collider hit or a negative
-				// CurBull. Other results are scored elsewhere.
+				// CurBull. Other results are scored elsewhere. The tutorial runs no level (CurData is
+				// null): there the miss is only shown.
 				if (SingleGameConfig.GetInstance().CurBull == 0 && !GameShare.HitCollider)
 				{
-					SingleGameConfig.GetInstance().OneShootResult(0);
+					if (SingleGameConfig.GetInstance().CurData != null) SingleGameConfig.GetInstance().OneShootResult(0);
 					UnsafeMsgCenter.Instance.RunListener("Msg_ShowScoreAnim", null);
 				}
 				else if (SingleGameConfig.GetInstance().CurBull < 0)
 				{
-					SingleGameConfig.GetInstance().OneShootResult(0);
+					if (SingleGameConfig.GetInstance().CurData != null) SingleGameConfig.GetInstance().OneShootResult(0); else SingleGameConfig.GetInstance().CurBull = 0;
 					UnsafeMsgCenter.Instance.RunListener("Msg_ShowScoreAnim", null);
 				}
 				UnsafeMsgCenter.Instance.RunListener("Msg_CameraLookTarget", null);
