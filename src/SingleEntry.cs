@@ -225,11 +225,14 @@ public class SingleEntry : MonoBehaviour
         {
             if (!clickedVideo)
             {
-                // Disabled until OnEnable re-enables it, to stop repeated clicks.
+                // Disabled until OnEnable re-enables it, to stop repeated clicks. Short of the fee no
+                // match opens, so the arena is made usable again at once.
                 self.interactable = false;
                 if (video != null)
                     video.interactable = false;
                 UnsafeMsgCenter.Instance.RunListener("Msg_ClickEntryCell", Data.id);
+                if (Data.fee > UserData.GetInstance().GetCoin())
+                    OnEnable();
             }
         }
     }
