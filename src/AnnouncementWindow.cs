@@ -75,11 +75,14 @@ public class AnnouncementWindow : BaseWindow
 
     public override void OnBack()
     {
-        // The back key closes the window even during maintenance, which sends neither follow-up
-        // message.
+        // The back key does what the shown button does: Play offline during maintenance, OK
+        // otherwise.
         if (canvasGroup.interactable)
         {
-            UIManager.Instance.PopWindow(true);
+            if (UserData.GetInstance().announcementData.stop_server)
+                OnClickOffline();
+            else
+                OnClickOK();
         }
     }
 
