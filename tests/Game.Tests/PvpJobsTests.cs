@@ -93,9 +93,11 @@ public class PvpJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, "wait 3", "click HomeWindow/MatchPage/pvpEntrys_5/self", "wait 3", "screen");
+        string o = GameRun.Play(data, "wait 3", "click HomeWindow/MatchPage/pvpEntrys_5/self", "wait 3", "screen",
+            "click GotoCoinShopWindow/close", "wait 1", "click HomeWindow/MatchPage/pvpEntrys_5/self", "wait 1", "screen");
         Assert.Contains("HomeWindow/MatchPage/pvpEntrys_5/Fee = ENTRY FEE:5,000", o);
-        Assert.DoesNotContain("Match", o.Substring(o.LastIndexOf("windows:")).Split('\n')[0]);
+        // The prompt opens again at a second tap after it is closed.
+        Assert.StartsWith("windows: GotoCoinShop ", o.Substring(o.LastIndexOf("windows:")));
         Assert.Equal(1000, p.Coin);
         Assert.Equal(0, p.MatchField);
     }

@@ -50,6 +50,9 @@ public class StartJobsTests
             Assert.Contains("button AnnouncementWindow/btnExit", o);
             Assert.DoesNotContain("AnnouncementWindow/btnOK", o);
             Assert.Contains("windows: Guide", o);
+            // The back key plays offline as the shown button does.
+            o = Play(Phone(null, ("android_shell_agree_policy", 1)), "wait 3|call UIManager.OnBackPress|wait 5|screen");
+            Assert.Contains("windows: Home", o);
         }
         finally
         {
@@ -139,7 +142,8 @@ public class StartJobsTests
     public void TutorialShotsLeadToTheLicenseWhichNeedsItsToggle()
     {
         string data = GameRun.NewData();
-        string o = Play(data, "wait 8|" + Shot + "|click GuideWindow/windAnimObj/windAnimTrans|wait 4|" + Shot
+        // The first shot misses the target: the tutorial goes on to its wind step all the same.
+        string o = Play(data, "wait 8|" + Shot.Replace("540 950", "3000 -2000") + "|click GuideWindow/windAnimObj/windAnimTrans|wait 4|" + Shot
             + "|screen|click LicenseWindow/agree|click LicenseWindow/btnContinue|wait 1|screen|click LicenseWindow/agree|click LicenseWindow/btnContinue|wait 10|screen");
         Assert.Contains("windText = WIND 2.0", o);
         Assert.Contains("windows: License Guide", o);
