@@ -267,8 +267,7 @@ public class SingleEmailWindow : BaseWindow
             return;
         }
         UIManager.Instance.PopWindow();
-        // The code is set to "200" just before the check, so only the success branch runs.
-        baseData.code = "200";
+        baseData = JsonUtility.FromJson<NetBaseData>(data.Data);
 
         if (baseData.code != "200")
         {
