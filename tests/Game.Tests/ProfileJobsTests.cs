@@ -168,4 +168,20 @@ public class ProfileJobsTests
         Assert.Equal(50 + 20, p.Cash);
         Assert.DoesNotContain(p.Mails, m => m.Id == "77");
     }
+
+    [Fact]
+    public void AMailTakenOnAnotherPhoneIsRefusedAndGrantsNothing()
+    {
+        using var phone = new WifiJobsTests.Phone();
+        phone.Do("wait 5");
+        var prize = new Mail { Id = "78", Title = "Prize", Content = "For you", Sent = System.DateTime.UtcNow, Attached = true };
+        prize.Rewards.Add((900, 20));
+        phone.Record.Mails.Add(prize);
+        phone.Do(Close, "wait 1", "click HomeWindow/InboxToggle", "wait 2", "click HomeWindow/InboxPage/root/prefab(Clone)#2", "wait 1");
+        prize.Attached = false;
+        string o = phone.Do("click SingleEmailWindow/btnGet", "wait 3", "screen");
+        Assert.Contains("TipsSingleButtonWindow/contentTxt = You already claimed this!", o);
+        Assert.Contains("TopWindow/cash = 50", o);
+        Assert.Contains("button SingleEmailWindow/btnGet", o);
+    }
 }

@@ -11,7 +11,7 @@ using Xunit;
 // Two players on this machine: two host processes (as the README starts them), driven command by command.
 public class WifiJobsTests
 {
-    sealed class Phone : IDisposable
+    internal sealed class Phone : IDisposable
     {
         readonly Process p;
         readonly BlockingCollection<string> lines = new BlockingCollection<string>();
