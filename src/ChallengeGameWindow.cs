@@ -405,15 +405,15 @@ public class ChallengeGameWindow : BaseWindow {
         else {
             OneShotData selfShot = OneVsOneGameConfig.GetSelfCurrentGrade();
             OneShotData oppShot = OneVsOneGameConfig.GetOppCurrentGradeLocal();
-            if (selfShot == null) {
-                setResDesc.text = LocalizationManager.GetTermTranslation("YOU WIN");
-                round_red.SetActive(false);
-                setResSetNum.color = txtblue;
+            if (selfShot == null || !selfShot.valid) {
+                setResDesc.text = LocalizationManager.GetTermTranslation("OPPONENT WIN");
+                round_red.SetActive(true);
+                setResSetNum.color = txtred;
             }
             else {
-                // In the shoot-off the smaller distance wins and a tie goes to this player. No own
-                // shot counts as a win, but an own shot with no opponent shot counts as a loss.
-                if(oppShot != null && selfShot.distance <= oppShot.distance) {
+                // In the shoot-off the smaller distance wins and a tie goes to this player. A missing
+                // or invalid own shot counts as a loss, a missing or invalid opponent shot as a win.
+                if(oppShot == null || !oppShot.valid || selfShot.distance <= oppShot.distance) {
                     setResDesc.text = LocalizationManager.GetTermTranslation("YOU WIN");
                     round_red.SetActive(false);
                     setResSetNum.color = txtblue;
