@@ -100,6 +100,7 @@ public class InboxCell : MonoBehaviour
         
         data.have_read = true;
         icon.sprite = open;
+        unread.SetActive(false);
         UnsafeMsgCenter.Instance.RunListener("Msg_UpdateInboxDot", null);
 
         UIManager.Instance.PushWindow(UIWindowName.SingleEmail, false, true, (win) =>
