@@ -65,12 +65,12 @@ public class SettingWindow : BaseWindow
     public override void Start()
     {
         base.Start();
+        // Init runs before the toggle callbacks are assigned, so setting IsOn there fires none of
+        // them when the window opens.
+        Init();
         lobbyToggle.OnValueChange = OnLobbyMusicValueChange;
         ingameToggle.OnValueChange = OnIngameMusicValueChange;
         soundToggle.OnValueChange = OnSoundValueChange;
-        // Init runs after the toggle callbacks are assigned, so setting IsOn there may fire them
-        // and play the "all" effect when the window opens.
-        Init();
     }
 
     void Update()
