@@ -245,7 +245,7 @@ public class Handlers
 		if (p.VideoBoxItem == 0) p.VideoBoxItem = DrawItem(2);
 		return new
 		{
-			receive = p.FreeCoinAt <= DateTime.UtcNow, reset_time = Secs(p.FreeCoinAt), free_coin = 100, video_coin = 200, video_cash = 5,
+			receive = p.FreeCoinAt <= DateTime.UtcNow, reset_time = Secs(p.FreeCoinAt), free_coin = 100, video_coin = 200, video_cash = 2,
 			current_coin = (int)p.Coin, current_cash = p.Cash, video_box_receive = p.VideoBoxDay != p.DayIndex, video_box_target = 5,
 			video_box_quality = 2, video_box_item_id = p.VideoBoxItem, video_box_coin = BoxCoinShown(2), video_box_cash = BoxCash[2]
 		};
@@ -265,7 +265,7 @@ public class Handlers
 		else
 		{
 			if (!UseCode(p, f)) return Err("1");
-			if (type == 2) p.Cash += 5; else p.Coin += type == 3 ? 100 : 200;
+			if (type == 2) p.Cash += 2; else p.Coin += type == 3 ? 100 : 200;
 		}
 		return Ok(Bonus(p));
 	}

@@ -69,9 +69,12 @@ public class LevelJobsTests
     {
         string data = GameRun.NewData();
         Player p = InProc.NewPlayer(data);
-        string o = GameRun.Play(data, Run(new[] { "click SingleGameWindow/aim", "wait 1", "click BuyAimWindow/continue", "wait 1", "screen" }));
+        string o = GameRun.Play(data, Run(new[] { "click SingleGameWindow/aim", "wait 1", "click BuyAimWindow/continue", "wait 1", "screen",
+            "click CashNotEnoughWindow/video", "wait 0.5", "screen" }));
         Assert.Contains("windows: CashNotEnough BuyAim SingleGame", o);
-        Assert.Equal(50, p.Cash);
+        // The video's cash shown is what the server adds.
+        Assert.Contains("AddCurrencyWindow/currency = 2", o);
+        Assert.Equal(52, p.Cash);
     }
 
     [Fact]

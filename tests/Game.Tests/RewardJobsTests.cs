@@ -77,9 +77,10 @@ public class RewardJobsTests
         Assert.Contains("AllBonusWindow/bonusPanel/freeTime = 03:59:", o);
         Assert.Contains("TipsSingleButtonWindow/contentTxt = You already claimed this!", o);
         Assert.Contains("TopWindow/coin = 1,300", o.Substring(o.LastIndexOf("windows:")));
-        Assert.Contains("TopWindow/cash = 55", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Contains("TopWindow/cash = 52", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Contains("AllBonusWindow/bonusPanel/vedioNumCash = 2", o);
         Assert.Equal(1000 + 100 + 200, p.Coin);
-        Assert.Equal(55, p.Cash);
+        Assert.Equal(52, p.Cash);
     }
 
     [Fact]
