@@ -250,7 +250,6 @@ public class SingleEmailWindow : BaseWindow
     }
     public void OnGetReward(NetResponse data)
     {
-        var baseData = new NetBaseData();
         if (data.IsError)
         {
             // Pops the waiting window; Retry re-sends the same request.
@@ -267,7 +266,7 @@ public class SingleEmailWindow : BaseWindow
             return;
         }
         UIManager.Instance.PopWindow();
-        baseData = JsonUtility.FromJson<NetBaseData>(data.Data);
+        var baseData = JsonUtility.FromJson<NetBaseData>(data.Data);
 
         if (baseData.code != "200")
         {
