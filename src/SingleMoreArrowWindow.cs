@@ -151,10 +151,8 @@ public class SingleMoreArrowWindow : BaseWindow
     public void OnClickVideo()
     {
         SDKManager.videoPos = "singlelose";
-        // willContinue is set before the pop so that OnDidExit sees it and resumes the game.
-        willContinue = true;
         SingleGame.inVideo = true;
-        UIManager.Instance.PopWindow(true);
+        SDKManager.ShowRewardVideo("fail");
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("single_lose_video");
     }
 
@@ -204,9 +202,11 @@ public class SingleMoreArrowWindow : BaseWindow
     /// <param name="data"></param>
     void OnVideoOver(object data)
     {
-        if (SDKManager.videoPos != "singlelose")
+        if (SDKManager.videoPos != "singlelose" || !(bool)data)
             return;
-
+        // willContinue is set before the pop so that OnDidExit sees it and resumes the game.
+        willContinue = true;
+        UIManager.Instance.PopWindow(true);
     }
 
 }

@@ -135,10 +135,8 @@ public class SingleWinMoreArrowWindow : BaseWindow
     public void OnClickVideo()
     {
         SDKManager.videoPos = "singlewin";
-        // Set before the pop so that OnDidExit takes the continue path.
-        willContinue = true;
         SingleGame.inVideo = true;
-        UIManager.Instance.PopWindow(true);
+        SDKManager.ShowRewardVideo("success");
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("single_no3_video");
     }
 
@@ -180,10 +178,11 @@ public class SingleWinMoreArrowWindow : BaseWindow
 
     void OnVideoOver(object data)
     {
-        // This compares against "singlelose", while OnClickVideo here sets "singlewin".
-        if (SDKManager.videoPos != "singlelose")
+        if (SDKManager.videoPos != "singlewin" || !(bool)data)
             return;
-
+        // Set before the pop so that OnDidExit takes the continue path.
+        willContinue = true;
+        UIManager.Instance.PopWindow(true);
 
     }
 

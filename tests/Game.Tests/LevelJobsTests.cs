@@ -89,6 +89,20 @@ public class LevelJobsTests
         Assert.Equal("10", p.Levels[0]);
     }
 
+    // The lose and the win offer: the video's arrow comes once the video has played (the phone keeps that one was watched).
+    [Theory]
+    [InlineData("SingleMoreArrowWindow", 0)]
+    [InlineData("SingleWinMoreArrowWindow", 3)]
+    public void AnArrowForAVideoComesAfterTheVideoPlays(string window, int ring8)
+    {
+        string data = GameRun.NewData();
+        InProc.NewPlayer(data);
+        string o = GameRun.Play(data, Run(Times(Ring8, ring8), Times(Wide, 5 - ring8), new[] { "click " + window + "/videoBtn", "wait 2", "screen" }));
+        Assert.StartsWith("windows: SingleGame\n", o.Substring(o.LastIndexOf("windows:")));
+        Assert.Contains("SingleGameWindow/arrowNum = 1", o);
+        Assert.Equal(1, (int?)GameRun.Prefs(data)["ints"]["watchvideo"]);
+    }
+
     [Fact]
     public void AStarChestOpensWithEnoughStarsAndTheNextStaysShut()
     {
