@@ -121,6 +121,7 @@ public class MyScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         }
         minIndex = 0;
         maxIndex = max - 1;
+        currentListIndex = currentIndex;
 
         inited = true;
         canvasGroup.blocksRaycasts = true;
@@ -276,8 +277,11 @@ public class MyScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             }
         }
 
-        // Throws if every cell is hidden, since visibleList is then empty.
-        minIndex = visibleList[0];
-        maxIndex = visibleList[visibleList.Count - 1];
+        // With every cell hidden visibleList is empty and the bounds stay as they were.
+        if (visibleList.Count > 0)
+        {
+            minIndex = visibleList[0];
+            maxIndex = visibleList[visibleList.Count - 1];
+        }
     }
 }
